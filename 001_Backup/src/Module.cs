@@ -15,13 +15,13 @@ unsafe partial class Module
     public static extern unsafe uint DtbGetContextInfo(uint hContext, uint objectId, tagCONTEXTINFO* contextInfo);
     [System.Runtime.InteropServices.DllImport("twwinsup.dll", EntryPoint="DtbGetClassInfo", CharSet=System.Runtime.InteropServices.CharSet.Ansi)]
     public static extern unsafe uint DtbGetClassInfo(uint hContext, uint classId, _tagDBCLASSINFO* info);
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged|System.Runtime.CompilerServices.MethodImplOptions.PreserveSig), System.Security.SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.DllImport("libc"), System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int fclose(_iobuf* p0);
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged|System.Runtime.CompilerServices.MethodImplOptions.PreserveSig), System.Security.SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.DllImport("libc"), System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe _iobuf* fopen(sbyte* p0, sbyte* p1);
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged|System.Runtime.CompilerServices.MethodImplOptions.PreserveSig), System.Security.SuppressUnmanagedCodeSecurity]
-    public static extern unsafe void* calloc(uint p0, uint p1);
-    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Unmanaged|System.Runtime.CompilerServices.MethodImplOptions.PreserveSig), System.Security.SuppressUnmanagedCodeSecurity]
+    [System.Runtime.InteropServices.DllImport("libc"), System.Security.SuppressUnmanagedCodeSecurity]
+    public static extern unsafe void* calloc(System.UIntPtr p0, System.UIntPtr p1);
+    [System.Runtime.InteropServices.DllImport("libc"), System.Security.SuppressUnmanagedCodeSecurity]
     public static extern unsafe int cb(void* p0, uint p1, void* p2);
 
     public static uint EnumDiagnosticCallback(uint flags, sbyte* column1, sbyte* column2, uint other)
@@ -114,6 +114,18 @@ unsafe partial class Module
         return 0;
     }
 
+    /// <summary>
+    /// Opens the report file named in the print control block for writing and keeps its FILE at
+    /// 0x34, where PrintAbortCallback closes it. A file that can't be opened leaves it null.
+    /// </summary>
+    static void bm(_tagDBPRN* pInfo)
+    {
+        sbyte* mode = stackalloc sbyte[2];
+        mode[0] = (sbyte)'w';
+        mode[1] = 0;
+        pInfo->file = fopen(pInfo->fileName, mode);
+    }
+
     public static uint PrintPageCallback(_tagDBPRN* pInfo)
     {
         return 0;
@@ -128,7 +140,7 @@ unsafe partial class Module
     {
         // The report's FILE pointer is read from offset 0x34 of the print control block. It is
         // closed only when present, because an abort can arrive before any output file was opened.
-        _iobuf* file = (_iobuf*)((void*)*(int*)(((int)pInfo) + 0x34));
+        _iobuf* file = *(_iobuf**)((byte*)pInfo + 0x34);
         if (file != null)
         {
             fclose(file);
@@ -169,32 +181,31 @@ unsafe partial class Module
         Backup.DtbLoader.cDTB_ELEMINFO elemInfo = new Backup.DtbLoader.cDTB_ELEMINFO();
         elemInfo.element = new Backup.DtbLoader.cDTB_ELEM();
 
-        // pParams is read as a raw 32-bit layout: the operation header pointer sits at offset 0x18
-        // and the running element count at offset 40. Casting pointers through int assumes a
-        // 32-bit process.
-        _tagDCSOPHDR* pOpHdr = (_tagDCSOPHDR*)*(int*)(((int)pParams) + 0x18);
-        uint count = (uint)*((int*)(((int)pParams) + 40));
+        // The operation header pointer sits in the data of the second variant (offset 0x18) and the
+        // running element count in the third (offset 40).
+        _tagDCSOPHDR* pOpHdr = *(_tagDCSOPHDR**)((byte*)pParams + 0x18);
+        uint count = (uint)*((int*)((byte*)pParams + 40));
         // Fixed offsets into the native element record: a 4-byte value at 0, a status byte at 4, a
         // type byte at 5, and the display index at 8.
-        elemInfo.element.value = *(uint*)(((int)pElemInfo));
-        elemInfo.element.status = (byte)((byte*)(((int)pElemInfo) + 4))[0];
-        elemInfo.element.type = (byte)((byte*)(((int)pElemInfo) + 5))[0];
-        elemInfo.displayIndex = *((uint*)(((int)pElemInfo) + 8));
+        elemInfo.element.value = *(uint*)((byte*)pElemInfo);
+        elemInfo.element.status = (byte)((byte*)((byte*)pElemInfo + 4))[0];
+        elemInfo.element.type = (byte)((byte*)((byte*)pElemInfo + 5))[0];
+        elemInfo.displayIndex = *((uint*)((byte*)pElemInfo + 8));
 
         // The text fields are inline ANSI buffers, not pointers. The header starts at 12, status
         // at 76 (64 bytes after header), description at 204 (128 after status) and detail at 460
         // (256 after description). PtrToStringAnsi reads up to the first zero byte, so each buffer
         // must be zero-terminated.
-        System.IntPtr ptr = new System.IntPtr(((byte*)(((int)pElemInfo) + 12)));
+        System.IntPtr ptr = new System.IntPtr(((byte*)((byte*)pElemInfo + 12)));
         elemInfo.header = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
 
-        ptr = new System.IntPtr(((byte*)(((int)pElemInfo) + 76)));
+        ptr = new System.IntPtr(((byte*)((byte*)pElemInfo + 76)));
         elemInfo.status = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
 
-        ptr = new System.IntPtr(((byte*)(((int)pElemInfo) + 204)));
+        ptr = new System.IntPtr(((byte*)((byte*)pElemInfo + 204)));
         elemInfo.statusDesc = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
 
-        ptr = new System.IntPtr(((byte*)(((int)pElemInfo) + 460)));
+        ptr = new System.IntPtr(((byte*)((byte*)pElemInfo + 460)));
         elemInfo.statusDetl = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
 
         // A null header pointer is passed on as a null managed header rather than a default one,
@@ -212,9 +223,9 @@ unsafe partial class Module
         // sees 0. After the call the count is advanced by one and the fields at offsets 36 and 32
         // are written back to 0 and 5 for the native caller.
         uint rc = Backup.DtbLoader.CallCSDtbEnumLdrElements(elementId, elemInfo, hdr, count);
-        *((int*)(((int)pParams) + 40)) = (int)(count + 1);
-        *((int*)(((int)pParams) + 36)) = 0;
-        *((int*)(((int)pParams) + 32)) = 5;
+        *((int*)((byte*)pParams + 40)) = (int)(count + 1);
+        *((int*)((byte*)pParams + 36)) = 0;
+        *((int*)((byte*)pParams + 32)) = 5;
 
         return rc;
     }
@@ -223,17 +234,17 @@ unsafe partial class Module
     {
         // The operation header pointer lives at offset 8 of pParams here, not 0x18 as in the
         // element enumeration.
-        _tagDCSOPHDR* pOpHdr = (_tagDCSOPHDR*)*(int*)(((int)pParams)+8);
+        _tagDCSOPHDR* pOpHdr = *(_tagDCSOPHDR**)((byte*)pParams + 8);
         // The field at 0x5458 selects which value is recorded: 0 stores the 32-bit word at 0x5464
         // as the media object id, and 9 stores the word at 0x5460 as the last time stamp. Any
         // other value records neither.
-        if (*(int*)(((int)pOpHdr) + 0x5458) == 0 )
+        if (*(int*)((byte*)pOpHdr + 0x5458) == 0 )
         {
-            Backup.DtbLoader.SetMediaObjectId(*(uint*)(((int)pOpHdr) + 0x5464));
+            Backup.DtbLoader.SetMediaObjectId(*(uint*)((byte*)pOpHdr + 0x5464));
         }
-        if (*(int*)(((int)pOpHdr) + 0x5458) == 9)
+        if (*(int*)((byte*)pOpHdr + 0x5458) == 9)
         {
-            Backup.DtbLoader.SetLastTimeStamp(*(uint*)(((int)pOpHdr) + 0x5460));
+            Backup.DtbLoader.SetLastTimeStamp(*(uint*)((byte*)pOpHdr + 0x5460));
         }
 
         // The header is converted after those values are recorded, so the setters run even if the

@@ -2019,68 +2019,47 @@ namespace Backup
         //============================
         // Public Structs
         //============================
-        [StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_OBJECT
         {
             /// <summary>
-            /// The layout is explicit and packed at 1, so every offset must match the native record
+            /// The layout is sequential and packed at 1, so every offset must match the native record
             /// byte for byte. The fields from 0 to 76 are 20 uints.
             /// </summary>
-            [FieldOffset(0)]
             public uint objectId;
-            [FieldOffset(4)]
             public uint nextObjectId;
-            [FieldOffset(8)]
             public uint prevObjectId;
-            [FieldOffset(12)]
             public uint childObjectId;
-            [FieldOffset(16)]
             public uint parentObjectId;
-            [FieldOffset(20)]
             public uint firstInstanceId;
-            [FieldOffset(24)]
             public cDTB_CLASS classId;
-            [FieldOffset(28)]
             public uint flags;
-            [FieldOffset(32)]
             public uint attributes;
-            [FieldOffset(36)]
             public uint instanceCount;
-            [FieldOffset(40)]
             public uint childInstanceCount;
-            [FieldOffset(44)]
             public uint accessTime;
-            [FieldOffset(48)]
             public uint modifyTime;
-            [FieldOffset(52)]
             public uint createTime;
-            [FieldOffset(56)]
             public uint deleteTime;
-            [FieldOffset(60)]
             public uint backupTime;
-            [FieldOffset(64)]
             public uint loadedTime;
-            [FieldOffset(68)]
             public uint dataSize;
-            [FieldOffset(72)]
             public uint other1;
-            [FieldOffset(76)]
             public uint other2;
             /// <summary>
-            /// Only byte 80 and byte 83 are mapped. Bytes 81 and 82 are left unmapped and keep
+            /// Only byte 80 and byte 83 are named. Bytes 81 and 82 are held by _gap81 and keep
             /// whatever the native side writes.
             /// </summary>
-            [FieldOffset(80)]
             [MarshalAs(UnmanagedType.U1)]
             public byte filler;
-            [FieldOffset(83)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2)]
+            public byte[] _gap81;
             [MarshalAs(UnmanagedType.U1)]
             public byte nameSpace;
             /// <summary>
             /// The name starts at 84 and is 256 characters in size. It is marshalled as a fixed
             /// in-place buffer, not as a pointer.
             /// </summary>
-            [FieldOffset(84)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public string name;
         }
@@ -2230,25 +2209,21 @@ namespace Backup
         /// and media starts at 120. Media holds 14 uints, 56 bytes, so stream starts at 176. If a
         /// part's field count changes, every offset after it must move.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_JSTINF
         {
-            [FieldOffset(0)]
             public cDTB_JSTINF_SUMMARY summary;
             /// <summary>
             /// 84 is the byte size of cDTB_JSTINF_SUMMARY, which is 21 fields of 4 bytes each.
             /// </summary>
-            [FieldOffset(84)]
             public cDTB_JSTINF_DEVICE device;
             /// <summary>
             /// 84 + 36 = 120, where 36 bytes is the 9 uints of cDTB_JSTINF_DEVICE.
             /// </summary>
-            [FieldOffset(120)]
             public cDTB_JSTINF_MEDIA media;
             /// <summary>
             /// 120 + 56 = 176, where 56 bytes is the 14 uints of cDTB_JSTINF_MEDIA.
             /// </summary>
-            [FieldOffset(176)]
             public cDTB_JSTINF_STREAM stream;
         }
 
@@ -2256,30 +2231,23 @@ namespace Backup
         /// Passed as [In, Out] to DtbFormatAlert and [Out] to DtbGetAlertRequest. Since this is a
         /// class, the marshaller hands native code a pointer to a copy of this layout.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_ALERT
         {
-            [FieldOffset(0)]
             public uint alertCode;
-            [FieldOffset(4)]
             public uint alertFlags;
-            [FieldOffset(8)]
             public uint objectId1;
-            [FieldOffset(12)]
             public uint objectId2;
-            [FieldOffset(16)]
             public uint objectId3;
             /// <summary>
             /// The other field takes 252 bytes, matching cMAX_ALERT_INFO. 20 + 252 = 272, which is
             /// where alertTime begins.
             /// </summary>
-            [FieldOffset(20)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 252)]
             public byte[] other;
             /// <summary>
             /// 272 follows directly from the 252-byte other field that starts at 20.
             /// </summary>
-            [FieldOffset(272)]
             public uint alertTime;
         }
 
@@ -2309,62 +2277,46 @@ namespace Backup
         /// uniqueId starts at 24, so the Svc.XPTADDR at offset 4 has 20 bytes to itself. A larger
         /// XPTADDR would overlap uniqueId.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPADDRESS
         {
-            [FieldOffset(0)]
             public uint xptType;
-            [FieldOffset(4)]
             [MarshalAs(UnmanagedType.Struct)]
             public Svc.XPTADDR address;
-            [FieldOffset(24)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
             public byte[] uniqueId;
         }
-        [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [Serializable, StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPJOBOPTIONS
         {
-            [FieldOffset(0)]
             public uint numberPasses;
-            [FieldOffset(4)]
             public uint passDelay;
-            [FieldOffset(8)]
             public uint openMode;
-            [FieldOffset(12)]
             public uint jobOptions;
             /// <summary>
             /// 16 entries of 4 bytes take up offsets 16 to 79, matching cMAX_JOB_MEDIA = 16.
             /// </summary>
-            [FieldOffset(16)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public uint[] mediaObjectId;
             /// <summary>
             /// Starts at 16 + 64 = 80, holds cMAX_JOB_DEVICE = 16 entries, and ends at 143.
             /// </summary>
-            [FieldOffset(80)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public uint[] deviceObjectId;
-            [FieldOffset(144)]
             public uint minimumInstances;
-            [FieldOffset(148)]
             public uint daysSinceLastAccess;
-            [FieldOffset(152)]
             public uint autoFormatParentFolder;
             /// <summary>
             /// 156 + 256 = 412, which is where the password field starts.
             /// </summary>
-            [FieldOffset(156)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public string autoFormatName;
             /// <summary>
             /// 412 + 48 = 460, which is where compType starts.
             /// </summary>
-            [FieldOffset(412)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 48)]
             public string autoFormatPassword;
-            [FieldOffset(460)]
             public uint compType;
-            [FieldOffset(464)]
             public uint encrType;
         }
         [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
@@ -2416,66 +2368,47 @@ namespace Backup
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
             public string volumeTag;
         }
-        [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [Serializable, StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPSET
         {
             /// <summary>
             /// 125 uints take 500 bytes, so otherInfo starts right at offset 500.
             /// </summary>
-            [FieldOffset(0)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 125)]
             public uint[] objectId;
             /// <summary>
             /// 500 + 500 = 1000 bytes in total for the set.
             /// </summary>
-            [FieldOffset(500)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 125)]
             public uint[] otherInfo;
         }
-        [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [Serializable, StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPLOGONCONTROL
         {
-            [FieldOffset(0)]
             public uint accountDisabled;
-            [FieldOffset(4)]
             public uint accountHasExpirationDate;
-            [FieldOffset(8)]
             public uint allowUserToChangePassword;
-            [FieldOffset(12)]
             public uint requirePassword;
-            [FieldOffset(16)]
             public uint limitGraceLogins;
-            [FieldOffset(20)]
             public uint graceLoginsAllowed;
-            [FieldOffset(24)]
             public uint forcePeriodicPasswordChange;
-            [FieldOffset(28)]
             public uint requireUniquePasswords;
-            [FieldOffset(32)]
             public uint numberOfConcurrentConnections;
-            [FieldOffset(36)]
             public uint minimumPasswordLength;
-            [FieldOffset(40)]
             public uint daysBetweenPasswordChange;
-            [FieldOffset(44)]
             public uint accountExpirationDate;
-            [FieldOffset(48)]
             public uint passwordExpirationDate;
             /// <summary>
             /// 16 uints from offset 52 end at 115, which is why remainingGraceLogins sits at 116.
             /// </summary>
-            [FieldOffset(52)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public uint[] limitToNodeObjectId;
-            [FieldOffset(116)]
             public uint remainingGraceLogins;
             /// <summary>
             /// 120 + 48 = 168, which is where oldPassword starts.
             /// </summary>
-            [FieldOffset(120)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 48)]
             public string password;
-            [FieldOffset(168)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 480)]
             public string oldPassword;
         }
@@ -2520,89 +2453,56 @@ namespace Backup
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3840)]
             public byte[] info;
         }
-        [StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_FILTER
         {
             /// <summary>
             /// 16 class IDs take up offsets 0 to 63, and browseMode follows at 64.
             /// </summary>
-            [FieldOffset(0)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
             public uint[] classFilter;
-            [FieldOffset(64)]
             public uint browseMode;
-            [FieldOffset(68)]
             public uint flagsRequired;
-            [FieldOffset(72)]
             public uint flagsNotAllowed;
-            [FieldOffset(76)]
             public uint backupMode;
-            [FieldOffset(80)]
             public uint backupTimeOnOrAfter;
-            [FieldOffset(84)]
             public uint backupTimeOnOrBefore;
-            [FieldOffset(88)]
             public uint modifyMode;
-            [FieldOffset(92)]
             public uint modifyTimeOnOrAfter;
-            [FieldOffset(96)]
             public uint modifyTimeOnOrBefore;
-            [FieldOffset(100)]
             public uint createMode;
-            [FieldOffset(104)]
             public uint createTimeOnOrAfter;
-            [FieldOffset(108)]
             public uint createTimeOnOrBefore;
-            [FieldOffset(112)]
             public uint deleteMode;
-            [FieldOffset(116)]
             public uint deleteTimeOnOrAfter;
-            [FieldOffset(120)]
             public uint deleteTimeOnOrBefore;
-            [FieldOffset(124)]
             public uint accessMode;
-            [FieldOffset(128)]
             public uint accessTimeOnOrAfter;
-            [FieldOffset(132)]
             public uint accessTimeOnOrBefore;
-            [FieldOffset(136)]
             public uint sizeMode;
-            [FieldOffset(140)]
             public uint minSize;
-            [FieldOffset(144)]
             public uint maxSize;
-            [FieldOffset(148)]
             public uint instanceMode;
-            [FieldOffset(152)]
             public uint minInstances;
-            [FieldOffset(156)]
             public uint maxInstances;
-            [FieldOffset(160)]
             public uint attribRequired;
-            [FieldOffset(164)]
             public uint attribNotAllowed;
-            [FieldOffset(168)]
             public uint allowParents;
-            [FieldOffset(172)]
             public uint allowChildren;
-            [FieldOffset(176)]
             public uint nameMode;
             /// <summary>
             /// 180 + 256 = 436, which is where excludeName starts.
             /// </summary>
-            [FieldOffset(180)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public string includeName;
             /// <summary>
             /// 436 + 256 = 692, which is where the media ID list starts.
             /// </summary>
-            [FieldOffset(436)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
             public string excludeName;
             /// <summary>
             /// The filter holds 32 media IDs, twice the 16 that cMAX_JOB_MEDIA allows a job.
             /// </summary>
-            [FieldOffset(692)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
             public uint[] mediaObjectId;
         }

@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using System.Runtime.InteropServices;
-using Dtb;
+using static Backup.Dtb;
 
 namespace Backup
 {
@@ -266,16 +266,12 @@ namespace Backup
         /// Same 76-byte layout as cDTB_PRP_LOADER_GEOMETRY, with the offsets written out. The
         /// wrapper that passes size 76 uses this one.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1)]
         public class cDTB_PRPLOADER_GEOMETRY
         {
-            [FieldOffset(0)]
             public uint numberDeviceElements;
-            [FieldOffset(4)]
             public uint numberStorageElements;
-            [FieldOffset(8)]
             public uint numberImpExpElements;
-            [FieldOffset(12)]
             [MarshalAs(UnmanagedType.ByValArray,SizeConst=16)]
             public uint[] deviceObjectId; 
         }

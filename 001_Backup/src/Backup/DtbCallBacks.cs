@@ -1,6 +1,6 @@
 using System;
-using Svc;
-using Dtb;
+using static Backup.Svc;
+using static Backup.Dtb;
 
 namespace Backup
 {

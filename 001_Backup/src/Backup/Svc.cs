@@ -31,20 +31,18 @@ namespace Backup
         /// <summary>
         /// A structure describing the connection information.
         /// </summary>
-        [StructLayout(LayoutKind.Explicit, Pack = 1, CharSet = CharSet.Ansi)]
+        [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi)]
         public class cCONNINFO
         {
             /// <summary>
             /// The hostname of the connection.
             /// </summary>
-            [FieldOffset(0)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
             public string hostName;
 
             /// <summary>
             /// Text describing what the connection is being used for.
             /// </summary>
-            [FieldOffset(32)]
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
             public string purpose;
 
@@ -52,25 +50,21 @@ namespace Backup
             /// The two preceding 32-byte ByValTStr fields each reserve room for 31 characters plus
             /// a terminator, which is why this counter starts at 64; 31 matches cMAX_CONN_NAME.
             /// </summary>
-            [FieldOffset(64)]
             public UInt32 referenceCount;
 
             /// <summary>
             /// The source connection ID.
             /// </summary>
-            [FieldOffset(68)]
             public UInt32 srcConnection;
 
             /// <summary>
             /// The destination connection ID.
             /// </summary>
-            [FieldOffset(72)]
             public UInt32 dstConnection;
 
             /// <summary>
             /// The destination address.
             /// </summary>
-            [FieldOffset(76)]
             public XPTADDR dstAddress;
 
             /// <summary>
@@ -78,88 +72,60 @@ namespace Backup
             /// 208 bytes; inserting or widening a field shifts every later offset and must match
             /// the native layout exactly.
             /// </summary>
-            [FieldOffset(96)]
             public UInt32 procState;
 
-            [FieldOffset(100)]
             public UInt32 connState;
 
-            [FieldOffset(104)]
             public UInt32 callNumber;
 
-            [FieldOffset(108)]
             public UInt32 validator;
 
-            [FieldOffset(112)]
             public UInt32 dbConnState;
 
-            [FieldOffset(116)]
             public UInt32 nextPacketId;
 
-            [FieldOffset(120)]
             public UInt32 sendNoTimeouts;
 
-            [FieldOffset(124)]
             public UInt32 sendDelay;
 
-            [FieldOffset(128)]
             public UInt32 maxLogPacketSize;
 
-            [FieldOffset(132)]
             public UInt32 maxPhyPacketSize;
 
-            [FieldOffset(136)]
             public UInt32 watchdogCount;
 
-            [FieldOffset(140)]
             public UInt32 retries;
 
-            [FieldOffset(144)]
             public UInt32 timeout;
 
-            [FieldOffset(148)]
             public UInt32 duplicates;
 
-            [FieldOffset(152)]
             public UInt32 outOfSequence;
 
-            [FieldOffset(156)]
             public UInt32 duplicateCalls;
 
-            [FieldOffset(160)]
             public UInt32 timeouts;
 
-            [FieldOffset(164)]
             public UInt32 sendNack;
 
-            [FieldOffset(168)]
             public UInt32 sendAck;
 
-            [FieldOffset(172)]
             public UInt32 sendInq;
 
-            [FieldOffset(176)]
             public UInt32 sendRquCount;
 
-            [FieldOffset(180)]
             public UInt32 sendSubPacket;
 
-            [FieldOffset(184)]
             public UInt32 sendErrors;
 
-            [FieldOffset(188)]
             public UInt32 recvNack;
 
-            [FieldOffset(192)]
             public UInt32 recvAck;
 
-            [FieldOffset(196)]
             public UInt32 recvInq;
 
-            [FieldOffset(200)]
             public UInt32 recvRquCount;
 
-            [FieldOffset(204)]
             public UInt32 recvSubPacket;
         }
 
