@@ -1,0 +1,147 @@
+/* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
+   project's code run. Shared declarations: record layouts of the calls (Pack 1, as the managed
+   wrapper marshals them) and the process state the calls work on. */
+#ifndef TWWINSUP_H
+#define TWWINSUP_H
+#define _GNU_SOURCE
+#include <stdint.h>
+#include <stddef.h>
+#include <pthread.h>
+
+/* error codes (text and long text in errors.txt) */
+#define E_OK              0
+#define E_END             1    /* cTWERR_END: no more entries */
+#define E_FILE_NOT_FOUND  11
+#define E_INVALID_COMMAND 24
+#define E_INVALID_CONN    28
+#define E_DUPLICATE       54
+#define E_INVALID_OBJECT  60
+#define E_SERVER_NOT_FOUND 201
+#define E_LOGIN_FAILED    202
+#define E_INVALID_CONTEXT 203
+#define E_INVALID_VIEW    204
+#define E_INVALID_PROFILE 205
+#define E_BUFFER_SMALL    206
+#define E_INVALID_CLASS   207
+
+#define NULLID      0xFFFFFFFFu
+#define OBJID_HOME  0xFFFFFFFEu      /* cOBJID_* reserved ids */
+#define OBJID_SECURITY 0xFFFFFFFDu
+#define OBJID_NETWORK 0xFFFFFFFCu
+#define OBJID_LOGGED_USER 0xFFFFFFFBu
+#define OBJID_LOGGED_HOME 0xFFFFFFFAu
+#define OBJID_DATABASE 0xFFFFFFF9u
+#define OBJID_ROOT  0u
+
+#define EF_SYSTEM    0x04u           /* cEF_* object flags */
+#define EF_CONTAINER 0x08u
+
+#define LF_EVAL      0x01u           /* cLF_EVAL */
+#define EVAL_DAYS    30              /* the evaluation licence runs out this many days after start */
+
+#define VT_JOB_BACKUP 1              /* cVT_* view types */
+#define VT_JOB_VERIFY 2
+#define VT_JOB_RESTORE 3
+#define VT_MAX 15
+
+#define OC_NETWORK_CONTAINER 0x201   /* cOC_* classes the code looks at */
+#define OC_SECURITY_CONTAINER 0x202
+#define OC_JOB_CONTAINER 0x203
+#define OC_MEDIA_CONTAINER 0x204
+#define OC_DRIVER_DEVICE 0x302
+#define OC_DRIVER_AUTOLOADER 0x304
+#define OC_DRIVER_MACHINE 0x30B
+#define OC_VOLUME  0x400
+#define OC_DIRECTORY 0x401
+#define OC_FILE    0x402
+#define OC_USER    0x403
+#define OC_GROUP   0x404
+#define OC_MEDIA   0x500
+#define OC_JOB_BACKUP 0x501
+#define OC_JOB_RESTORE 0x502
+#define OC_JOB_VERIFY 0x503
+
+#define SS_ALL      0x8000007Fu      /* cSS_GEN_* rights */
+#define SS_MODIFY   0x04u
+#define SS_DELETE   0x08u
+#define SS_CREATE   0x02u
+
+#define PID_GENERIC 0x41000001u      /* cPID_* */
+#define PID_LOGIN_CONTROL 0x01000006u
+
+#pragma pack(push, 1)
+typedef struct {
+    uint32_t objectId, nextObjectId, prevObjectId, childObjectId, parentObjectId, firstInstanceId;
+    int32_t classId;
+    uint32_t flags, attributes, instanceCount, childInstanceCount;
+    uint32_t accessTime, modifyTime, createTime, deleteTime, backupTime, loadedTime, dataSize;
+    uint32_t other1, other2;
+    uint8_t filler, gap[2], nameSpace;
+    char name[256];
+} cDTB_OBJECT;                       /* 340 */
+
+typedef struct {
+    int32_t classId;
+    uint32_t effectiveRights, attributes, flags;
+    uint32_t backupTime, createTime, deleteTime, modifyTime, accessTime, dataSize;
+    char className[33];
+    char name[256];
+} cDTB_PRPGENERIC;                   /* 329 */
+
+typedef struct { uint32_t type, net; uint8_t addr[12]; } XPTADDR;   /* 20 */
+
+typedef struct { uint8_t menuBits[128]; uint32_t newClassIds[32]; } tagCONTEXTINFO;
+typedef struct { uint32_t classId; char className[33]; } _tagDBCLASSINFO;
+#pragma pack(pop)
+
+#pragma GCC visibility push(hidden)
+
+typedef struct {                     /* one object of the store */
+    uint32_t id, parent, cls, flags, attrib, size, ctime, mtime, atime, btime;
+    char name[256];
+    int queued;                      /* job in the queue: */
+    uint32_t owner, runTime, schedType, status, pctDone, pctFail;
+} Obj;
+
+typedef struct { uint32_t cls; int container; char name[33]; } Cls;
+typedef struct { uint32_t obj, rights; char password[48]; } User;
+typedef struct { uint32_t obj, pid, size; unsigned char *data; } Prop;
+typedef struct { uint32_t obj, hive; char *text; } Hive;
+typedef struct { char *section, *key, *value; } ProfVal;
+typedef struct { char name[64]; uint32_t wizardMask; } Server;
+typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
+typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
+typedef struct { int used; uint32_t conn, viewType; } Ctx;
+typedef struct { uint32_t id; const char *text; } Msg;
+typedef struct { Msg *m; int n, cap; } Tab;
+
+#define LIST(T, a) extern T *a; extern int n_##a
+LIST(Obj, g_obj); LIST(Cls, g_cls); LIST(User, g_user); LIST(Prop, g_prop); LIST(Hive, g_hive);
+LIST(ProfVal, g_prof); LIST(Server, g_srv); LIST(Conn, g_conn); LIST(Ctx, g_ctx);
+extern View g_view[VT_MAX];
+extern uint32_t g_start;             /* time the state was set up */
+extern Tab g_msgs, g_errs;
+
+void *tw_grow(void *pa, int *n, size_t size);   /* append one zeroed element to *pa, return it */
+#define ADD(a) ((__typeof__(a))tw_grow(&(a), &n_##a, sizeof *(a)))
+
+int tw_lock(void);
+void tw_unlockp(int *p);
+#define LOCKED int tw_lk_ __attribute__((cleanup(tw_unlockp), unused)) = tw_lock()
+uint32_t tw_init(void);              /* load seed.txt once; 0 or an error code */
+void tw_path(const char *file, char *buf, size_t n);
+uint32_t tw_load_tab(Tab *t, const char *file);
+const char *tw_tab_get(Tab *t, uint32_t id);
+void tw_copy(char *dst, const char *src, size_t n);
+
+Obj *tw_obj(uint32_t id);
+Cls *tw_cls(uint32_t cls);
+User *tw_user(uint32_t obj);
+Prop *tw_prop(uint32_t obj, uint32_t pid);
+Obj *tw_add_obj(uint32_t id, uint32_t parent, uint32_t cls, uint32_t flags, const char *name);
+Conn *tw_conn(uint32_t h);
+Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
+uint32_t tw_licence_expiry(void);
+
+#pragma GCC visibility pop
+#endif
