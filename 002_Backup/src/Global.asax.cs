@@ -298,7 +298,7 @@ namespace Backup
 			// login to the device service
 
 			uint ccode = Svc.SvcAllocateServiceConnection(serverName,
-				(Svc.cSVCID) Svc.SVC_ADMIN,
+				Svc.cSVCID.cSVCID_DATABASE,
 				"ASP.NET Web Access",
 				0,
 				ref hServerConn);

@@ -8,6 +8,8 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Microsoft.Web.UI.WebControls;
+using TreeView = Microsoft.Web.UI.WebControls.TreeView;
+using TreeNode = Microsoft.Web.UI.WebControls.TreeNode;
 
 using Backup;
 using Backup.Components;
@@ -125,16 +127,16 @@ namespace Backup
 									  };
 
 		Dtb.cDTB_ATTRIB[] ATTRIBUTE = {
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_ARCHIVE,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_ENCRYPTED,
+										  Dtb.cDTB_ATTRIB.cAT_ARCHIVED,
+										  Dtb.cDTB_ATTRIB.cAT_ENCRYPTED,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_OFFLINE,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_READONLY,
+										  Dtb.cDTB_ATTRIB.cAT_READONLY,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_SPARSE,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_REPARSE,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_COMPRESSED,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_HIDDEN,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_SYSTEM,
-										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_TEMP,
+										  Dtb.cDTB_ATTRIB.cAT_COMPRESSED,
+										  Dtb.cDTB_ATTRIB.cAT_HIDDEN,
+										  Dtb.cDTB_ATTRIB.cAT_SYSTEM,
+										  Dtb.cDTB_ATTRIB.cAT_TEMPORARY,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_NOT_INDEXED,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_VIRTUAL,
 										  Dtb.cDTB_ATTRIB.DTB_ATTRIB_RECALL,
@@ -628,7 +630,7 @@ namespace Backup
 			status = Dtb.DtbGetObject(m_hContext, objectId, 0, newObject);
     
 			// See if it is of type DTB_CLASS_MEDIA.
-			if ((newObject.classId != Dtb.cDTB_CLASS.DTB_CLASS_MEDIA))
+			if ((newObject.classId != Dtb.cDTB_CLASS.cOC_MEDIA))
 			{
 				Session.Remove("mediaXferStruct");
 				return;

@@ -50,7 +50,7 @@ namespace Backup {
 			//populate the data table		
 			dr[0] = sbTime.ToString(); 
 			
-			if (result == Constants.ERROR_SUCCESS)
+			if (result == Dtb.cERROR_SUCCESS)
 				dr[1] = obj.name;
 			else //object no longer exists, set default value
 				dr[1] = "";
@@ -69,7 +69,7 @@ namespace Backup {
             
 			//insert the newly created DataRow into the table
 			table.Rows.Add(dr);
-			return Constants.ERROR_SUCCESS;
+			return Dtb.cERROR_SUCCESS;
 		}
 
         //

@@ -134,7 +134,7 @@ namespace Backup {
             Dtb.cDTB_PRPLOGS logs = new Dtb.cDTB_PRPLOGS();
             Dtb.cDTB_OBJECT obj = new Dtb.cDTB_OBJECT();
             uint result = Dtb.DtbGetProperty(hContext, alert.objectId1, logs);
-            if (result != Constants.ERROR_SUCCESS)
+            if (result != Dtb.cERROR_SUCCESS)
                 return;
 
 			//Finding the log with the most recent time.

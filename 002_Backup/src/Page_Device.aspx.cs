@@ -554,7 +554,7 @@ namespace Backup
 
             switch ((DtbLoader.DCS_CALLBACKSTATUS)opStatus)
             {
-                case DtbLoader.DCS_CALLBACKSTATUS.DCS_CALLBACKSTATUS_BEGIN:
+                case DtbLoader.DCS_CALLBACKSTATUS.cDCSOP_CBSTATUS_BEGIN:
 
                     m_bStop = false;
                     m_bIsRunning = true;
@@ -582,7 +582,7 @@ namespace Backup
 
                     break;
 
-                case DtbLoader.DCS_CALLBACKSTATUS.DCS_CALLBACKSTATUS_END:
+                case DtbLoader.DCS_CALLBACKSTATUS.cDCSOP_CBSTATUS_END:
 
                     SetEndOperationFlags();
 

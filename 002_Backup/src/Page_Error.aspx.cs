@@ -1,6 +1,5 @@
 namespace Backup
 {
-    using equc;
     using System;
     using System.ComponentModel;
     using System.Text;

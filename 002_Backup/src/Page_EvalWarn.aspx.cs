@@ -1,6 +1,5 @@
 namespace Backup
 {
-    using equc;
     using System;
     using System.ComponentModel;
     using System.Text;
@@ -9,6 +8,9 @@ namespace Backup
     using System.Web.UI;
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
+    using static Backup.UI;
+    using static Backup.Dtb;
+    using static Backup.Svc;
    
     /// <summary>
     /// Warns an evaluation user about licence expiry or the connection limit, states the days left,
@@ -80,20 +82,20 @@ namespace Backup
             uint rc = 0;
             uint profile_handle = 0;
             uint days;
-            uint secs;
+            uint secs = 0;
             uint msgID = 0;
 
-            rc = Svc.SvcGetTime(out secs);
+            rc = Svc.SvcGetTime(ref secs);
             // Both values are unsigned, so if the current time is earlier than m_expire the
             // subtraction wraps to a very large day count.
-            days = (secs - m_App.m_expire) / (cPOSIX.cSECS_IN_MIN * cPOSIX.cMINS_IN_HOUR * cPOSIX.cHOURS_IN_DAY);
+            days = (secs - m_App.m_expire) / Dtb.cTIME_ONE_DAY;
 
-            rc = Svc.SvcOpenProfile("", UI.Message(UI.cMSGID.MSG_SEC_LOGIN), out profile_handle);
+            rc = Svc.SvcOpenProfile("", UI.Message(UI.cMSGID.MSG_SEC_LOGIN), ref profile_handle);
             if (rc == 0)
             {    
                 // The days worked out above are only the default; a "daysLeft" value in the login
                 // profile takes their place when the profile opens.
-                rc = Svc.SvcGetProfileDword(profile_handle, "login", "daysLeft", days, out days);
+                rc = Svc.SvcGetProfileDword(profile_handle, "login", "daysLeft", days, ref days);
                 rc = Svc.SvcCloseProfile(profile_handle);
             }
 

@@ -221,7 +221,7 @@ namespace Backup
 			Dtb2.EnumInstancesDelegate e = new Dtb2.EnumInstancesDelegate(this.InstanceCallback);
 			cc = Dtb2.CallDtbEnumInstances(m_hContext, m_objectId, e);
 			cc = Dtb.DtbGetObject(m_hContext, m_objectId, 0, object1);
-			if((object1.flags & (uint)Dtb.cDTB_OBJECT.objectFlags.OBJECT_SELECTED) != 0)
+			if((object1.flags & (uint)Dtb.cEF_OBJECT_SELECTED) != 0)
 			{
 				cc = Dtb.DtbIsObjectSelected(m_hContext, m_objectId, ref backupTime);
 				for (int i = 0; i < m_instancesTable.Rows.Count; i++)
@@ -322,8 +322,8 @@ namespace Backup
 			cc = Dtb.DtbGetObject(m_hContext, m_objectId, 0, myobj);
 
 			uint backupDate;
-			if(((myobj.flags & (uint)Dtb.cDTB_OBJECT.objectFlags.OBJECT_SELECTED) != 0) ||
-				((myobj.flags & (uint)Dtb.cDTB_OBJECT.objectFlags.OBJECT_BROWSED) != 0))
+			if(((myobj.flags & (uint)Dtb.cEF_OBJECT_SELECTED) != 0) ||
+				((myobj.flags & (uint)Dtb.cEF_OBJECT_BROWSED) != 0))
 			{
 				if(ViewState["SelectedInstanceDate"] != null)
 				{

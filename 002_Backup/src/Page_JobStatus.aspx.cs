@@ -8,9 +8,6 @@ namespace Backup
     using Microsoft.Web.UI.WebControls;
     using System.Text;
 
-    using Dtb = TWasp.Dtb;
-    using Svc = TWasp.Svc;
-
     public class Page_JobStatus : System.Web.UI.Page
     {
         protected System.Web.UI.WebControls.TextBox ObjectsSelected;
@@ -169,7 +166,7 @@ namespace Backup
         {
             switch (m_focusType)
             {
-                case (uint)Dtb.JSTINF.TYPE_DEVICE:
+                case (uint)Dtb.cJSS_DEVICE:
                     CountsTable.Visible = false;
                     XltLabel1.Visible = true;
                     XltLabel2.Visible = true;
@@ -192,7 +189,7 @@ namespace Backup
                     XltLabel5.Text = UI.Message(UI.cMSGID.MSGID_JST_AstStreams);
                     XltLabel6.Text = UI.Message(UI.cMSGID.MSGID_JST_BTE);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_MEDIA:
+                case (uint)Dtb.cJSS_MEDIA:
                     CountsTable.Visible = true;
                     XltLabel1.Visible = true;
                     XltLabel2.Visible = false;
@@ -209,7 +206,7 @@ namespace Backup
                     TextBox6.Visible = false;
                     XltLabel1.Text = UI.Message(UI.cMSGID.MSGID_JST_MediaLabel);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_TOTAL:
+                case (uint)Dtb.cJSS_SUMMARY:
                     CountsTable.Visible = true;
                     XltLabel1.Visible = true;
                     XltLabel2.Visible = true;
@@ -232,7 +229,7 @@ namespace Backup
                     XltLabel5.Text = UI.Message(UI.cMSGID.MSGID_JST_TotalGigabytesCompleted);
                     XltLabel6.Text = UI.Message(UI.cMSGID.MSGID_JST_TotalGigabytesInWarning);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_STREAM:
+                case (uint)Dtb.cJSS_STREAM:
                     CountsTable.Visible = true;
                     XltLabel1.Visible = true;
                     XltLabel2.Visible = true;
@@ -301,7 +298,7 @@ namespace Backup
             {
                 // The first request defaults to the total view, with an all-ones object id.
                 m_focusObjectId = 0xFFFFFFFF;
-                m_focusType = (uint)Dtb.JSTINF.TYPE_TOTAL;
+                m_focusType = (uint)Dtb.cJSS_SUMMARY;
                 ViewState["focusType"] = m_focusType;
                 ViewState["focusObjectId"] = m_focusObjectId;
             }
@@ -539,7 +536,7 @@ namespace Backup
             jstinf.stream = new Dtb.cDTB_JSTINF_STREAM();
             jstinf.summary = new Dtb.cDTB_JSTINF_SUMMARY();
 
-            retVal = Dtb2.GetJobStatusFromDatabase(m_hStatus, focusType, focusObjectId, jstinf);
+            retVal = Dtb.DtbGetJobStatus(m_hStatus, focusType, focusObjectId, jstinf);
             if (App.Check(retVal))
                 return;
 
@@ -577,16 +574,16 @@ namespace Backup
 
             switch (focusType)
             {
-                case (uint)Dtb.JSTINF.TYPE_DEVICE:
+                case (uint)Dtb.cJSS_DEVICE:
                     UpdateJobStatusDevice(jstinf.device);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_MEDIA:
+                case (uint)Dtb.cJSS_MEDIA:
                     UpdateJobStatusMedia(jstinf.media);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_TOTAL:
+                case (uint)Dtb.cJSS_SUMMARY:
                     UpdateJobStatusSummary(jstinf.summary);
                     break;
-                case (uint)Dtb.JSTINF.TYPE_STREAM:
+                case (uint)Dtb.cJSS_STREAM:
                     UpdateJobStatusStream(jstinf.stream);
                     break;
             }
@@ -618,19 +615,19 @@ namespace Backup
             TextBox1.Text = buf.ToString();
             switch (summary.passType)
             {
-                case (uint)Dtb.JST_PASS.BACKUP:
+                case (uint)Dtb.cJSP_BACKUP_PASS:
                     ximgAnimation.ImageUrl = "Images/BACKUP.gif";
                     tblbuf = UI.Message(UI.cMSGID.MSGID_JST_BackupPass);
                     break;
-                case (uint)Dtb.JST_PASS.VERIFY_BACKUP:
+                case (uint)Dtb.cJSP_AUTOVERIFY_PASS:
                     ximgAnimation.ImageUrl = "Images/VERIFY.gif";
                     tblbuf = UI.Message(UI.cMSGID.MSGID_JST_VerBackupPass);
                     break;
-                case (uint)Dtb.JST_PASS.VERIFY_ARCHIVE:
+                case (uint)Dtb.cJSP_VERIFY_PASS:
                     ximgAnimation.ImageUrl = "Images/VERIFY.gif";
                     tblbuf = UI.Message(UI.cMSGID.MSGID_JST_VerArcPass);
                     break;
-                case (uint)Dtb.JST_PASS.RESTORE:
+                case (uint)Dtb.cJSP_RESTORE_PASS:
                     ximgAnimation.ImageUrl = "Images/RESTORE.gif";
                     tblbuf = UI.Message(UI.cMSGID.MSGID_JST_RestorePass);
                     break;

@@ -279,7 +279,7 @@ namespace Backup
 
 
 				// Exception to load the printing page if it's not included in the list
-				if (obj.classId == (uint)Dtb.cDTB_OBJECTS.OBJ_PRINTER)
+				if ((uint)obj.classId == (uint)Dtb.cDTB_OBJECTS.OBJ_PRINTER)
 				{
 					//Add the printing page at the end of the list of property pages.
 					PropertyPageId[index] = (Dtb.cDTB_PID)Dtb.cDTB_PID.PID_PRINTING;
@@ -503,7 +503,7 @@ namespace Backup
 			// Page ids without an entry open the "index" help page.
 			switch(pageId)
 			{
-				case Dtb.cDTB_PID.PID_NONE:
+				case Dtb.cDTB_PID.cPID_NONE:
 					helpName = "00307";
 					break;
 				case Dtb.cDTB_PID.PID_SECURITY:
@@ -511,7 +511,7 @@ namespace Backup
 				case Dtb.cDTB_PID.PID_SECURITY_ADVANCED:
 					helpName = "00324";
 					break;
-				case Dtb.cDTB_PID.PID_CONNECTION:
+				case Dtb.cDTB_PID.cPID_CONNECTIONS:
 					helpName = "00321";
 					break;
 				case Dtb.cDTB_PID.PID_TAPE_DRIVE:

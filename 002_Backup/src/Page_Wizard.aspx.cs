@@ -5,8 +5,8 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using Microsoft.Web.UI.WebControls;
-using Dtb;
-using Svc;
+using static Backup.Dtb;
+using static Backup.Svc;
 using System.Text;
 using Backup.wizards;
 using Backup.PropertyPages;
@@ -454,26 +454,26 @@ namespace Backup
 
 					if (wizardId <= 5)
 					{
-						jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBBKP;
+						jobClassId = (uint)cDTB_CLASS.cOC_JOB_BACKUP;
 
 						if (wizardId == 1)
-							bkpOption = (uint)cDTB_BKPOPTION.DTB_WIZARD_BACKUPLOCALMACHINE;
+							bkpOption = (uint)cDTB_WIZTYPE.cBKPWIZ_LOCAL;
 						if (wizardId == 2)
-							bkpOption = (uint)cDTB_BKPOPTION.DTB_WIZARD_BACKUPWORKSTATIONS;
+							bkpOption = (uint)cDTB_WIZTYPE.cBKPWIZ_ALL_WORKSTATIONS;
 						if (wizardId == 3)
-							bkpOption = (uint)cDTB_BKPOPTION.DTB_WIZARD_BACKUPSERVERS;
+							bkpOption = (uint)cDTB_WIZTYPE.cBKPWIZ_ALL_SERVERS;
 						if (wizardId == 4)
-							bkpOption = (uint)cDTB_BKPOPTION.DTB_WIZARD_BACKUPNETWORK;
+							bkpOption = (uint)cDTB_WIZTYPE.cBKPWIZ_NETWORK;
 						if (wizardId == 5)
 							bkpOption = 0; // No special option for a specific file/directory
 					}
 
 					// Set the Job Class Id for the other wizards
 					if (wizardId == 6)
-						jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBRESTORE;
+						jobClassId = (uint)cDTB_CLASS.cOC_JOB_RESTORE;
 
 					if (wizardId == 7)
-						jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBVERIFY;
+						jobClassId = (uint)cDTB_CLASS.cOC_JOB_VERIFY;
 
 					// The job is created when the page first opens, with no name, so each item's
 					// SetOptions receives a real jobObjectId. The name is written at finish, and
@@ -481,7 +481,7 @@ namespace Backup
 					if (wizardId <= 7) // Backup, restore and verify wizards create a job
 					{
 						res = Dtb.DtbGetObject(hContext,
-											   (uint)cDTB_ID.DTB_ID_DATABASE,
+											   cOBJID_DATABASE,
 											   0,
 											   Database);
 
@@ -595,13 +595,13 @@ namespace Backup
 
 			// Wizards 1 to 5 are backup jobs. Ids above 7 skip the name check and always return 0.
 			if (wizardId < 6)
-				jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBBKP;
+				jobClassId = (uint)cDTB_CLASS.cOC_JOB_BACKUP;
 
 			if (wizardId == 6)
-				jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBRESTORE;
+				jobClassId = (uint)cDTB_CLASS.cOC_JOB_RESTORE;
 
 			if (wizardId == 7)
-				jobClassId = (uint)cDTB_CLASS.DTB_CLASS_JOBVERIFY;
+				jobClassId = (uint)cDTB_CLASS.cOC_JOB_VERIFY;
 
 			// Backup, restore and verify jobs
 			if (wizardId <= 7)
@@ -613,7 +613,7 @@ namespace Backup
 				jobName = oItem.GetJobName();
 
 				res = Dtb.DtbGetObject(hContext,
-											(uint)cDTB_ID.DTB_ID_DATABASE,
+											cOBJID_DATABASE,
 											0,
 											Database);
 
@@ -637,8 +637,8 @@ namespace Backup
 					// DtbFindObject returning 0 means a job of the same class with this name
 					// already exists under the database object. Returning the error keeps the user
 					// on the welcome item.
-					App.Check((uint)cDTB_RESULTCODE.DTB_RESULTS_NAME_EXISTS, UI.Message(UI.cMSGID.JOB_EXISTS));
-					return (uint)Dtb.cDTB_RESULTCODE.DTB_RESULTS_NAME_EXISTS;
+					App.Check(cTWERR_DUPLICATE_OBJECT, UI.Message(UI.cMSGID.JOB_EXISTS));
+					return Svc.cTWERR_DUPLICATE_OBJECT;
 				}
 			}
 
@@ -798,13 +798,13 @@ namespace Backup
 
 			// Backup jobs
 			if (wizardId <= (int)WIZARD_TYPE.BACKUP_SPECIFIC)
-				propId = (uint)cDTB_PROP.DTB_PROP_JOBBACKUPOPTIONS;
+				propId = (uint)cDTB_PID.cPID_BKP_JOB_OPTIONS;
 
 			if (wizardId == (int)WIZARD_TYPE.RESTORE_SPECIFIC)
-				propId = (uint)cDTB_PROP.DTB_PROP_JOBRESTOREOPTIONS;
+				propId = (uint)cDTB_PID.cPID_RST_JOB_OPTIONS;
 
 			if (wizardId == (int)WIZARD_TYPE.VERIFY_SPECIFIC)
-				propId = (uint)cDTB_PROP.DTB_PROP_JOBVERIFYOPTIONS;
+				propId = (uint)cDTB_PID.cPID_VER_JOB_OPTIONS;
 
 			if (wizardId <= (int)WIZARD_TYPE.VERIFY_SPECIFIC)
 			{
@@ -1000,7 +1000,7 @@ namespace Backup
 						//**********************************************************
 						res = Dtb.DtbGetProperty(hContext,
 													jobObjectId,
-													   (uint)cDTB_PROP.DTB_PROP_JOBSCHEDULE0 + (uint)j,
+													   (uint)cDTB_PID.cPID_SCHEDULE_START + (uint)j,
 													   schedProp[j]);
 
 						if (App.Check(res)) 
@@ -1068,7 +1068,7 @@ namespace Backup
 						// Set the schedule property to the database
 						//**********************************************************
 						res = Dtb.DtbPutProperty(hContext,
-												   jobObjectId, (uint)cDTB_PROP.DTB_PROP_JOBSCHEDULE0 + (uint)j,
+												   jobObjectId, (uint)cDTB_PID.cPID_SCHEDULE_START + (uint)j,
 												   schedProp[j]);
 
 						if (App.Check(res)) return res;

@@ -9,10 +9,10 @@ namespace Backup
     /// Managed image of one media instance record. The explicit offsets fix the size at 40 bytes:
     /// ten fields of 4 bytes or less, the last one at offset 36.
     /// </summary>
-    public class Dtb2OBJINS
+    public partial class Dtb2OBJINS
     {
         [StructLayout(LayoutKind.Explicit, Pack = 1)]
-        public class cDTB_OBJINS
+        public partial class cDTB_OBJINS
         {
             [FieldOffset(0)]
             public uint objectId;
@@ -58,7 +58,7 @@ namespace Backup
     /// <summary>
     /// Declared unsafe because several imports take raw pointers to native status structures.
     /// </summary>
-    public unsafe class Dtb2
+    public unsafe partial class Dtb2
     {
         public delegate uint ReportDelegate(uint r, string description, string explanation, uint other);
 
@@ -217,6 +217,15 @@ namespace Backup
             cES_CLEANING = 1,
             cES_UNKNOWN_PROBABLY = 16,
             cES_UNKNOWN = 0,
+            // Loader states the web application names; new values above the element states.
+            ONLINE = 256,
+            EJECTED = 257,
+            MEDIA_RETURNED_UNKNOWN = 258,
+            MEDIA_CONTAINED = 259,
+            EJECTED_TO_CONTAINED = 260,
+            ERROR = 261,
+            EXPORT32 = 262,
+            LOADING = 263,
         }
 
         public enum cDTB_WORKTYPE

@@ -4,7 +4,7 @@ using static Backup.Dtb;
 
 namespace Backup
 {
-    public class DtbCallBacks
+    public partial class DtbCallBacks
     {
         /// <summary>
         /// Every delegate field below is invoked with no null check, so it must be assigned before

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace Backup
 {
-    public class DtbLoader
+    public partial class DtbLoader
     {
         #region Constructor
         public DtbLoader()
@@ -71,7 +71,22 @@ namespace Backup
 
             // Data mover will return this status code when it is finished
             // with the operation.
-            cDCSOP_CBSTATUS_END = 4
+            cDCSOP_CBSTATUS_END = 4,
+
+            // The web application's names for these statuses, taken from what each page does
+            // on them: start, check for a stop request, update an element, stop, finish.
+            DCS_CALLBACKSTATUS_CHECK = cDCSOP_CBSTATUS_CHECK_CANCEL,
+            DCS_CALLBACKSTATUS_ELEMENT = cDCSOP_CBSTATUS_UPDATE_STATUS,
+
+            DCS_STATUS_DISSECT = cDCSOP_CBSTATUS_BEGIN,
+            DCS_STATUS_WAITING = cDCSOP_CBSTATUS_CHECK_CANCEL,
+            DCS_STATUS_POLL = cDCSOP_CBSTATUS_UPDATE_STATUS,
+            DCS_STATUS_COMPLETE = cDCSOP_CBSTATUS_END,
+
+            DLS_CS_ON_START = cDCSOP_CBSTATUS_BEGIN,
+            DLS_CS_ON_AUTO_UPDATE = cDCSOP_CBSTATUS_CHECK_CANCEL,
+            DLS_CS_ON_STOP = cDCSOP_CBSTATUS_ERROR,
+            DLS_CS_ON_COMPLETE = cDCSOP_CBSTATUS_END
         }
 
         #endregion

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Backup
 {
-    public class DtbLoader2
+    public partial class DtbLoader2
     {
         /// <summary>
         /// Binds the same native entry point as DtbLoader.DtbLdrGetElementOpStatus.

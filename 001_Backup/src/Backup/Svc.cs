@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace Backup
 {
-    public class Svc
+    public partial class Svc
     {
         /// <summary>
         /// Defines the transport address for PortCalls.
@@ -321,7 +321,33 @@ namespace Backup
 
             cDATEFLAG_SHORT = (0x02),
 
-            cDATEFLAG_LONG = (0x01)
+            cDATEFLAG_LONG = (0x01),
+
+            // The web application's format names, each one of the combinations above: a date and
+            // time, a time or a date alone, long (precise) or fixed-length (log and table columns).
+            cDATE_TIME_STRING_FORMAT_DEFAULT = cFORMAT_SHORT,
+
+            DF_DATE_TIME = cFORMAT_SHORT,
+
+            DTF_DATE_TIME = cFORMAT_SHORT,
+
+            DF_SHORT_TIME = cTIMEFLAG_SHORT,
+
+            SVC_TIME_SHORT = cTIMEFLAG_SHORT,
+
+            SVC_DATE_SHORT = cDATEFLAG_SHORT,
+
+            TIM_FULL_DATETIME = cFORMAT_LONG,
+
+            SVC_ABSOLUTE_DETAILED = cFORMAT_LONG,
+
+            SVC_DATETIME_DMHMS_WDMY = cFORMAT_LONG,
+
+            SVC_DATE_TIME_FORMAT_DATE_TIME_PRECISE_TZ = (cTIMEFLAG_LONG | cDATEFLAG_SHORT),
+
+            STRING_FORMAT_DD_MMM_YYYY_HH_MM = cFORMAT_FIXED,
+
+            TW_DATE_TIME_FORMAT_LOGGING = cFORMAT_FIXED
         }
 
         /// <summary>

@@ -204,7 +204,7 @@ namespace Backup.Components
 			// Loop through all the items that belong in the Left Item Array.
 			for( i = 0; i < leftArray.Count; ++ i )
 			{
-				uRet = Dtb.DtbGetObject( hContext, uint.Parse(leftArray[i].ToString()), (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, dtbObject );
+				uRet = Dtb.DtbGetObject( hContext, uint.Parse(leftArray[i].ToString()), (uint)Dtb.cDTB_GETOPTION_NONE, dtbObject );
 
 				if( uRet != (uint)Dtb.cDTB_ERROR.DTB_ERROR_NONE )
 				    return;
@@ -221,7 +221,7 @@ namespace Backup.Components
 			// Loop through all the items that belong in the Right Item Array.
 			for( i = 0; i < rightArray.Count; ++ i )
 			{
-				uRet = Dtb.DtbGetObject( hContext, uint.Parse(rightArray[i].ToString()), (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, dtbObject );
+				uRet = Dtb.DtbGetObject( hContext, uint.Parse(rightArray[i].ToString()), (uint)Dtb.cDTB_GETOPTION_NONE, dtbObject );
 
 				if( uRet != (uint)Dtb.cDTB_ERROR.DTB_ERROR_NONE )
 				    return;

@@ -161,9 +161,9 @@ namespace Backup.Components
 				// Walks the children of the first child of the root and stops when nextObjectId is
 				// uint.MaxValue; the result codes are not checked, so a failed lookup would repeat
 				// the same object.
-				ResultCode	= Dtb.DtbGetObject( hContext, viewRootObjectId, (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, firstChildObject );
+				ResultCode	= Dtb.DtbGetObject( hContext, viewRootObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
 
-				ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.childObjectId, (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, firstChildObject );
+				ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.childObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
 
 				parentNode.Nodes.Clear();
 				
@@ -173,7 +173,7 @@ namespace Backup.Components
 					if( BeTreeItem( selectedTreeNode, firstChildObject ) )
 						AddNode( parentNode, childIndex++, firstChildObject );
 
-					ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.nextObjectId, (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, firstChildObject );
+					ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.nextObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
 
 					if( firstChildObject.nextObjectId == uint.MaxValue )
 						mBreakFlag	= true;
@@ -197,7 +197,7 @@ namespace Backup.Components
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_SCHEDULETASK, UI.Message(UI.cMSGID.MSGID_TREEROOT_SCHEDULE_TASK) ),
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_STORAGEPOLICY, UI.Message(UI.cMSGID.MSGID_TREEROOT_STORAGE_POLICY) ),
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_DEVICE, UI.Message(UI.cMSGID.MSGID_TREEROOT_DRIVE) ),
-				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_MEDIA, UI.Message(UI.cMSGID.MSGID_TREEROOT_MEDIA) ),
+				new DriverInfo( (uint)Dtb.cDTB_CLASS.cOC_MEDIA, UI.Message(UI.cMSGID.MSGID_TREEROOT_MEDIA) ),
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_VIRGINMEDIAPOOL, UI.Message(UI.cMSGID.MSGID_TREEROOT_VIRGIN_MEDA) ),
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_MEDIAPOOL, UI.Message(UI.cMSGID.MSGID_TREEROOT_MEDIA_POOL) ),
 				new DriverInfo( (uint)Dtb.cDTB_CLASS.DTB_CLASS_CLIENTS_GROUP, UI.Message(UI.cMSGID.MSGID_TREEROOT_CLIENT_GROUP) ),
@@ -212,7 +212,7 @@ namespace Backup.Components
 				newNode.CheckBox			= viewEnableCheckBox;
 				newNode.Expandable			= ExpandableValue.Auto;
 				newNode.ID					= nodeInfo[i].classType.ToString();
-				newNode.ImageUrl	= ImageClass.GetImageUrl( Dtb.cDTB_CLASS.DTB_CLASS_FILE, 0, true );
+				newNode.ImageUrl	= ImageClass.GetImageUrl( Dtb.cDTB_CLASS.cOC_FILE, 0, true );
 
 				parent.Nodes.AddAt(i,newNode);
 			}
@@ -260,7 +260,7 @@ namespace Backup.Components
 				else if( ( dtbObject.flags&(uint)Dtb.cDTB_OBJECT_FLAGS.DTB_OBJECT_FLAGS_SELECT_TREE_ITEM) != 0 )
 					AddNode( parent, childIndex++, dtbObject );
 
-				uRet	= Dtb.DtbGetNextObject( hContext, dtbObject.objectId, (uint)Dtb.cDTB_GET_BASE_OBJECT.DTB_GET_BASE_OBJECT_NONE, dtbObject );
+				uRet	= Dtb.DtbGetNextObject( hContext, dtbObject.objectId, (uint)Dtb.cDTB_GETOPTION_NONE, dtbObject );
 				if( uRet == 1 ) return;
 				if( m_App.Check( uRet, "DriverTree:525" ) ) return;
 			}

@@ -26,77 +26,77 @@ public class ImageClass
         {
             switch (classId)
             {
-                case Dtb.cDTB_CLASS.DTB_CLASS_FILE:
+                case Dtb.cDTB_CLASS.cOC_FILE:
                 case Dtb.cDTB_CLASS.DTB_CLASS_USER_FILE:
                     imageId = (int)IMAGEID.BI_FILE;
                     break;
                 case Dtb.cDTB_CLASS.DTB_CLASS_CONTEXT:
                 // A context and a volume share one icon.
-                case Dtb.cDTB_CLASS.DTB_CLASS_VOLUME:
+                case Dtb.cDTB_CLASS.cOC_VOLUME:
                     imageId = (int)IMAGEID.BI_VOLUME;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_BACKUP_JOB:
+                case Dtb.cDTB_CLASS.cOC_JOB_BACKUP:
                     imageId = (int)IMAGEID.BI_BACKUP_JOB;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_RESTORE_JOB:
+                case Dtb.cDTB_CLASS.cOC_JOB_RESTORE:
                     imageId = (int)IMAGEID.BI_RESTORE_JOB;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_VERIFY_JOB:
+                case Dtb.cDTB_CLASS.cOC_JOB_VERIFY:
                     imageId = (int)IMAGEID.BI_VERIFY_JOB;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_MEDIA:
+                case Dtb.cDTB_CLASS.cOC_MEDIA:
                     imageId = (int)IMAGEID.BI_MEDIA;
                     break;
                 case Dtb.cDTB_CLASS.DTB_CLASS_NETWORK:
                     imageId = (int)IMAGEID.BI_NETWORK;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_USER:
+                case Dtb.cDTB_CLASS.cOC_USER:
                     imageId = (int)IMAGEID.BI_USER;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_GROUP:
+                case Dtb.cDTB_CLASS.cOC_GROUP:
                     imageId = (int)IMAGEID.BI_GROUP;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_MAIL:
+                case Dtb.cDTB_CLASS.cOC_MAIL:
                     imageId = (int)IMAGEID.BI_MAIL;
                     break;
                 // Driver images
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_DATASTREAM:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_DATASTREAM:
                     imageId = (int)IMAGEID.BI_DRIVER_DATASTREAM;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_TRANSPORT:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_TRANSPORT:
                     imageId = (int)IMAGEID.BI_DRIVER_TRANSPORT;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_DEVICE:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_DEVICE:
                     imageId = (int)IMAGEID.BI_DRIVER_DEVICE;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_CONTROLLER:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_CONTROLLER:
                     imageId = (int)IMAGEID.BI_DRIVER_CONTROLLER;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_AUTOLOADER:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_AUTOLOADER:
                     imageId = (int)IMAGEID.BI_DRIVER_AUTOLOADER;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_LTF:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_LTF:
                     imageId = (int)IMAGEID.BI_DRIVER_LTF;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_SERVICE:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_SERVICE:
                 // All three service driver classes share one icon.
                 case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_NETWORK_SERVICE:
                 case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_REMOTE_SERVICE:
                     imageId = (int)IMAGEID.BI_DRIVER_SERVICE;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_COMPRESSION:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_COMPRESSION:
                     imageId = (int)IMAGEID.BI_DRIVER_COMPRESSION;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_ENCRYPTION:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_ENCRYPTION:
                     imageId = (int)IMAGEID.BI_DRIVER_ENCRYPTION;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_EXTENSION:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_EXTENSION:
                 // Extension, filter and monitor drivers all show the extension icon.
                 case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_FILTER:
                 case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_MONITOR:
                     imageId = (int)IMAGEID.BI_DRIVER_EXTENSION;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DRIVER_MACHINE:
+                case Dtb.cDTB_CLASS.cOC_DRIVER_MACHINE:
                     imageId = (int)IMAGEID.BI_DRIVER_MACHINE;
                     break;
                 // Registry images
@@ -130,7 +130,7 @@ public class ImageClass
                 case Dtb.cDTB_CLASS.DTB_CLASS_BT_SET:
                     imageId = (int)IMAGEID.BI_BTRIEVE_SET;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_DATABASE:
+                case Dtb.cDTB_CLASS.cOC_DATABASE:
                 // An NT volume shows the database icon here, not the volume icon.
                 case Dtb.cDTB_CLASS.DTB_CLASS_NT_VOLUME:
                     imageId = (int)IMAGEID.BI_DATABASE;
@@ -141,7 +141,7 @@ public class ImageClass
                 case Dtb.cDTB_CLASS.DTB_CLASS_SECURITY:
                     imageId = (int)IMAGEID.BI_SECURITY;
                     break;
-                case Dtb.cDTB_CLASS.DTB_CLASS_USER_GROUP_CONTAINER:
+                case Dtb.cDTB_CLASS.cOC_USER_GROUP_CONTAINER:
                     imageId = (int)IMAGEID.BI_USER_GROUP_CONTAINER;
                     break;
                 // Every container-like class shares the closed folder icon; BI_OPEN_FOLDER is
@@ -152,7 +152,7 @@ public class ImageClass
                 case Dtb.cDTB_CLASS.DTB_CLASS_SECURITY_FOLDER:
                 case Dtb.cDTB_CLASS.DTB_CLASS_USER_FOLDER:
                 case Dtb.cDTB_CLASS.DTB_CLASS_GROUP_FOLDER:
-                case Dtb.cDTB_CLASS.DTB_CLASS_DIRECTORY:
+                case Dtb.cDTB_CLASS.cOC_DIRECTORY:
                 case Dtb.cDTB_CLASS.DTB_CLASS_CONTAINER:
                 case Dtb.cDTB_CLASS.DTB_CLASS_NW_CONTAINER:
                 case Dtb.cDTB_CLASS.DTB_CLASS_USER_DIRECTORY:

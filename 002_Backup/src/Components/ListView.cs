@@ -4,19 +4,10 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Svc=TWasp.Svc;
-using UI=TWasp.UI;
-using Dtb=TWasp.Dtb;
-using DtbLoader=TWasp.DtbLoader;
-using DtbCompress=TWasp.DtbCompress;
-using Md=TWasp.Md;
-using Tm=TWasp.Tm;
-using TwImage=TWasp.TwImage;
-using Pres=TWasp.Pres;
-using Hst=TWasp.Hst;
-using Imc=TWasp.Imc;
-using Ring=TWasp.Ring;
-using Util=TWasp.Util;
+using Svc=Backup.Svc;
+using UI=Backup.UI;
+using Dtb=Backup.Dtb;
+using DtbLoader=Backup.DtbLoader;
 using Microsoft.Web.UI.WebControls;
 
 namespace Backup.Components {
@@ -93,7 +84,7 @@ namespace Backup.Components {
 
 			// NOT_FOUND means an empty view; it is returned as is without App.Check, so no error
 			// is reported for it.
-			if (ret == (uint)Svc.cSVCERROR.NOT_FOUND)
+			if (ret == (uint)Svc.cTWERR_END)
 				ret = ret; 
 			else if (App.Check(ret, "ListView:112"))
 				ret = ret;
@@ -111,7 +102,7 @@ namespace Backup.Components {
 					AddNode(i++, obj);
 
 					ret = Dtb.DtbGetNextObject(hContext, obj.objectId, 0, obj);
-					if (ret == (uint)Svc.cSVCERROR.NOT_FOUND) {
+					if (ret == (uint)Svc.cTWERR_END) {
 						ret = ret;
 						break;
 					}
@@ -362,7 +353,7 @@ namespace Backup.Components {
 			ret = Dtb.DtbGetChildObject(hContext, rootObjectId, 0, lastObj);
 			// Only NOT_FOUND ends the walk; the results of select and deselect are overwritten by
 			// the next lookup, so a failed mark on one child does not stop the others.
-			while (ret != (uint)Svc.cSVCERROR.NOT_FOUND) {
+			while (ret != (uint)Svc.cTWERR_END) {
 				if (selected)
 					ret = Dtb.DtbSelectObject(hContext, lastObj.objectId, uint.MaxValue);
 				else
@@ -372,7 +363,7 @@ namespace Backup.Components {
 				ret = Dtb.DtbGetNextObject(hContext, previousObjId, 0, lastObj);
 			}
 			// Reaching the end of the children is success, so 0 is returned for a normal finish.
-			if (ret == (uint)Svc.cSVCERROR.NOT_FOUND)
+			if (ret == (uint)Svc.cTWERR_END)
 				return 0;
 			else return ret;
 		}

@@ -7,20 +7,11 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Svc=TWasp.Svc;
-using UI=TWasp.UI;
-using Dtb=TWasp.Dtb;
-using Dtb2=TWasp.Dtb2;
-using DtbLoader=TWasp.DtbLoader;
-using DtbCompress=TWasp.DtbCompress;
-using Md=TWasp.Md;
-using Tm=TWasp.Tm;
-using TwImage=TWasp.TwImage;
-using Pres=TWasp.Pres;
-using Hst=TWasp.Hst;
-using Imc=TWasp.Imc;
-using Ring=TWasp.Ring;
-using Util=TWasp.Util;
+using Svc=Backup.Svc;
+using UI=Backup.UI;
+using Dtb=Backup.Dtb;
+using Dtb2=Backup.Dtb2;
+using DtbLoader=Backup.DtbLoader;
 
 namespace Backup.Components {
 	/// <summary>
@@ -208,7 +199,7 @@ namespace Backup.Components {
 			string statDetails = pElemInfo.statusDetl;
 			// This code overwrites the default cartridge message if there was a load error
 			if (pElemInfo.statusDesc.Length > 0 && pHdr != null) {
-				if (pHdr.elementOpStatus[elementId] == (uint)DtbLoader.cDTB_LDROPSTATUS.LDR_STATUS_ERROR ||
+				if (pHdr.elementOpStatus[elementId] == (uint)DtbLoader.cDCS_OPSTATUS.cDCSOP_ESTATUS_ERROR ||
 					pHdr.elementErrorCode[elementId] == (uint)DtbLoader.cDTB_LDROPERROR.DCSOPERROR_LOADFAIL)
 					statDetails = pElemInfo.statusDesc;			
 			} else if (pHdr == null) {
@@ -276,7 +267,7 @@ namespace Backup.Components {
 		}
 		private void GetStatusString(uint mediaStatus, ref StringBuilder strBuffer) {
 			switch ((Dtb2.cDTB_LOADERSTATUS) mediaStatus) {
-				case Dtb2.cDTB_LOADERSTATUS.UNKNOWN:
+				case Dtb2.cDTB_LOADERSTATUS.cES_UNKNOWN:
 					strBuffer = new StringBuilder(UI.Message(UI.cMSGID.MID_PROP_LDR_STATUS_UNKNOWN));
 					break;
 				case Dtb2.cDTB_LOADERSTATUS.ONLINE:

@@ -4,19 +4,10 @@ using System.Text;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Svc=TWasp.Svc;
-using UI=TWasp.UI;
-using Dtb=TWasp.Dtb;
-using DtbLoader=TWasp.DtbLoader;
-using DtbCompress=TWasp.DtbCompress;
-using Md=TWasp.Md;
-using Tm=TWasp.Tm;
-using TwImage=TWasp.TwImage;
-using Pres=TWasp.Pres;
-using Hst=TWasp.Hst;
-using Imc=TWasp.Imc;
-using Ring=TWasp.Ring;
-using Util=TWasp.Util;
+using Svc=Backup.Svc;
+using UI=Backup.UI;
+using Dtb=Backup.Dtb;
+using DtbLoader=Backup.DtbLoader;
 
 namespace Backup.Components {
 	/// <summary>

@@ -1334,12 +1334,12 @@ namespace Backup.Components
 
 			// inJob, inDevice and inGlobal are derived from the class id of the selected object.
 			// Each menu enables its rows only for its own object classes.
-			inJob = ((m_obj.classId == 1281) || 
-				(m_obj.classId == 1282) || 
-				(m_obj.classId == 1283 )) ? true : false;
-			inDevice = ((m_obj.classId == 770) || 
-						(m_obj.classId == 772)) ? true : false;
-			inGlobal = ((m_obj.classId == 1280)) ? true : false;
+			inJob = (((uint)m_obj.classId == 1281) || 
+				((uint)m_obj.classId == 1282) || 
+				((uint)m_obj.classId == 1283 )) ? true : false;
+			inDevice = (((uint)m_obj.classId == 770) || 
+						((uint)m_obj.classId == 772)) ? true : false;
+			inGlobal = (((uint)m_obj.classId == 1280)) ? true : false;
 			switch(mn)
 			{
 				case MenuType.FileMenu:
@@ -1484,7 +1484,7 @@ namespace Backup.Components
 				}
 				case MenuType.SecurityMenu:
 				{
-					if(m_obj.classId == 1027)
+					if((uint)m_obj.classId == 1027)
 						securityMenu[0, 1] = 1; 
 
 					break;
@@ -1550,7 +1550,7 @@ namespace Backup.Components
 							deviceMenu[13, 1] = 1; 
 
 					}
-					if(m_obj.classId == 1027)
+					if((uint)m_obj.classId == 1027)
 						databaseMenu[7, 1] = 1;
 
 					break;

@@ -49,7 +49,7 @@ namespace Backup.Components
 
       // if (hidden flag)
       //   mark node as not expandable
-      if ((obj.flags & Dtb.DTB_FLAG.DTB_OBJECT_FLAG_HIDDEN) != 0) 
+      if ((obj.flags & Dtb.cEF_HIDDEN) != 0) 
 		node.Expandable = ExpandableValue.False;
       else
 		node.Expandable = ExpandableValue.True;
@@ -67,7 +67,7 @@ namespace Backup.Components
       if (node.CheckBox)
       {
         // Either selection flag, server or client, is enough to show the box as checked.
-        if ((obj.flags & (Dtb.DTB_FLAG.DTB_OBJECT_FLAG_SERVER_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) != 0)
+        if ((obj.flags & (Dtb.cEF_OBJECT_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) != 0)
           node.Checked = true;
       }
 
@@ -94,14 +94,14 @@ namespace Backup.Components
         // outside stand-alone and device views only flagged objects are shown
         if (m_bStandAlone || (ViewName == "DEVICE"))
           AddNode(parent, i++, obj); 
-        else if ((obj.flags & Dtb.DTB_FLAG.DTB_OBJECT_FLAG_HIDDEN) != 0) 
+        else if ((obj.flags & Dtb.cEF_HIDDEN) != 0) 
           AddNode(parent, i++, obj); // else don't display node
         // The next call is keyed on the current object's id and refills the same obj, so obj must
         // not be reused until the loop ends.
         status = Dtb.DtbGetNextObject(hContext, obj.objectId, 0, obj);
       }
 
-      if (status == Dtb.DTB_DB_STATUS.DTB_STATUS_END) status = 0;
+      if (status == Svc.cTWERR_END) status = 0;
 
       App.Check(status, "treeview:243");
     }
@@ -156,7 +156,7 @@ namespace Backup.Components
 		node.ImageUrl = ImageClass.GetImageUrl(obj.classId, obj.flags, true);
 		
 		// if current node's image is checked, set node checked
-		if ((obj.flags & (Dtb.DTB_FLAG.DTB_OBJECT_FLAG_SERVER_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) != 0)
+		if ((obj.flags & (Dtb.cEF_OBJECT_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) != 0)
 		  node.Checked = true;
 
 
@@ -340,7 +340,7 @@ namespace Backup.Components
 	  }
  	  
 	  // select or deselect all objects under this point
-	  if (obj.childObjectId != Dtb.DTB_NULL_OBJECTID)
+	  if (obj.childObjectId != Svc.cNULLID)
 	  {
 	    // select all children and their parents
 	    status = SelectChildren(hJobContext, obj.objectId, isChecked);
@@ -384,7 +384,7 @@ namespace Backup.Components
 
 	  // The loop stops only on the end status; any other failing lookup status keeps the loop
 	  // going.
-	  while (status != Dtb.DTB_DB_STATUS.DTB_STATUS_END)
+	  while (status != Svc.cTWERR_END)
 	  {
 		if (selected)
 		  status = Dtb.DtbSelectObject(hContext, listobj.objectId, Dtb.DTB_CLASSID.DTB_CLASSID_ANY);
@@ -395,7 +395,7 @@ namespace Backup.Components
 		  0, listobj);
 	  }
 
-	  if (status == Dtb.DTB_DB_STATUS.DTB_STATUS_END) return 0;		
+	  if (status == Svc.cTWERR_END) return 0;		
 	  return status;
 	}
 
@@ -412,7 +412,7 @@ namespace Backup.Components
 	  
 	  if (App.Check(status, "treeview:666")) return status;
  	  
-	  while (childobj.parentObjectId != Dtb.DTB_NULL_OBJECTID)
+	  while (childobj.parentObjectId != Svc.cNULLID)
 	  {
 		status = Dtb.DtbGetParentObject(hContext, childobj.objectId, 
 		  0, childobj);
@@ -439,7 +439,7 @@ namespace Backup.Components
       int i;
       uint status = Dtb.DtbGetObject(m_hContext, UInt32.Parse(tmpNode.ID), 0, obj);
       if ((obj.flags & 
-        (Dtb.DTB_FLAG.DTB_OBJECT_FLAG_SERVER_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) == 0)
+        (Dtb.cEF_OBJECT_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) == 0)
         tmpNode.Checked = false;
       else
         tmpNode.Checked = true;
@@ -468,7 +468,7 @@ namespace Backup.Components
 
         status = Dtb.DtbGetObject(m_hContext, UInt32.Parse(activeNode.ID), 0, obj);
         if ((obj.flags & 
-          (Dtb.DTB_FLAG.DTB_OBJECT_FLAG_SERVER_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) == 0)
+          (Dtb.cEF_OBJECT_SELECTED | Dtb.DTB_FLAG.DTB_OBJECT_FLAG_CLIENT_SELECTED)) == 0)
           activeNode.Checked = false;
         else
           activeNode.Checked = true;

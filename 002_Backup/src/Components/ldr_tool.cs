@@ -19,7 +19,7 @@ using Backup.PropertyPages;
  /// </summary>
  public abstract class Ldr_tool : System.Web.UI.UserControl
 {
-    protected Toolbar ToolbarControl;
+    protected Microsoft.Web.UI.WebControls.Toolbar ToolbarControl;
 
     protected Global m_App;
 
@@ -109,20 +109,20 @@ using Backup.PropertyPages;
     /// </summary>
     private uint[] ToolbarCompare = 
     {
-        Dtb.cCAPF_LOADER_IDENTIFY,
-        Dtb.cCAPF_LOADER_RETENSION,
-        Dtb.cCAPF_LOADER_REWIND,
-        Dtb.cCAPF_LOADER_FORMAT,
-        Dtb.cCAPF_LOADER_IMPORT,
-        Dtb.cCAPF_LOADER_ERASE_SHORT,
-        Dtb.cCAPF_LOADER_ERASE_LONG,
-        Dtb.cCAPF_LOADER_REBUILD,
-        Dtb.cCAPF_LOADER_INSERT_ELEMENTS,
-        Dtb.cCAPF_LOADER_MOVE_ELEMENTS,
-        Dtb.cCAPF_LOADER_SORT_ELEMENTS,
-        Dtb.cCAPF_LOADER_REMOVE_ELEMENTS,
-        Dtb.cCAPF_LOADER_CLEAN,
-        Dtb.cCAPF_LOADER_RSTDB           
+        Dtb.cCM_DEV_IDENTIFY,
+        Dtb.cCM_DEV_RETENSION,
+        Dtb.cCM_DEV_REWIND,
+        Dtb.cCM_DEV_FORMAT,
+        Dtb.cCM_DEV_IMPORT,
+        Dtb.cCM_DEV_ERASE_SHORT,
+        Dtb.cCM_DEV_ERASE_LONG,
+        Dtb.cCM_DEV_REBUILD,
+        Dtb.cCM_DEV_INSERT,
+        Dtb.cCM_DEV_MOVE,
+        Dtb.cCM_DEV_SORT,
+        Dtb.cCM_DEV_REMOVE,
+        Dtb.cCM_DEV_CLEAN,
+        Dtb.cCM_DEV_RSTDB           
     };
 
     void AddButton(string imageUrl, int buttonId, string toolTip, bool enabled)

@@ -57,7 +57,7 @@ namespace Backup.PropertyPages
 
     public Dtb.cDTB_PID GetPropertyId()
     {
-      return Dtb.cDTB_PID.DTB_PID_ADDRESS;
+      return Dtb.cDTB_PID.cPID_ADDRESS;
     }
     #endregion
 

@@ -56,7 +56,7 @@ namespace Backup.PropertyPages
         return;		// early return: audit was cleared.
       
       status = Dtb.DtbOpenObjectHive(hContext, objectId,  Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_PRIVATE
-        | Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_HIDDEN | Dtb.DTB_HIVE_TYPE.DTB_HIVE_TYPE_AUDIT, 0, ref hHive);
+        | Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_HIDDEN | Dtb.cHIVEID_AUDIT, 0, ref hHive);
 
       if (status != Dtb.DTB_DB_STATUS.DTB_STATUS_OK)
         return;
@@ -92,7 +92,7 @@ namespace Backup.PropertyPages
       if(this.ViewState["ClearAudit_" + objectId.ToString()] != null)
       {
         uint status = Dtb.DtbRemoveObjectHive(hContext, objectId, Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_PRIVATE
-          | Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_HIDDEN | Dtb.DTB_HIVE_TYPE.DTB_HIVE_TYPE_AUDIT);
+          | Dtb.DTB_FLAG.DTB_FLAG_INCLUDE_HIDDEN | Dtb.cHIVEID_AUDIT);
       }
 
       return;

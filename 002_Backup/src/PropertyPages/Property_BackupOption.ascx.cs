@@ -564,7 +564,7 @@ namespace Backup.PropertyPages
                 prop.compType = 15;
                 break;
             }
-            result = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.DTBP_JOBOPTIONS, prop);
+            result = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.cPID_BKP_JOB_OPTIONS, prop);
             // When other is nonzero, the session copy is kept, so further edits continue from the
             // saved state.
             if (other == 0) base.Session.Remove("Property_BackupOption_" + objectId.ToString());
@@ -587,7 +587,7 @@ namespace Backup.PropertyPages
 
         public Dtb.cDTB_PID GetPropertyId()
         {
-            return Dtb.cDTB_PID.DTBP_JOBOPTIONS;
+            return Dtb.cDTB_PID.cPID_BKP_JOB_OPTIONS;
         }
 
         private void Page_Load(object sender, System.EventArgs e)
@@ -711,7 +711,7 @@ namespace Backup.PropertyPages
        
         private void xbtAdvanceOpt_Click(object sender, System.EventArgs e)
         {
-            uint PID = (uint) Dtb.cDTB_PID.DTBP_JOBOPTIONS;
+            uint PID = (uint) Dtb.cDTB_PID.cPID_BKP_JOB_OPTIONS;
 
             String sURL = "'Page_AdvancedOptions.aspx?hContext=" + hContext.ToString() + 
                             "&objectId=" + ObjectId.ToString() + "&pid=" + PID.ToString() +

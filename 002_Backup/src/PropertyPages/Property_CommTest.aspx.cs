@@ -440,7 +440,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return (Dtb.cDTB_PID) Dtb2.DTB_PID_COMMTEST;
+			return (Dtb.cDTB_PID) Dtb.cDTB_PID.cPID_COMMTEST;
 		}
 		#endregion
 

@@ -111,7 +111,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return (Dtb.cDTB_PID) Dtb2.DTB_PID_COMMAND;
+			return (Dtb.cDTB_PID) Dtb.cDTB_PID.cPID_COMMAND;
 		}
 
         private void Page_Load(object sender, System.EventArgs e)

@@ -404,7 +404,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return (Dtb.cDTB_PID) Dtb2.DTB_PID_CONNECTIONS;
+			return (Dtb.cDTB_PID) Dtb.cDTB_PID.cPID_CONNECTIONS;
 		}
 		#endregion
 

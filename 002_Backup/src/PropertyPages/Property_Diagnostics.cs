@@ -3,10 +3,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Text;
-using Backup.UIClass;
-using Charisma.Parameters;
-using Dtb;
-using Uis;
+using static Backup.Dtb;
 
 namespace Backup.PropertyPages
 {
@@ -79,7 +76,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			 return cDTB_PID.DTB_PID_DIAGNOSTICS;
+			 return cDTB_PID.cPID_DIAGNOSTICS;
 		}
 
 		public static System.UInt32 DelegateFunction(System.UInt32 flags, System.String column1, System.String column2, System.UInt32 other)

@@ -1,15 +1,12 @@
-using Charisma.Parameters;
 using System;
 using System.ComponentModel;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
-using Backup.UIClass;
-using Dtb;
-using Svc;
-using Wmc;
-using UI = Backup.UIClass.UI;
+using static Backup.Dtb;
+using static Backup.Svc;
+using UI = Backup.UI;
 using Backup.Components;
 
 namespace Backup.PropertyPages
@@ -99,7 +96,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return cDTB_PID.DTB_PID_DRIVERS;
+			return cDTB_PID.cPID_DRIVERS;
 		}
 
 		#region Web Form Designer generated code

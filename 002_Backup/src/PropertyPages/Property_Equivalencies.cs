@@ -5,8 +5,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
 using Backup.Components;
-using Backup.UIClass;
-using Dtb;
+using static Backup.Dtb;
 
 namespace Backup.PropertyPages
 {
@@ -22,7 +21,7 @@ namespace Backup.PropertyPages
 		
 			// The AddRemove control does the reading; this page only supplies the property id and
 			// its captions.
-			AddRemoveEquiv.GetProperty(app, hContext, objectId, Dtb.cDTB_PID.DTB_PID_EQUIVALENCE_POOL, readonlyFlag);
+			AddRemoveEquiv.GetProperty(app, hContext, objectId, Dtb.cDTB_PID.cPID_EQUIV, readonlyFlag);
 		
 			// set the labeling
 			AddRemoveEquiv.SetLeftCaption(UI.Message(UI.cMSGID.MID_NAME_EQUIV_POOLS));
@@ -34,7 +33,7 @@ namespace Backup.PropertyPages
 
 			// Must use the same property id as GetProperty so the edited list is written back to
 			// the pool it was read from.
-			AddRemoveEquiv.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.DTB_PID_EQUIVALENCE_POOL);
+			AddRemoveEquiv.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.cPID_EQUIV);
 		
 		}
 
@@ -51,7 +50,7 @@ namespace Backup.PropertyPages
 		public Dtb.cDTB_PID GetPropertyId()
 		{
 		
-			return cDTB_PID.DTB_PID_EQUIVALENCE_POOL;
+			return cDTB_PID.cPID_EQUIV;
 		}
 
 		private void Page_Load(object sender, System.EventArgs e)

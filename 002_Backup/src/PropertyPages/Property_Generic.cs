@@ -6,9 +6,8 @@ using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup.Components;
-using Backup.UIClass;
-using Dtb;
-using Svc;
+using static Backup.Dtb;
+using static Backup.Svc;
 
 namespace Backup.PropertyPages
 {
@@ -90,7 +89,7 @@ namespace Backup.PropertyPages
 			Type.Text = genericProperty.className;
 
 			// Media objects use their own size format.
-			if (genericProperty.classId ==(int)cDTB_CLASSID.DTB_CLASSID_MEDIA)
+			if ((uint)genericProperty.classId ==(int)cDTB_CLASS.cOC_MEDIA)
 				Size.Text = app.FormatMediaSize(genericProperty.dataSize);
 			else
 				Size.Text = app.FormatSize(genericProperty.dataSize);
@@ -147,7 +146,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return cDTB_PID.DTB_PID_GENERIC;
+			return cDTB_PID.cPID_GENERIC;
 		}
 
 		private void Page_Load(object sender, System.EventArgs e)

@@ -5,8 +5,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
 using Backup.Components;
-using Backup.UIClass;
-using Dtb;
+using static Backup.Dtb;
 
 namespace Backup.PropertyPages
 {
@@ -22,7 +21,7 @@ namespace Backup.PropertyPages
 		
 			// The AddRemove control does the reading; this page only supplies the property id and
 			// its captions.
-			AddRemoveGroups.GetProperty(app,  hContext, objectId,  Dtb.cDTB_PID.DTB_PID_GROUP_MEMBERSHIP, readonlyFlag);
+			AddRemoveGroups.GetProperty(app,  hContext, objectId,  Dtb.cDTB_PID.cPID_GROUPS, readonlyFlag);
 			AddRemoveGroups.SetLeftCaption(UI.Message(UI.cMSGID.MID_NAME_GROUPS));
 			AddRemoveGroups.SetRightCaption(UI.Message(UI.cMSGID.MID_NAME_MEMBERS));
 		}
@@ -31,7 +30,7 @@ namespace Backup.PropertyPages
 		{
 
 			// Must match the property id used in GetProperty.
-			AddRemoveGroups.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.DTB_PID_GROUP_MEMBERSHIP);
+			AddRemoveGroups.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.cPID_GROUPS);
 			
 		}
 
@@ -48,7 +47,7 @@ namespace Backup.PropertyPages
 		public Dtb.cDTB_PID GetPropertyId()
 		{
 		
-			return Dtb.cDTB_PID.DTB_PID_GROUP_MEMBERSHIP;
+			return Dtb.cDTB_PID.cPID_GROUPS;
 		}
 
 		private void Page_Load(object sender, System.EventArgs e)

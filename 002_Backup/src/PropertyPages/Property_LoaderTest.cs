@@ -1,9 +1,8 @@
-using Charisma.Parameters;
 using Backup;
-using Dtb;
-using DtbLoader;
-using DtbLoader2;
-using Svc;
+using static Backup.Dtb;
+using static Backup.DtbLoader;
+using static Backup.DtbLoader2;
+using static Backup.Svc;
 using System;
 using System.ComponentModel;
 using System.Text;
@@ -13,8 +12,7 @@ using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Threading;
-using Dtb2;
-using Backup.UIClass;
+using static Backup.Dtb2;
 
 namespace Backup.PropertyPages
 {
@@ -105,7 +103,7 @@ namespace Backup.PropertyPages
 
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return cDTB_PID.DTB_PID_LOADER_TEST_ITEM;
+			return cDTB_PID.cPID_LOADER_TEST;
 		}
 
 		private UInt32 UpdateOpStatus(UInt32 opStatus, DtbLoader.cDTB_DCSOPHDR pHdr)
@@ -200,7 +198,7 @@ namespace Backup.PropertyPages
 		{
 			// Every array is pre-sized and each entry created before the call, so the loader
 			// receives a fully built header.
-			const int MAX_ELEMENTS = (int) DtbLoader.DCS_ELEMENT_CONSTANTS.MAX_ELEMENTS;
+			const int MAX_ELEMENTS = (int) DtbLoader.cMAX_TOTAL_ELEMENTS;
 			pHdr.elements = new UInt32[MAX_ELEMENTS];
 			pHdr.destElements = new UInt32[MAX_ELEMENTS];
             pHdr.elementOpStatus = new UInt32[MAX_ELEMENTS];

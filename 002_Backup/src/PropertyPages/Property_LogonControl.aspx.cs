@@ -6,9 +6,8 @@ namespace Backup.PropertyPages
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using Backup;
-	using Rdb;
-	using Jnl;
-	using Dtb;
+	using static Backup.Dtb;
+	using TreeNode = Microsoft.Web.UI.WebControls.TreeNode;
 
 	/// <summary>
 	///		Summary description for Property_LogonControl.
@@ -72,7 +71,7 @@ namespace Backup.PropertyPages
 				status = Dtb.DtbGetObject(viewId, newMachineID, 0, dtbObj);
 				// Only file-server objects are accepted. Others are dropped, but their Session key
 				// is still removed.
-				if (dtbObj.classId == (UInt32) cRDB_CLASSID.RDB_CLASSID_FILESERVER) 
+				if ((uint)dtbObj.classId == (UInt32) cRDB_CLASSID.RDB_CLASSID_FILESERVER) 
 				{
 					// Make sure this Machine ID isn't already in the property
 					for (i=0; i<16; ++i) {
@@ -193,7 +192,7 @@ namespace Backup.PropertyPages
 			// Load or Obtain the property
 			if (Session["Property_LogonControl_"+objectId.ToString()] == null)
 			{
-				status = Dtb.DtbGetProperty(hContext, objectId, (uint)cDTB_PID.DTB_PROPERTY_PRPLOGONCONTROL, this.prop);
+				status = Dtb.DtbGetProperty(hContext, objectId, (uint)cDTB_PID.cPID_LOGIN_CONTROL, this.prop);
 				if (status != 0) return;
 			} else {
 				prop = (cDTB_PRPLOGONCONTROL) Session["Property_LogonControl_"+objectId.ToString()];
@@ -337,7 +336,7 @@ namespace Backup.PropertyPages
 			status = Svc.SvcParseDateTimeString(0, this.xddlDatePasswordExpires.Items[this.xddlDatePasswordExpires.SelectedIndex].Text, "", ref prop.passwordExpirationDate);
 			if (app.Check(status)) return;
 
-			status = Dtb.DtbPutProperty(this.m_hContext, this.m_objectId, (uint)cDTB_PID.DTB_PROPERTY_PRPLOGONCONTROL, prop);
+			status = Dtb.DtbPutProperty(this.m_hContext, this.m_objectId, (uint)cDTB_PID.cPID_LOGIN_CONTROL, prop);
 			if (app.Check(status)) return;
 
 			// Clear session state unless we are working with the ERROR dialog box
@@ -359,7 +358,7 @@ namespace Backup.PropertyPages
 
 		public cDTB_PID GetPropertyId()
 		{
-			return cDTB_PID.DTB_PROPERTY_PRPLOGONCONTROL;
+			return cDTB_PID.cPID_LOGIN_CONTROL;
 		}
 
 		private void Page_Load(object sender, System.EventArgs e)
@@ -379,7 +378,7 @@ namespace Backup.PropertyPages
 				// prepare this.prop
 				if (Session["Property_LogonControl_"+this.m_objectId.ToString()] == null)
 				{
-					status = Dtb.DtbGetProperty(this.m_hContext, m_objectId, (uint)cDTB_PID.DTB_PROPERTY_PRPLOGONCONTROL, prop);
+					status = Dtb.DtbGetProperty(this.m_hContext, m_objectId, (uint)cDTB_PID.cPID_LOGIN_CONTROL, prop);
 					if (status != 0) return;
 				} else {
 					this.prop = (cDTB_PRPLOGONCONTROL) Session["Property_LogonControl_"+this.m_objectId.ToString()];

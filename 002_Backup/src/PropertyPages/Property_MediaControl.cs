@@ -8,8 +8,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
 using Backup.Components;
-using Backup.Components.Dialog;
-using Backup.Components.Page;
 using Backup.PropertyPages;
 
 namespace Backup.PropertyPages
@@ -105,7 +103,7 @@ namespace Backup.PropertyPages
 
 		public string GetPropertyName() { return UI.Message(UI.cMSGID.EDDB_PSN_MEDIA_CONTROL); }
 
-		public Dtb.cDTB_PID GetPropertyId() { return Dtb.cDTB_PID.DTB_PROP_MEDIA_CONTROL; }
+		public Dtb.cDTB_PID GetPropertyId() { return Dtb.cDTB_PID.cPID_MEDIA_CONTROL; }
 
 		private void Page_Load(object sender, System.EventArgs e){}
 

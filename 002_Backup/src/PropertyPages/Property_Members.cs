@@ -7,8 +7,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
 using Backup.Components;
-using Backup.Components.Dialog;
-using Backup.Components.Page;
 using Backup.PropertyPages;
 
 namespace Backup.PropertyPages
@@ -24,7 +22,7 @@ namespace Backup.PropertyPages
 		public void GetProperty(Global app, uint hContext, uint objectId, bool readonlyFlag){
 			// Captions are set after GetProperty so whatever AddRemove sets while loading is
 			// overwritten with the prohibited and allowed labels.
-			AddRemoveMembers.GetProperty(app, hContext, objectId, Dtb.cDTB_PID.DTB_PROP_MEMBERS, readonlyFlag);
+			AddRemoveMembers.GetProperty(app, hContext, objectId, Dtb.cDTB_PID.cPID_MEMBERS, readonlyFlag);
 			AddRemoveMembers.SetLeftCaption(UI.Message(UI.cMSGID.EDDB_PSN_MEMBERS_PROHIBITED));
 			AddRemoveMembers.SetRightCaption(UI.Message(UI.cMSGID.EDDB_PSN_MEMBERS_ALLOWED));
 		}
@@ -34,14 +32,14 @@ namespace Backup.PropertyPages
 		/// loading.
 		/// </summary>
 		public void PutProperty(Global app, uint hContext, uint objectId, uint other){
-			AddRemoveMembers.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.DTB_PROP_MEMBERS);
+			AddRemoveMembers.PutProperty(app, hContext, objectId, Dtb.cDTB_PID.cPID_MEMBERS);
 		}
 
 		public void OnCancel(Global pApp, uint hContext, uint objectId) {}
 
 		public string GetPropertyName() { return UI.Message(UI.cMSGID.EDDB_PSN_MEMBERS); }
 
-		public Dtb.cDTB_PID GetPropertyId() { return Dtb.cDTB_PID.DTB_PROP_MEMBERS; }
+		public Dtb.cDTB_PID GetPropertyId() { return Dtb.cDTB_PID.cPID_MEMBERS; }
 
 		private void Page_Load(object sender, System.EventArgs e){}
 

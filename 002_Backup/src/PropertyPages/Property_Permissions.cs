@@ -9,8 +9,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup;
 using Backup.Components;
-using Backup.Components.Dialog;
-using Backup.Components.Page;
 using Backup.PropertyPages;
 using Microsoft.Web.UI.WebControls;
 using TreeView = Microsoft.Web.UI.WebControls.TreeView;
@@ -80,10 +78,10 @@ namespace Backup.PropertyPages
 							prop.objectId[i] = lObjectId;
 							memberListChange = true;
 							// A new trustee starts with every right except supervise.
-							prop.otherInfo[i] = (uint)(Dtb.cDTB_PERMISSIONS.BRB_WRITE 
-								| Dtb.cDTB_PERMISSIONS.BRB_MODIFY | Dtb.cDTB_PERMISSIONS.BRB_CREATE        
-								| Dtb.cDTB_PERMISSIONS.BRB_DELETE | Dtb.cDTB_PERMISSIONS.BRB_ACCESS
-								| Dtb.cDTB_PERMISSIONS.BRB_READ);
+							prop.otherInfo[i] = (uint)(Dtb.cDTB_SECURITY_FLAG.cSS_GEN_WRITE 
+								| Dtb.cDTB_SECURITY_FLAG.cSS_GEN_MODIFY | Dtb.cDTB_SECURITY_FLAG.cSS_GEN_CREATE        
+								| Dtb.cDTB_SECURITY_FLAG.cSS_GEN_DELETE | Dtb.cDTB_SECURITY_FLAG.cSS_GEN_ACCESS
+								| Dtb.cDTB_SECURITY_FLAG.cSS_GEN_READ);
 							break;
 						}
 					}
@@ -117,7 +115,7 @@ namespace Backup.PropertyPages
 					retCode = Dtb.DtbGetObject(hContext, trusteeObjectId[i], 0, trObj);
 					buffer = new StringBuilder();
 					// This tests obj, which is never filled in this method, not trObj.
-					if (obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) 
+					if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) 
 						retCode = Dtb.DtbGetDisplayPath(hContext, trusteeObjectId[i], uint.MaxValue, 0, buffer);
 					else buffer.Append (trObj.name);
 					TreeNode node = new TreeNode();
@@ -175,7 +173,7 @@ namespace Backup.PropertyPages
 			ViewState["hContext"] = hContext;
 			uint retCode = Dtb.DtbGetObject(hContext, objectId, 0, obj);
 			if (retCode != 0) return;
-			if (obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
+			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
 			ViewState["propertyId"] = propertyId;
 
 			// A set already in Session means edits are pending, so it is reused instead of
@@ -234,7 +232,7 @@ namespace Backup.PropertyPages
 			
 			uint retCode = Dtb.DtbGetObject(hContext, objectId, 0, obj);
 			if (retCode != 0) return;
-			if (obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
+			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
 			objectCount = (uint)ViewState["ObjectCount"];
 			for (uint i = 0; i < objectCount; i++){
 				prop.objectId[i] = (uint)ViewState["TrusteeObjectId_" + i.ToString()];
@@ -266,13 +264,13 @@ namespace Backup.PropertyPages
 		private void ShowPermissions(uint trusteeId){
 			uint myPermission = (uint)ViewState["TrusteeOtherInfo_" + trusteeId.ToString()];
 			
-			xcbAccess.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_ACCESS) == 0)? false: true;
-			xcbCreate.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_CREATE) == 0) ? false: true;
-			xcbDelete.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_DELETE) == 0) ? false: true;
-			xcbModify.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_MODIFY) == 0) ? false: true;
-			xcbRead.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_READ) == 0) ? false: true;
-			xcbSupervisor.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_SUPERVISE) == 0) ? false: true;
-			xcbWrite.Checked = ((myPermission & (uint)Dtb.cDTB_PERMISSIONS.BRB_WRITE) == 0) ? false: true;
+			xcbAccess.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_ACCESS) == 0)? false: true;
+			xcbCreate.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_CREATE) == 0) ? false: true;
+			xcbDelete.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_DELETE) == 0) ? false: true;
+			xcbModify.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_MODIFY) == 0) ? false: true;
+			xcbRead.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_READ) == 0) ? false: true;
+			xcbSupervisor.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_SUPERVISOR) == 0) ? false: true;
+			xcbWrite.Checked = ((myPermission & (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_WRITE) == 0) ? false: true;
 		}
 
 		/// <summary>
@@ -283,13 +281,13 @@ namespace Backup.PropertyPages
 			uint myPermission = (uint)ViewState["TrusteeOtherInfo_" + trusteeId.ToString()];
 			
 							
-			if (xcbSupervisor.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_SUPERVISE; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_SUPERVISE;
-			if (xcbAccess.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_ACCESS; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_ACCESS;
-			if (xcbCreate.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_CREATE; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_CREATE;
-			if (xcbDelete.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_DELETE; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_DELETE;
-			if (xcbModify.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_MODIFY; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_MODIFY;
-			if (xcbRead.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_READ; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_READ;
-			if (xcbWrite.Checked) myPermission |= (uint)Dtb.cDTB_PERMISSIONS.BRB_WRITE; else myPermission &= ~(uint)Dtb.cDTB_PERMISSIONS.BRB_WRITE;
+			if (xcbSupervisor.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_SUPERVISOR; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_SUPERVISOR;
+			if (xcbAccess.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_ACCESS; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_ACCESS;
+			if (xcbCreate.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_CREATE; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_CREATE;
+			if (xcbDelete.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_DELETE; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_DELETE;
+			if (xcbModify.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_MODIFY; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_MODIFY;
+			if (xcbRead.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_READ; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_READ;
+			if (xcbWrite.Checked) myPermission |= (uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_WRITE; else myPermission &= ~(uint)Dtb.cDTB_SECURITY_FLAG.cSS_GEN_WRITE;
 
 			return myPermission;
 
@@ -398,8 +396,8 @@ namespace Backup.PropertyPages
 			uint rootObjectId;
 			// Groups pick members from the whole database (root 0); other objects pick from the
 			// local server.
-			if (obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION 
-				|| obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) rootObjectId = 0;
+			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION 
+				|| (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) rootObjectId = 0;
 			else rootObjectId = (uint)Dtb.cDTB_SERVER.DTB_SRVLOCAL;
 
 			string scriptString;

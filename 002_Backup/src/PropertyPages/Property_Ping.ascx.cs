@@ -13,7 +13,7 @@ namespace Backup.PropertyPages
 	/// postbacks share state only through Session, since each request gets a new instance of this
 	/// control.
 	/// </summary>
-	public abstract class Property_Ping : System.Web.UI.UserControl, Backup.Components.Property_Page
+	public abstract class Property_Ping : System.Web.UI.UserControl, Backup.PropertyPages.Property_Page
 	{
 		protected System.Web.UI.WebControls.Label xlblPacketNo;
 		protected System.Web.UI.WebControls.Label xlblTripTime;
@@ -163,13 +163,13 @@ namespace Backup.PropertyPages
 
 			// Get the host of the device
 			host = 0;
-			apiRetval = Dtb.DtbGetHostObjectId(m_hContext, m_objectId, out host);
+			apiRetval = Dtb.DtbGetHostObjectId(m_hContext, m_objectId, ref host);
 			// Check returning true means the call failed. No connection has been allocated at that
 			// point, so returning early leaves nothing open.
 			if (m_App.Check(apiRetval, this.ToString()))
 				return;
 
-			apiRetval = Dtb.DtbAllocateConnection(m_hContext, host, UI.Message(UI.cMSGID.IDS_PING_PING_TEST), 0, out context);
+			apiRetval = Dtb.DtbAllocateConnection(m_hContext, host, UI.Message(UI.cMSGID.IDS_PING_PING_TEST), 0, ref context);
 			if (m_App.Check(apiRetval, this.ToString()))
 				return;
 

@@ -11,7 +11,7 @@ namespace Backup.PropertyPages
 	/// "Property_RestoreOption_" plus the object id, so it survives across postbacks and popup
 	/// windows until PutProperty or OnCancel removes it.
 	/// </summary>
-	public abstract class Property_RestoreOption : System.Web.UI.UserControl, Backup.Components.Property_Page
+	public abstract class Property_RestoreOption : System.Web.UI.UserControl, Backup.PropertyPages.Property_Page
 	{
 
 		protected System.Web.UI.WebControls.DropDownList XdlPasses;
@@ -236,7 +236,7 @@ namespace Backup.PropertyPages
 
 		private void xbtAdvanceOpt_Click(object sender, System.EventArgs e)
 		{
-			uint pid = (uint) Dtb.cDTB_PID.PID_JOBOPTION;
+			uint pid = (uint) Dtb.cDTB_PID.cPID_RST_JOB_OPTIONS;
 			string URL;
 			URL = "'Page_AdvancedOptions.aspx?hContext=" + hContext.ToString() +
 				"&objectId=" + ObjectId.ToString() + 
@@ -346,17 +346,17 @@ namespace Backup.PropertyPages
 			int selection = 0;
 			// Only an exact single log flag selects an entry. Zero or any mix of flags falls back
 			// to entry 0.
-			switch(prop.jobOptions &((uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGSUMONLY | (uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGALL | (uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGERRORS))
+			switch(prop.jobOptions &((uint)Dtb.cJF_LOG_TYPE_COMPLETED | (uint)Dtb.cJF_LOG_TYPE_FULL | (uint)Dtb.cJF_LOG_TYPE_FAILED))
 			{
-				case (uint) Dtb.cDTB_JOBOPT_LOGFILE.LOGSUMONLY:
+				case (uint) Dtb.cJF_LOG_TYPE_COMPLETED:
 					selection = 1;
 					break;
 
-				case (uint) Dtb.cDTB_JOBOPT_LOGFILE.LOGALL:
+				case (uint) Dtb.cJF_LOG_TYPE_FULL:
 					selection = 2;
 					break;
 
-				case (uint) Dtb.cDTB_JOBOPT_LOGFILE.LOGERRORS:
+				case (uint) Dtb.cJF_LOG_TYPE_FAILED:
 					selection = 3;
 					break;
 			};
@@ -403,8 +403,8 @@ namespace Backup.PropertyPages
 			
 			// The log bits are cleared first so that only the chosen level stays. Entry 0 leaves
 			// all three bits clear.
-			prop.jobOptions &= ~(uint) (Dtb.cDTB_JOBOPT_LOGFILE.LOGSUMONLY | Dtb.cDTB_JOBOPT_LOGFILE.LOGALL | 
-				Dtb.cDTB_JOBOPT_LOGFILE.LOGERRORS);
+			prop.jobOptions &= ~(uint) (Dtb.cJF_LOG_TYPE_COMPLETED | Dtb.cJF_LOG_TYPE_FULL | 
+				Dtb.cJF_LOG_TYPE_FAILED);
 
 			switch(XdlLogOptions.SelectedIndex)
 			{
@@ -413,15 +413,15 @@ namespace Backup.PropertyPages
 					break;
 
 				case 1:
-					prop.jobOptions |= (uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGSUMONLY;
+					prop.jobOptions |= (uint)Dtb.cJF_LOG_TYPE_COMPLETED;
 					break;
 
 				case 2:
-					prop.jobOptions |= (uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGALL;
+					prop.jobOptions |= (uint)Dtb.cJF_LOG_TYPE_FULL;
 					break;
 
 				case 3:
-					prop.jobOptions |= (uint)Dtb.cDTB_JOBOPT_LOGFILE.LOGERRORS;
+					prop.jobOptions |= (uint)Dtb.cJF_LOG_TYPE_FAILED;
 					break;
 			}
 
@@ -431,7 +431,7 @@ namespace Backup.PropertyPages
 			else
 				prop.jobOptions &= ~(uint) Dtb.cDTB_JOBOPT_MEDIA.ALLOWRESTORE;			
 
-			apiRetval = Dtb.DtbPutProperty(hContext, objectId, (uint) Dtb.cDTB_PID.PID_JOBOPTION, prop);
+			apiRetval = Dtb.DtbPutProperty(hContext, objectId, (uint) Dtb.cDTB_PID.cPID_RST_JOB_OPTIONS, prop);
 			// When other is 0, the Session copy is discarded after saving. Otherwise it is kept so
 			// the page can go on editing.
 			if (other == 0)
@@ -460,7 +460,7 @@ namespace Backup.PropertyPages
 		///</summary>
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-      		return Dtb.cDTB_PID.PID_JOBOPTION;
+      		return Dtb.cDTB_PID.cPID_RST_JOB_OPTIONS;
 		}
 		#endregion
 	}

@@ -282,7 +282,7 @@ namespace Backup.PropertyPages
 		}
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return(Dtb.cDTB_PID.DTB_PID_SELECTION);
+			return(Dtb.cDTB_PID.cPID_SELECTION);
 		}
 	}
 }

@@ -81,8 +81,8 @@ namespace Backup.PropertyPages
 
 			if ( !IsPostBack )
 			{
-				xcbxShowReserved.Text = UI.Message(cID.REPORT_DEVICE_RESERVED_COLUMN);
-				Button1.Text = UI.Message(cID.BUTTON_UPDATE_LOADER_DISPLAY);
+				xcbxShowReserved.Text = UI.Message(UI.cMSGID.REPORT_DEVICE_RESERVED_COLUMN);
+				Button1.Text = UI.Message(UI.cMSGID.BUTTON_UPDATE_LOADER_DISPLAY);
 				xcbxShowReserved.Checked = true;
 				// On first load, the mask 2047 shows every column including the reserved one;
 				// RefreshLoader uses 2043 to leave it out.

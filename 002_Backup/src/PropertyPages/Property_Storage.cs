@@ -49,12 +49,12 @@ namespace Backup.PropertyPages
 			uint ret = Dtb2.DtbGetProperty( hContext, objectId, storageProperty );
 			if ( ret == Svc.S_OK )
 			{
-				if ( storageProperty.auditEnable == cGlb.FALSE )
+				if ( storageProperty.auditEnable == Svc.cFALSE )
 					xdlAudit.SelectedIndex = 0;
 				else
 					xdlAudit.SelectedIndex = 1;
 
-				if ( storageProperty.forkOnBackup == cGlb.FALSE )
+				if ( storageProperty.forkOnBackup == Svc.cFALSE )
 					xdlStream.SelectedIndex = 0;
 				else
 					xdlStream.SelectedIndex = 1;
@@ -71,14 +71,14 @@ namespace Backup.PropertyPages
 			// Set control 
 
 			if (xdlAudit.SelectedIndex == 0)
-				storageProperty.auditEnable = cGlb.FALSE;
+				storageProperty.auditEnable = Svc.cFALSE;
 			else
-				storageProperty.auditEnable = cGlb.TRUE;
+				storageProperty.auditEnable = Svc.cTRUE;
 
 			if (xdlStream.SelectedIndex == 0)
-				storageProperty.forkOnBackup = cGlb.FALSE;
+				storageProperty.forkOnBackup = Svc.cFALSE;
 			else
-				storageProperty.forkOnBackup = cGlb.TRUE;
+				storageProperty.forkOnBackup = Svc.cTRUE;
 
 			// A failed write is not reported, so the page closes as if the save had worked.
 			uint ret = Dtb2.DtbPutProperty( hContext, objectId, storageProperty );
@@ -96,7 +96,7 @@ namespace Backup.PropertyPages
 		}
 		public Dtb.cDTB_PID GetPropertyId()
 		{
-			return(Dtb.cDTB_PID.DTB_PID_STORAGE);
+			return(Dtb.cDTB_PID.cPID_STORAGE);
 		}
 		private void Page_Load(object sender, System.EventArgs e)
 		{

@@ -314,7 +314,7 @@ namespace Backup.PropertyPages
                     break;
             }
 
-            status = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.VERIFY_OPTION,temp_prop);
+            status = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.cPID_VER_JOB_OPTIONS,temp_prop);
             // When other is nonzero, the page stays open, so the session copy is kept for further
             // edits.
             if (other == 0)//closing the dialog
@@ -335,7 +335,7 @@ namespace Backup.PropertyPages
 
         public Dtb.cDTB_PID GetPropertyId()
         {
-            return Dtb.cDTB_PID.VERIFY_OPTION;
+            return Dtb.cDTB_PID.cPID_VER_JOB_OPTIONS;
         }
 
         private void Page_Load(object sender, EventArgs e)
@@ -388,7 +388,7 @@ namespace Backup.PropertyPages
         {
             
             uint pId = 0;
-            pId = (uint)Dtb.cDTB_PID.VERIFY_OPTION;
+            pId = (uint)Dtb.cDTB_PID.cPID_VER_JOB_OPTIONS;
 
             // The advanced options popup is told which object and which property id to edit.
             string popStr = "'Page_AdvancedOptions.aspx?hContext=" + hContext.ToString() + "&objectId=" + ObjectId.ToString() + "&pid=" + pId.ToString() + "','AdvancedOptions','width=560,height=400,alwaysRaised=yes,resizable=yes'";

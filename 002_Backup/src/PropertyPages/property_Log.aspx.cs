@@ -6,9 +6,8 @@ namespace Backup.PropertyPages
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using Backup;
-	using Dtb;
-	using Rdb;
-	using Jnl;
+	using static Backup.Dtb;
+	using TreeNode = Microsoft.Web.UI.WebControls.TreeNode;
 
 	/// <summary>
 	///		Summary description for property_Log.
@@ -183,7 +182,7 @@ namespace Backup.PropertyPages
 
 		public cDTB_PID GetPropertyId()
 		{
-			return cDTB_PID.DTB_PROPERTY_PRPLOGS;
+			return cDTB_PID.cPID_LOGS;
 		}
 
 		private void Page_Load(object sender, System.EventArgs e)

@@ -39,7 +39,7 @@ namespace Backup.Tabs
 			if (IsPostBack == false) {
 				// The view is created only on first load, so on postbacks the name must stay
 				// "DEVICE" to reach it.
-				App.AllocateView(ComboView.ViewName, Dtb.cDTB_VIEWTYPE.DTB_VIEWTYPE_DEVICE, 0);
+				App.AllocateView(ComboView.ViewName, Dtb.cDTB_VIEWTYPE.cVT_DEVICE, 0);
 				ComboView.SetHeight(200);
 			}
 		}

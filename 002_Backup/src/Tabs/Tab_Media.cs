@@ -40,7 +40,7 @@ namespace Backup.Tabs
 			if (IsPostBack == false) {
 				// The view is created only on first load and later found again under the name
 				// "MEDIA".
-				App.AllocateView(ComboView.ViewName, Dtb.cDTB_VIEWTYPE.DTB_VIEWTYPE_MEDIA, 0);
+				App.AllocateView(ComboView.ViewName, Dtb.cDTB_VIEWTYPE.cVT_MEDIA, 0);
 				ComboView.SetHeight(200);
 			}
 		}

@@ -200,7 +200,7 @@ namespace Backup.Tabs
 			if (IsPostBack == false) {
 
 				// CREATE THE QUEUE VIEW.
-				App.AllocateView("QUEUE", Dtb.cDTB_VIEWTYPE.DTB_VIEWTYPE_QUEUE, 0);
+				App.AllocateView("QUEUE", Dtb.cDTB_VIEWTYPE.cVT_QUEUE, 0);
 				SortField = UI.Message(UI.cMSGID.TAB_QUEUE_GRIDNAME_JOB);
 				SortAscending = true;
 

@@ -1,4 +1,4 @@
-using Dtb;
+using static Backup.Dtb;
 using System;
 using System.Web;
 using System.Web.SessionState;
@@ -6,7 +6,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 namespace Backup.wizards {
-	public abstract class BkpOption_Item : System.Web.UI.UserControl, Backup.Wizard_Item {
+	public abstract class BkpOption_Item : System.Web.UI.UserControl, Backup.wizards.Wizard_Item {
 
     protected System.Web.UI.HtmlControls.HtmlTableCell XltNote;
     protected System.Web.UI.HtmlControls.HtmlTableCell XltSnapNote;

@@ -1,4 +1,4 @@
-using Dtb;
+using static Backup.Dtb;
 using Microsoft.Web.UI.WebControls;
 using System;
 using System.Web;
@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup.Components;
 namespace Backup.wizards {
-	public abstract class Content_Item : System.Web.UI.UserControl, Backup.Wizard_Item {
+	public abstract class Content_Item : System.Web.UI.UserControl, Backup.wizards.Wizard_Item {
 
     protected ComboView contentList;
 
@@ -74,7 +74,7 @@ namespace Backup.wizards {
       // Focus is moved to the root after its children are cleared, so the next expand fetches them
       // again under the new filter.
       contentList.TreeView_SetObjectFocus(m_hContext, uint.Parse(rootNode.ID));
-      cDTB_VIEWTYPE viewType = cDTB_VIEWTYPE.DTB_VIEW_DATABASE;
+      cDTB_VIEWTYPE viewType = cDTB_VIEWTYPE.cVT_DATABASE;
       Dtb.DtbGetViewType(m_hContext, ref viewType);
       // The filter is reset to the view defaults before the media id is written, so no earlier
       // settings carry over.
@@ -102,7 +102,7 @@ namespace Backup.wizards {
     }
 
     public uint GetOptions() {
-      cDTB_VIEWTYPE					viewType = cDTB_VIEWTYPE.DTB_VIEW_DATABASE;
+      cDTB_VIEWTYPE					viewType = cDTB_VIEWTYPE.cVT_DATABASE;
       Dtb.DtbGetViewType(m_hContext, ref viewType);
       Dtb.DtbSetDefaultFilter(viewType, m_filter);
 
@@ -118,7 +118,7 @@ namespace Backup.wizards {
     public void SetOptions(uint hContext, uint wizardId, uint jobObjectId) {
 
       App = (Global)Context.ApplicationInstance;
-      cDTB_VIEWTYPE viewType = cDTB_VIEWTYPE.DTB_VIEW_DATABASE;
+      cDTB_VIEWTYPE viewType = cDTB_VIEWTYPE.cVT_DATABASE;
       m_filter                  = new cDTB_FILTER();
       m_hContext                = hContext;
 			m_jobObjectId             = jobObjectId;

@@ -1,4 +1,4 @@
-using Dtb;
+using static Backup.Dtb;
 using System;
 using System.Data;
 using System.Web;
@@ -7,7 +7,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 namespace Backup.wizards {
-	public abstract class Logs_Item : System.Web.UI.UserControl, Backup.Wizard_Item {
+	public abstract class Logs_Item : System.Web.UI.UserControl, Backup.wizards.Wizard_Item {
 
 		protected System.Web.UI.WebControls.RadioButton			xrdAllLogs;
 		protected System.Web.UI.WebControls.RadioButton			xrdLogsLess;

@@ -1,5 +1,5 @@
 using Microsoft.Web.UI.WebControls;
-using Dtb;
+using static Backup.Dtb;
 using System;
 using System.Web;
 using System.Web.SessionState;
@@ -8,7 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Backup.Components;
 namespace Backup.wizards {
-	public abstract class Media_Item : System.Web.UI.UserControl, Backup.Wizard_Item {
+	public abstract class Media_Item : System.Web.UI.UserControl, Backup.wizards.Wizard_Item {
 
 		protected System.Web.UI.WebControls.Literal XltWizMediaNote;
 		protected System.Web.UI.WebControls.Literal XltWizMediaNote2;

@@ -47,15 +47,15 @@ namespace Backup.wizards
 
     // Only the verify bits are compared. A failed property read, or a value matching none of the
     // three cases, leaves the radios as the markup sets them.
-    switch ( prop.jobOptions & (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_MASK )
+    switch ( prop.jobOptions & (uint) Dtb.cJF_VERIFY_MODE_MASK )
     {
-	    case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_ON:
+	    case (uint) Dtb.cJF_VERIFY_MODE_FULL:
   		  XrdFullVerify.Checked = true ;
 	  	break;
-  	  case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_OFF :
+  	  case (uint) Dtb.cJF_VERIFY_MODE_NONE :
 		    XrdNoVerify.Checked = true ;
 	  	break;
-	    case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_QUICK :
+	    case (uint) Dtb.cJF_VERIFY_MODE_QUICK :
 		    XrdQuickVerify.Checked = true ;
   		break;
     }
@@ -65,13 +65,13 @@ namespace Backup.wizards
   {
     // With no radio checked, the step reports verification off.
     if ( XrdFullVerify.Checked)
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_ON ;
+      return (uint) Dtb.cJF_VERIFY_MODE_FULL ;
     else if ( XrdNoVerify.Checked )
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_OFF ;
+      return (uint) Dtb.cJF_VERIFY_MODE_NONE ;
     else if ( XrdQuickVerify.Checked )
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_QUICK ;
+      return (uint) Dtb.cJF_VERIFY_MODE_QUICK ;
     else
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_VRFY_OFF;
+      return (uint) Dtb.cJF_VERIFY_MODE_NONE;
   }
 
 	private void Page_Load(object sender, System.EventArgs e)

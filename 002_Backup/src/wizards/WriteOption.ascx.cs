@@ -41,15 +41,15 @@ namespace Backup.wizards
 
     // Only the preparation bits are compared. A failed read, or a value matching none of the
     // cases, leaves the radios as the markup sets them.
-    switch ( prop.jobOptions & (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_MASK )
+    switch ( prop.jobOptions & (uint) Dtb.cJF_WRITE_MODE_MASK )
     {
-	    case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_APPEND:
+	    case (uint) Dtb.cJF_WRITE_MODE_APPEND:
   		  XrdAppend.Checked = true ;
 	  	break;
-	    case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_APPEND_1ST :
+	    case (uint) Dtb.cJF_WRITE_MODE_APP1ST :
 		    XrdAppend1st.Checked = true ;
 		break;
-	    case (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_OVERWRITE :
+	    case (uint) Dtb.cJF_WRITE_MODE_OVERWRITE :
   		  XrdOverwrite.Checked = true ;
 	  	break;
     }
@@ -59,13 +59,13 @@ namespace Backup.wizards
   {
     // With no radio checked, the step reports append.
     if ( XrdAppend.Checked)
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_APPEND;
+      return (uint) Dtb.cJF_WRITE_MODE_APPEND;
     else if ( XrdAppend1st.Checked )
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_APPEND_1ST ;
+      return (uint) Dtb.cJF_WRITE_MODE_APP1ST ;
     else if ( XrdOverwrite.Checked )
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_OVERWRITE ;
+      return (uint) Dtb.cJF_WRITE_MODE_OVERWRITE ;
     else
-      return (uint) Dtb.cDTB_JOB_OPTIONS.DTB_OPT_PREP_APPEND ;
+      return (uint) Dtb.cJF_WRITE_MODE_APPEND ;
   }
 
 	private void Page_Load(object sender, System.EventArgs e)

@@ -1,0 +1,4 @@
+<%@ Control language="c#" AutoEventWireup="false" Inherits="Backup.Components.MenuBar" %>
+<%= GetMenuScript() %>
+<%= GetMainMenu() %>
+<%= GetMenuItems() %>

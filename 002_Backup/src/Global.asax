@@ -1,0 +1,1 @@
+<%@ Application Inherits="Backup.Global" Language="C#" %>

@@ -1,0 +1,3 @@
+<%@ Control language="c#" AutoEventWireup="false" Inherits="Backup.Tabs.Tab_Restore" %>
+<%@ Register TagPrefix="uc" TagName="ComboView" Src="~/Components/ComboView.ascx" %>
+<uc:ComboView id="ComboView" runat="server" />

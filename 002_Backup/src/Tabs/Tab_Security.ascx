@@ -1,0 +1,6 @@
+<%@ Control language="c#" AutoEventWireup="false" Inherits="Backup.Tabs.Tab_Security" %>
+<%@ Register TagPrefix="uc" TagName="Toolbar" Src="~/Components/Toolbar.ascx" %>
+<uc:Toolbar id="SecurityBar" runat="server" />
+<table width="100%">
+<tr><td id="xtdSecurity" runat="server" valign="top"><asp:DataGrid id="xdgSecurity" runat="server" AllowSorting="true" AutoGenerateColumns="false" /></td></tr>
+</table>
