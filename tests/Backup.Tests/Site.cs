@@ -25,7 +25,7 @@ namespace Backup.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             BaseUrl = "http://127.0.0.1:" + port + "/";
-            var info = new ProcessStartInfo("setsid", "bash " + Path.Combine(root, "serve") + " " + port) { UseShellExecute = false };
+            var info = new ProcessStartInfo("bash", Path.Combine(root, "serve") + " " + port) { UseShellExecute = false };
             serve = Process.Start(info);
             for (int i = 0; i < 240; i++)
             {
@@ -41,7 +41,8 @@ namespace Backup.Tests
 
         public void Dispose()
         {
-            Process.Start("kill", "-TERM -" + serve.Id).WaitForExit();
+            // serve stops both servers when it is told to end.
+            Process.Start("kill", "-TERM " + serve.Id).WaitForExit();
             serve.WaitForExit(10000);
         }
     }
@@ -58,6 +59,22 @@ namespace Backup.Tests
         public string Url, Html;
 
         public Browser(string baseUrl) { this.baseUrl = baseUrl; }
+
+        // Logs in on the login page as a user does; the page it leads to is left showing.
+        public Browser LogIn(string user, string password)
+        {
+            Get("Page_Login.aspx");
+            PostBack("Login1$LoginButton", "", new Dictionary<string, string> { { "Login1$UserName", user }, { "Login1$Password", password } });
+            return this;
+        }
+
+        // Logs in and goes on past the licence warning to the console.
+        public static Browser AtConsole(SiteFixture site)
+        {
+            var browser = new Browser(site.BaseUrl).LogIn("admin", "admin");
+            browser.PostBack("btnContinue");
+            return browser;
+        }
 
         public string Get(string path) { return Send(new Uri(new Uri(Url ?? baseUrl), path).ToString(), null); }
 
