@@ -86,9 +86,8 @@ namespace Backup
             uint msgID = 0;
 
             rc = Svc.SvcGetTime(ref secs);
-            // Both values are unsigned, so if the current time is earlier than m_expire the
-            // subtraction wraps to a very large day count.
-            days = (secs - m_App.m_expire) / Dtb.cTIME_ONE_DAY;
+            // The whole days from now to the expiry time.
+            days = (m_App.m_expire - secs) / Dtb.cTIME_ONE_DAY;
 
             rc = Svc.SvcOpenProfile("", UI.Message(UI.cMSGID.MSG_SEC_LOGIN), ref profile_handle);
             if (rc == 0)

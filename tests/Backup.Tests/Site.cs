@@ -130,7 +130,7 @@ namespace Backup.Tests
         public string Text()
         {
             string body = Regex.Replace(Html, "<(script|style)[^>]*>.*?</\\1>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase);
-            return WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(body, "<[^>]*>", " "), "\\s+", " "));
+            return Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(body, "<[^>]*>", " ")), "[\\s\u00a0]+", " ");
         }
 
         static string Attr(string tag, string name)

@@ -91,10 +91,10 @@ namespace Backup.Components
 
       while (status == 0)
       {
-        // outside stand-alone and device views only flagged objects are shown
+        // outside stand-alone and device views hidden objects are not shown
         if (m_bStandAlone || (ViewName == "DEVICE"))
           AddNode(parent, i++, obj); 
-        else if ((obj.flags & Dtb.cEF_HIDDEN) != 0) 
+        else if ((obj.flags & Dtb.cEF_HIDDEN) == 0) 
           AddNode(parent, i++, obj); // else don't display node
         // The next call is keyed on the current object's id and refills the same obj, so obj must
         // not be reused until the loop ends.
