@@ -135,9 +135,7 @@ uint32_t DtbLogout(uint32_t hConn)
     Conn *c = tw_conn(hConn);
     if (!c)
         return E_INVALID_CONN;
-    for (int i = 0; i < n_g_ctx; i++)
-        if (g_ctx[i].conn == hConn)
-            g_ctx[i].used = 0;
+    tw_drop_views(hConn);
     c->user = 0;
     return E_OK;
 }

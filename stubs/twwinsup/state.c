@@ -153,6 +153,13 @@ Conn *tw_conn(uint32_t h)
     return i >= 0 && i < n_g_conn && g_conn[i].used ? &g_conn[i] : NULL;
 }
 
+void tw_drop_views(uint32_t hConn)
+{
+    for (int i = 0; i < n_g_ctx; i++)
+        if (g_ctx[i].conn == hConn)
+            g_ctx[i].used = 0;
+}
+
 Ctx *tw_ctx(uint32_t h)
 {
     int i = (int)h - 0x1000;

@@ -140,6 +140,7 @@ User *tw_user(uint32_t obj);
 Prop *tw_prop(uint32_t obj, uint32_t pid);
 Obj *tw_add_obj(uint32_t id, uint32_t parent, uint32_t cls, uint32_t flags, const char *name);
 Conn *tw_conn(uint32_t h);
+void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
