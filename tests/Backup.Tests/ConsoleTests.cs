@@ -75,5 +75,17 @@ namespace Backup.Tests
             Assert.DoesNotContain("Run Job", Menu(browser));
             Assert.Equal("button_14.gif", Button(browser, "Rewind"));
         }
+
+        [Fact]
+        public void TheMenusOfferOnlyWhatTheUsersRightsAllow()
+        {
+            var browser = new Browser(site.BaseUrl).LogIn("operator", "operator");
+            browser.PostBack("btnContinue");
+            browser.PostBack("TabStrip", "tab:1");
+            browser.PostBack("Tab_Backup$ComboView$TreeView$TreeControl", "sel:0.0");
+            Assert.Contains("Run Job", Menu(browser));
+            Assert.DoesNotContain("Delete", Menu(browser));
+            Assert.DoesNotContain("Rename", Menu(browser));
+        }
     }
 }
