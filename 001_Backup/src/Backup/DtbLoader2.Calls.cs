@@ -190,20 +190,13 @@ namespace Backup
         }
 
         /// <summary>
-        /// As DtbLoader.CallLdrGetElemOpStatus, over this class's import.
+        /// The same native entry point as DtbLoader.CallLdrGetElemOpStatus.
         /// </summary>
         public static uint CallDtbLdrGetElementOpStatus(uint hContext, uint objectId, DtbLoader.cDTB_DCSOPHDR pHdr, uint elementId,
                                                         Dtb2.cDTB_PRP_LOADER_STATUS pLdrStatus,
                                                         Dtb2.cDTB_PRPLOADER_GEOMETRY pLdrGeom, StringBuilder pOpStatus)
         {
-            IntPtr hdr = DtbLoader.LclAllocCDcsOpHdr(pHdr), status = DtbLoader.LclAllocC(pLdrStatus),
-                   geom = DtbLoader.LclAllocC(pLdrGeom);
-            uint rc = DtbLdrGetElementOpStatus(hContext, objectId, (_tagDCSOPHDR*)hdr, elementId,
-                                               (_tagPRP_LOADER_STATUS*)status, (_tagPRP_LOADER_GEOMETRY*)geom, pOpStatus);
-            Marshal.FreeHGlobal(hdr);
-            Marshal.FreeHGlobal(status);
-            Marshal.FreeHGlobal(geom);
-            return rc;
+            return DtbLoader.CallLdrGetElemOpStatus(hContext, objectId, pHdr, elementId, pLdrStatus, pLdrGeom, pOpStatus);
         }
     }
 }
