@@ -447,3 +447,68 @@ uint32_t DtbGetJobStatusText(uint32_t jobStatus, char **message)
     *message = strdup(jobStatus < sizeof text / sizeof text[0] ? text[jobStatus] : buf);
     return E_OK;
 }
+
+/* the pages of the object's class (seed.txt "pages" lines); bit 0 of a page's flags makes it
+   read-only for a user without the modify right */
+uint32_t DtbGetPropertyPages(uint32_t hContext, uint32_t objectId, uint32_t *pCount, uint32_t *pages,
+                             uint32_t *flags)
+{
+    Cls *c;
+    VIEW_OBJ(hContext, objectId);
+    c = tw_cls(o->cls);
+    *pCount = 0;
+    for (int i = 0; c && i < c->npages; i++) {
+        pages[i] = c->pages[i];
+        flags[i] = rights_of(x) & SS_MODIFY ? 0 : 1;
+        ++*pCount;
+    }
+    return E_OK;
+}
+
+/* one connection at a time may change an object, and only with the modify right */
+uint32_t DtbLockObject(uint32_t hContext, uint32_t objectId)
+{
+    VIEW_OBJ(hContext, objectId);
+    if (!(rights_of(x) & SS_MODIFY))
+        return E_ACCESS_DENIED;
+    if (o->lockConn && o->lockConn != x->conn)
+        return E_OBJECT_LOCKED;
+    o->lockConn = x->conn;
+    return E_OK;
+}
+
+uint32_t DtbUnlockObject(uint32_t hContext, uint32_t objectId)
+{
+    VIEW_OBJ(hContext, objectId);
+    if (o->lockConn == x->conn)
+        o->lockConn = 0;
+    return E_OK;
+}
+
+/* cSS_GEN_* rights as letters, '-' for a right not held: [SRWCDMA] */
+uint32_t DtbGetRightsString(uint32_t rights, char *pRights)
+{
+    static const char letter[] = "SRWDMCA";    /* 0x40 down to 0x01 */
+    char *p = pRights;
+    *p++ = '[';
+    for (int i = 0; i < 7; i++)
+        *p++ = rights & (0x40u >> i) ? letter[i] : '-';
+    *p++ = ']';
+    *p = 0;
+    return E_OK;
+}
+
+/* the cAT_* attributes set, by name, separated by ", " */
+uint32_t DtbGetAttributeString(uint32_t attrib, char *pAttrib)
+{
+    static const struct { uint32_t bit; const char *name; } at[] = {
+        { 0x01, "Read-only" }, { 0x02, "Hidden" }, { 0x04, "System" }, { 0x08, "Execute-only" },
+        { 0x10, "Directory" }, { 0x20, "Archive" }, { 0x40, "Encrypted" }, { 0x80, "Shareable" },
+        { 0x100, "Temporary" }, { 0x04000000, "Compressed" }, { 0x00400000, "Migrated" },
+    };
+    *pAttrib = 0;
+    for (size_t i = 0; i < sizeof at / sizeof at[0]; i++)
+        if (attrib & at[i].bit)
+            strcat(strcat(pAttrib, *pAttrib ? ", " : ""), at[i].name);
+    return E_OK;
+}

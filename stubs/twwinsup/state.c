@@ -158,6 +158,9 @@ void tw_drop_views(uint32_t hConn)
     for (int i = 0; i < n_g_ctx; i++)
         if (g_ctx[i].conn == hConn)
             g_ctx[i].used = 0;
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].lockConn == hConn)
+            g_obj[i].lockConn = 0;
 }
 
 Ctx *tw_ctx(uint32_t h)
@@ -211,6 +214,15 @@ uint32_t tw_init(void)
             c->cls = U(1);
             c->container = *w[2] == 'c';
             tw_copy(c->name, w[3], sizeof c->name);
+        } else if (!strcmp(w[0], "pages")) {     /* pages <class> <property page id>... */
+            Cls *c = tw_cls(U(1));
+            p = w[1] + strcspn(w[1], " \t");
+            for (char *e; c && c->npages < 16; p = e) {
+                uint32_t pid = (uint32_t)strtoul(p, &e, 16);
+                if (e == p)
+                    break;
+                c->pages[c->npages++] = pid;
+            }
         } else if (!strcmp(w[0], "server")) {    /* server <name> <wizard mask> */
             Server *s = ADD(g_srv);
             split(w[1], w + 1, 2);

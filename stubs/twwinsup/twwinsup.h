@@ -23,6 +23,8 @@
 #define E_INVALID_PROFILE 205
 #define E_BUFFER_SMALL    206
 #define E_INVALID_CLASS   207
+#define E_ACCESS_DENIED   208
+#define E_OBJECT_LOCKED   209
 
 #define NULLID      0xFFFFFFFFu
 #define OBJID_HOME  0xFFFFFFFEu      /* cOBJID_* reserved ids */
@@ -101,9 +103,10 @@ typedef struct {                     /* one object of the store */
     char name[256];
     int queued;                      /* job in the queue: */
     uint32_t owner, runTime, schedType, status, pctDone, pctFail;
+    uint32_t lockConn;               /* connection holding the lock, 0: none */
 } Obj;
 
-typedef struct { uint32_t cls; int container; char name[33]; } Cls;
+typedef struct { uint32_t cls; int container; char name[33]; uint32_t pages[16]; int npages; } Cls;
 typedef struct { uint32_t obj, rights; char password[48]; } User;
 typedef struct { uint32_t obj, pid, size; unsigned char *data; } Prop;
 typedef struct { uint32_t obj, hive; char *text; } Hive;
@@ -140,7 +143,7 @@ User *tw_user(uint32_t obj);
 Prop *tw_prop(uint32_t obj, uint32_t pid);
 Obj *tw_add_obj(uint32_t id, uint32_t parent, uint32_t cls, uint32_t flags, const char *name);
 Conn *tw_conn(uint32_t h);
-void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts */
+void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
