@@ -12,11 +12,6 @@ namespace Backup
   /// </summary>
   public class Page_Confirm : System.Web.UI.Page
   {
-    /// <summary>
-    /// Page_Load and OKButton_Click never set this cell; only XltTarget below gets the target
-    /// caption.
-    /// </summary>
-    protected System.Web.UI.HtmlControls.HtmlTableCell Xlttarget;
     protected System.Web.UI.HtmlControls.HtmlTableCell XltTarget;
     protected System.Web.UI.HtmlControls.HtmlTableCell XltMessage;
     protected System.Web.UI.WebControls.Button OKButton;

@@ -57,6 +57,8 @@ static Obj *resolve(Ctx *x, uint32_t id)
 static int visible(Ctx *x, Obj *o)
 {
     View *v = &g_view[x->viewType];
+    if (o->temp)
+        return 0;
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
@@ -355,7 +357,17 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     return E_OK;
 }
 
-/* cPID_GENERIC sets the name and attributes; other properties are kept as bytes */
+/* a child of parent already has this name */
+static int name_used(uint32_t parent, const char *name)
+{
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].parent == parent && !strcasecmp(g_obj[i].name, name))
+            return 1;
+    return 0;
+}
+
+/* cPID_GENERIC sets the name (unique in its folder) and attributes; other properties are kept as
+   bytes. Putting a property saves an added object. */
 uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyId, uint32_t size,
                         const void *property)
 {
@@ -367,11 +379,15 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         const cDTB_PRPGENERIC *g = property;
         if (size < sizeof *g)
             return E_INVALID_COMMAND;
+        if (strcasecmp(o->name, g->name) && name_used(o->parent, g->name))
+            return E_DUPLICATE;
         tw_copy(o->name, g->name, sizeof o->name);
         o->attrib = g->attributes;
         o->mtime = (uint32_t)time(NULL);
+        o->temp = 0;
         return E_OK;
     }
+    o->temp = 0;
     if (!(p = tw_prop(o->id, propertyId))) {
         p = ADD(g_prop);
         p->obj = o->id;
@@ -510,5 +526,130 @@ uint32_t DtbGetAttributeString(uint32_t attrib, char *pAttrib)
     for (size_t i = 0; i < sizeof at / sizeof at[0]; i++)
         if (attrib & at[i].bit)
             strcat(strcat(pAttrib, *pAttrib ? ", " : ""), at[i].name);
+    return E_OK;
+}
+
+/* a new object of the class under parent; it stays out of the views until a property of it is
+   put, and a non-empty name must be unique in the folder */
+uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t options, uint32_t classId,
+                            const char *name, uint32_t *objectId)
+{
+    VIEW_OBJ(hContext, parentObjectId);
+    (void)options;
+    if (!tw_cls(classId))
+        return E_INVALID_CLASS;
+    if (!(rights_of(x) & SS_CREATE))
+        return E_ACCESS_DENIED;
+    if (name && *name && name_used(o->id, name))
+        return E_DUPLICATE;
+    o = tw_add_obj(0, o->id, classId, 0, name);
+    o->temp = 1;
+    *objectId = o->id;
+    return E_OK;
+}
+
+/* the object and everything below it, with their properties and hives */
+static void remove_tree(uint32_t id)
+{
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].parent == id && g_obj[i].id != id) {
+            remove_tree(g_obj[i].id);
+            i = -1;                  /* the array was compacted */
+        }
+    for (int i = n_g_prop - 1; i >= 0; i--)
+        if (g_prop[i].obj == id) {
+            free(g_prop[i].data);
+            g_prop[i] = g_prop[--n_g_prop];
+        }
+    for (int i = n_g_hive - 1; i >= 0; i--)
+        if (g_hive[i].obj == id) {
+            free(g_hive[i].text);
+            g_hive[i] = g_hive[--n_g_hive];
+        }
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].id == id) {
+            memmove(&g_obj[i], &g_obj[i + 1], (n_g_obj - i - 1) * sizeof *g_obj);
+            n_g_obj--;
+            break;
+        }
+}
+
+uint32_t DtbDeleteObject(uint32_t hContext, uint32_t objectId, uint32_t options)
+{
+    VIEW_OBJ(hContext, objectId);
+    (void)options;
+    if ((o->flags & EF_SYSTEM) || !(rights_of(x) & SS_DELETE))
+        return E_ACCESS_DENIED;
+    if (o->lockConn && o->lockConn != x->conn)
+        return E_OBJECT_LOCKED;
+    remove_tree(o->id);
+    return E_OK;
+}
+
+/* the folder an object is moved or copied into: one that may hold its class, not the object
+   itself nor one below it, with no child of the same name */
+static uint32_t check_target(Ctx *x, Obj *o, uint32_t parentObjectId)
+{
+    uint32_t ids[32] = { 0 }, r = rights_of(x);
+    int n;
+    Obj *t = resolve(x, parentObjectId);
+    if (!t)
+        return E_INVALID_OBJECT;
+    if (!(r & SS_CREATE))
+        return E_ACCESS_DENIED;
+    for (Obj *a = t; a; a = tw_obj(a->parent))
+        if (a == o)
+            return E_INVALID_COMMAND;
+    n = new_classes(t, ids);
+    while (n > 0 && ids[n - 1] != o->cls)
+        n--;
+    if (!n)
+        return E_INVALID_CLASS;
+    return name_used(t->id, o->name) ? E_DUPLICATE : E_OK;
+}
+
+uint32_t DtbMoveObject(uint32_t hContext, uint32_t parentObjectId, uint32_t objectId, uint32_t options)
+{
+    uint32_t rc;
+    VIEW_OBJ(hContext, objectId);
+    (void)options;
+    if (o->flags & EF_SYSTEM)
+        return E_ACCESS_DENIED;
+    if ((rc = check_target(x, o, parentObjectId)))
+        return rc;
+    o->parent = resolve(x, parentObjectId)->id;
+    return E_OK;
+}
+
+/* a copy of the object, its properties and (for a folder) what it holds */
+static Obj *copy_tree(Obj *o, uint32_t parent)
+{
+    Obj src = *o, *c = tw_add_obj(0, parent, src.cls, src.flags & ~EF_SYSTEM, src.name);
+    uint32_t id = c->id;
+    c->attrib = src.attrib;
+    c->size = src.size;
+    for (int i = 0, n = n_g_prop; i < n; i++)
+        if (g_prop[i].obj == src.id) {
+            Prop *p = ADD(g_prop);
+            *p = g_prop[i];
+            p->obj = id;
+            p->data = malloc(p->size ? p->size : 1);
+            memcpy(p->data, g_prop[i].data, p->size);
+        }
+    for (int i = 0, n = n_g_obj; i < n; i++)
+        if (g_obj[i].parent == src.id)
+            copy_tree(&g_obj[i], id);
+    return tw_obj(id);
+}
+
+uint32_t DtbCopyObject(uint32_t hContext, uint32_t parentObjectId, uint32_t objectId, uint32_t options,
+                       uint32_t *newObjectId)
+{
+    uint32_t rc;
+    VIEW_OBJ(hContext, objectId);
+    (void)options;
+    if ((rc = check_target(x, o, parentObjectId)))
+        return rc;
+    *newObjectId = copy_tree(o, resolve(x, parentObjectId)->id)->id;
     return E_OK;
 }

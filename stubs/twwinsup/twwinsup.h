@@ -104,6 +104,7 @@ typedef struct {                     /* one object of the store */
     int queued;                      /* job in the queue: */
     uint32_t owner, runTime, schedType, status, pctDone, pctFail;
     uint32_t lockConn;               /* connection holding the lock, 0: none */
+    int temp;                        /* added, not yet saved: the views don't show it */
 } Obj;
 
 typedef struct { uint32_t cls; int container; char name[33]; uint32_t pages[16]; int npages; } Cls;
