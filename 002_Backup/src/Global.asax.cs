@@ -248,6 +248,7 @@ namespace Backup
 		protected void Application_BeginRequest(Object sender, EventArgs e)
 		{
 			numErrors = 0;
+			hServerConn = 0;
 			DownLoadingFile = false;
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;
 			if (bVer < 5)
