@@ -36,6 +36,9 @@ static Obj *resolve(Ctx *x, uint32_t id)
 {
     switch (id) {
     case OBJID_ROOT:
+        if (x->viewType >= VT_SELECT_BACKUP && x->viewType <= VT_SELECT_DEVICE)
+            return tw_obj(g_view[x->viewType].home);   /* a selection view is rooted at its home */
+        /* fall through */
     case OBJID_DATABASE:
         for (int i = 0; i < n_g_obj; i++)
             if (g_obj[i].parent == NULLID)
@@ -88,7 +91,7 @@ static uint32_t fill(Ctx *x, Obj *o, cDTB_OBJECT *out)
     out->parentObjectId = o->parent;
     out->firstInstanceId = NULLID;
     out->classId = (int32_t)o->cls;
-    out->flags = o->flags;
+    out->flags = o->flags | tw_sel_flags(x, o);
     out->attributes = o->attrib;
     out->accessTime = o->atime;
     out->modifyTime = o->mtime;
@@ -154,6 +157,8 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
         ;
     if (i == n_g_ctx)
         ADD(g_ctx);
+    free(g_ctx[i].sel);              /* a slot an open job left */
+    memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
     g_ctx[i].viewType = (uint32_t)viewType;
@@ -334,6 +339,7 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;                  /* the wrapper passes 936 for a 648-byte record */
+    propertyId = JOB_OPTIONS_PID(propertyId);
     memset(property, 0, size);
     if (propertyId == PID_GENERIC) {
         cDTB_PRPGENERIC g = { 0 };
@@ -352,6 +358,11 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         memcpy(property, &g, size < sizeof g ? size : sizeof g);
     } else if ((p = tw_prop(o->id, propertyId)))
         memcpy(property, p->data, p->size < size ? p->size : size);
+    else if (propertyId == PID_BKP_JOB_OPTIONS) {
+        cDTB_PRPJOBOPTIONS j;
+        tw_job_options(o, &j);
+        memcpy(property, &j, size < sizeof j ? size : sizeof j);
+    }
     return E_OK;
 }
 
@@ -363,6 +374,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;
+    propertyId = JOB_OPTIONS_PID(propertyId);
     if (propertyId == PID_GENERIC) {
         const cDTB_PRPGENERIC *g = property;
         if (size < sizeof *g)

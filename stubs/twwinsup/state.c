@@ -274,6 +274,8 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
+            tw_seed_jobsel(w[0], w[1]);
         }
     }
     fclose(f);

@@ -114,7 +114,8 @@ typedef struct { char *section, *key, *value; } ProfVal;
 typedef struct { char name[64]; uint32_t wizardMask; } Server;
 typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
 typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
-typedef struct { int used; uint32_t conn, viewType; } Ctx;
+typedef struct { int used; uint32_t conn, viewType;
+                 uint32_t job, *sel; int nsel; } Ctx;  /* job: an open job (jobsel.c), sel: nsel entries */
 typedef struct { uint32_t id; const char *text; } Msg;
 typedef struct { Msg *m; int n, cap; } Tab;
 
@@ -146,6 +147,31 @@ Conn *tw_conn(uint32_t h);
 void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
+
+/* what a job backs up, restores or verifies, and its options (jobsel.c) */
+#define PID_SELECTION       0x41000012u  /* a job's saved selection: SelEntry records */
+#define PID_BKP_JOB_OPTIONS 0x01000015u  /* one cDTB_PRPJOBOPTIONS per job, read and written */
+#define PID_VER_JOB_OPTIONS 0x01000016u  /* under any of the three ids */
+#define PID_RST_JOB_OPTIONS 0x01000017u
+#define JOB_OPTIONS_PID(pid) ((pid) == PID_VER_JOB_OPTIONS || (pid) == PID_RST_JOB_OPTIONS ? PID_BKP_JOB_OPTIONS : (pid))
+#define VT_SELECT_BACKUP 6           /* the selection views; a job's selection is rooted at their home */
+#define VT_SELECT_DEVICE 9
+
+#pragma pack(push, 1)
+typedef struct {
+    uint32_t numberPasses, passDelay, openMode, jobOptions;
+    uint32_t mediaObjectId[16], deviceObjectId[16];
+    uint32_t minimumInstances, daysSinceLastAccess, autoFormatParentFolder;
+    char autoFormatName[256], autoFormatPassword[48];
+    uint32_t compType, encrType;
+} cDTB_PRPJOBOPTIONS;                /* 468 */
+#pragma pack(pop)
+
+typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) or unmarked in a job */
+
+uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
+void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
+void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt" and "select" lines */
 
 #pragma GCC visibility pop
 #endif
