@@ -123,7 +123,7 @@ namespace Microsoft.Web.UI.WebControls
 	public class TreeView : WebControl, IPostBackEventHandler
 	{
 		private TreeNodeCollection nodes = new TreeNodeCollection(null);
-		private string selected = "";
+		private string selected = "0";
 
 		public event ClickEventHandler Expand;
 		public event ClickEventHandler Collapse;
@@ -132,7 +132,7 @@ namespace Microsoft.Web.UI.WebControls
 
 		public TreeNodeCollection Nodes { get { return nodes; } }
 
-		/// <summary>Index of the selected node, "" when none is selected.</summary>
+		/// <summary>Index of the selected node: "0", the first top-level node, until one is chosen; "" for none.</summary>
 		public string SelectedNodeIndex
 		{
 			get { return selected; }
