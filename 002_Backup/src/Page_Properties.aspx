@@ -1,6 +1,10 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Selection" Src="~/PropertyPages/Property_Selection.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_BackupOption" Src="~/PropertyPages/Property_BackupOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_RestoreOption" Src="~/PropertyPages/Property_RestoreOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_VerifyOption" Src="~/PropertyPages/Property_VerifyOption.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -8,6 +12,10 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Selection id="Property_Selection" runat="server" />
+<pp:Property_BackupOption id="Property_BackupOption" runat="server" />
+<pp:Property_RestoreOption id="Property_RestoreOption" runat="server" />
+<pp:Property_VerifyOption id="Property_VerifyOption" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>

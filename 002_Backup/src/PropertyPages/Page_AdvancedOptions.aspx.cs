@@ -236,6 +236,16 @@ namespace Backup.PropertyPages
 			if(!xcbVolumeRes.Checked) prpJobOptions.openMode |= DTB_OPENMODE_NEW_VOLUMERES;
 			ccode = Dtb.DtbPutProperty(hContext, objectId, pid, prpJobOptions);
 
+			// The options page that opened this one writes its session copy back on OK: give
+			// that copy the flags set here, or they are lost.
+			foreach (string page in new string[] { "Property_BackupOption_", "Property_RestoreOption_", "Property_VerifyOption_" })
+			{
+				Dtb.cDTB_PRPJOBOPTIONS copy = (Dtb.cDTB_PRPJOBOPTIONS)Session[page + objectId.ToString()];
+				if (copy == null) continue;
+				copy.openMode = prpJobOptions.openMode;
+				copy.jobOptions = (copy.jobOptions & ~DTB_JOBOPT_AUTO_PRINT) | (prpJobOptions.jobOptions & DTB_JOBOPT_AUTO_PRINT);
+			}
+
 			if (objectLocked) Dtb.DtbUnlockObject(hContext, objectId);
 
 			WebUtil.CloseWindow(this.Page);
