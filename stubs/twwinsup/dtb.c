@@ -63,7 +63,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return 1;
+    return !tw_sel_hidden(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */

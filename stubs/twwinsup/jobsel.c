@@ -1,7 +1,8 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
    project's code run. What a job backs up, restores or verifies: open a job for changes (a
    context of its selection view that carries a working copy of the job's selection), mark and
-   unmark objects in it, save it back to the job, close it; and the job options record. */
+   unmark objects in it, save it back to the job, close it; what the restore and verify
+   selections offer (what was backed up); and the job options record. */
 #include "twwinsup.h"
 #include <stdio.h>
 #include <stdlib.h>
@@ -83,6 +84,18 @@ uint32_t tw_sel_flags(Ctx *x, Obj *o)
         if (entries(x)[i].on && is_below(entries(x)[i].obj, o->id))
             f |= EF_CHILDREN_SELECTED;
     return f;
+}
+
+int tw_sel_hidden(Ctx *x, Obj *o)
+{
+    if (x->viewType != VT_SELECT_BACKUP + 1 && x->viewType != VT_SELECT_BACKUP + 2)
+        return 0;
+    if (o->btime)
+        return 0;
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].btime && is_below(g_obj[i].id, o->id))
+            return 0;
+    return 1;
 }
 
 /* the job's saved selection into x */
@@ -274,6 +287,12 @@ void tw_seed_jobsel(const char *kind, char *rest)
         p->size = sizeof j;
         p->data = malloc(sizeof j);
         memcpy(p->data, &j, sizeof j);
+    } else if (!strcmp(kind, "backedup")) {   /* backedup <object> <days ago> */
+        Obj *o = tw_obj((uint32_t)strtoul(w[0], NULL, 10));
+        uint32_t t = g_start - (uint32_t)strtoul(w[1], NULL, 10) * 86400u;
+        for (int i = 0; o && i < n_g_obj; i++)
+            if ((g_obj[i].id == o->id || is_below(g_obj[i].id, o->id)) && g_obj[i].btime < t)
+                g_obj[i].btime = t;
     } else if (!strcmp(kind, "select")) {   /* select <job> <object> <1 marked, 0 unmarked> */
         Ctx x = { .job = (uint32_t)strtoul(w[0], NULL, 10) };
         Obj *o = tw_obj((uint32_t)strtoul(w[1], NULL, 10));

@@ -274,7 +274,7 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
-        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
             tw_seed_jobsel(w[0], w[1]);
         }
     }

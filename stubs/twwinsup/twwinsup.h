@@ -170,8 +170,9 @@ typedef struct {
 typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) or unmarked in a job */
 
 uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
+int tw_sel_hidden(Ctx *x, Obj *o);       /* a restore or verify selection shows only what was backed up */
 void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
-void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt" and "select" lines */
+void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt", "select" and "backedup" lines */
 
 #pragma GCC visibility pop
 #endif

@@ -72,9 +72,14 @@ namespace Backup.Tests
         }
 
         [Fact]
-        public void CancelLeavesTheJobsSelectionAsItWas()
+        public void ARestoreJobOffersWhatWasBackedUpAndCancelLeavesItsSelectionAsItWas()
         {
             var browser = Properties("RESTORE", 32, 1);
+            browser.PostBack(Tree, "exp:0.2");
+            browser.PostBack(Tree, "exp:0.2.0");
+            browser.PostBack(Tree, "exp:0.2.0.0");
+            Assert.Contains("- workstation1 - C: - Documents + notes.txt Documents notes.txt", browser.Text());
+            Assert.DoesNotContain("budget.xls", browser.Text());
             browser.PostBack(Tree, "chk:0.0");
             Assert.Equal(new[] { "backupsrv" }, Checked(browser));
             browser.PostBack("XbtCancel");
