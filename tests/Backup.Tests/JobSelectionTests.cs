@@ -15,12 +15,12 @@ namespace Backup.Tests
 
         const string Tree = "Property_Selection$selectionList$TreeView$TreeControl";
 
-        // A job's properties, on the tab given.
-        Browser Properties(string view, int job, int tab)
+        // A job's properties, on the tab of that name.
+        Browser Properties(string view, int job, string tab)
         {
             var browser = Browser.AtConsole(site);
             browser.Get("Page_Properties.aspx?view=" + view + "&objectId=" + job);
-            browser.PostBack("TabStrip", "tab:" + tab);
+            browser.PostBack("TabStrip", Regex.Match(browser.Html, "(tab:[0-9]+)&#39;\\)\"[^>]*>" + tab + "</td>").Groups[1].Value);
             return browser;
         }
 
@@ -53,7 +53,7 @@ namespace Backup.Tests
         [Fact]
         public void FoldersAndFilesMarkedOnABackupJobAreCheckedWhenItsPropertiesOpenAgain()
         {
-            var browser = Properties("BACKUP", 23, 1);
+            var browser = Properties("BACKUP", 23, "Selection");
             Assert.Contains("Network + backupsrv + fileserver + workstation1", browser.Text());
             browser.PostBack(Tree, "exp:0.1");
             browser.PostBack(Tree, "chk:0.1.0");
@@ -63,7 +63,7 @@ namespace Backup.Tests
             browser.PostBack(Tree, "chk:0.1.0.0");
             browser.PostBack("XbtOK");
 
-            browser = Properties("BACKUP", 23, 1);
+            browser = Properties("BACKUP", 23, "Selection");
             Assert.Empty(Checked(browser));
             browser.PostBack(Tree, "exp:0.1");
             browser.PostBack(Tree, "exp:0.1.0");
@@ -74,7 +74,7 @@ namespace Backup.Tests
         [Fact]
         public void ARestoreJobOffersWhatWasBackedUpAndCancelLeavesItsSelectionAsItWas()
         {
-            var browser = Properties("RESTORE", 32, 1);
+            var browser = Properties("RESTORE", 32, "Selection");
             browser.PostBack(Tree, "exp:0.2");
             browser.PostBack(Tree, "exp:0.2.0");
             browser.PostBack(Tree, "exp:0.2.0.0");
@@ -84,14 +84,14 @@ namespace Backup.Tests
             Assert.Equal(new[] { "backupsrv" }, Checked(browser));
             browser.PostBack("XbtCancel");
 
-            Assert.Empty(Checked(Properties("RESTORE", 32, 1)));
+            Assert.Empty(Checked(Properties("RESTORE", 32, "Selection")));
         }
 
         [Fact]
         public void ChangedBackupOptionsAreReadBackWhenThePropertiesOpenAgain()
         {
             const string page = "Property_BackupOption$";
-            var browser = Properties("BACKUP", 24, 2);
+            var browser = Properties("BACKUP", 24, "Backup Options");
             Assert.Equal("1", Selected(browser, page + "XdlPasses"));
             Assert.Contains("Media location: Devices: Media:", browser.Text());
 
@@ -117,7 +117,7 @@ namespace Backup.Tests
             browser.PostBack("XbtOK", "", new Dictionary<string, string> {
                 { page + "XdlPasses", "3" }, { page + "XdlCompressionType", "Fast compression" } });
 
-            browser = Properties("BACKUP", 24, 2);
+            browser = Properties("BACKUP", 24, "Backup Options");
             Assert.Equal("3", Selected(browser, page + "XdlPasses"));
             Assert.Equal("Fast compression", Selected(browser, page + "XdlCompressionType"));
             Assert.Contains("Devices: backupsrv\\Tape Drive 0 Media:", browser.Text());
@@ -131,12 +131,12 @@ namespace Backup.Tests
         public void AChangedRestoreOptionIsReadBack()
         {
             const string page = "Property_RestoreOption$";
-            var browser = Properties("RESTORE", 30, 2);
+            var browser = Properties("RESTORE", 30, "Restore Options");
             Assert.Equal("Log a summary only", Selected(browser, page + "XdlLogOptions"));
             Assert.Contains("Devices: Network\\backupsrv\\Tape Drive 0", browser.Text());
             browser.PostBack("XbtOK", "", new Dictionary<string, string> { { page + "XdlLogOptions", "Log errors only" }, { page + "XcbRestore", "on" } });
 
-            browser = Properties("RESTORE", 30, 2);
+            browser = Properties("RESTORE", 30, "Restore Options");
             Assert.Equal("Log errors only", Selected(browser, page + "XdlLogOptions"));
             Assert.Contains(page + "XcbRestore", browser.Fields().Keys);
         }
@@ -145,7 +145,7 @@ namespace Backup.Tests
         public void ADeviceRemovedFromAVerifyJobAfterTheConfirmationStaysRemoved()
         {
             const string page = "Property_VerifyOption$";
-            var browser = Properties("VERIFY", 41, 2);
+            var browser = Properties("VERIFY", 41, "Verify Options");
             Assert.Contains("Devices: backupsrv\\Tape Drive 0 backupsrv\\Autoloader 0 ", browser.Text());
             browser.PostBack(page + "XtvDeviceList", "sel:1");
             browser.PostBack(page + "XbtDeleteDevice");
@@ -159,13 +159,13 @@ namespace Backup.Tests
             Assert.Contains("Devices: backupsrv\\Tape Drive 0 Last", browser.Text());
             browser.PostBack("XbtOK");
 
-            Assert.Contains("Devices: backupsrv\\Tape Drive 0 Last", Properties("VERIFY", 41, 2).Text());
+            Assert.Contains("Devices: backupsrv\\Tape Drive 0 Last", Properties("VERIFY", 41, "Verify Options").Text());
         }
 
         [Fact]
         public void MediaPasswordsThatDoNotMatchAreNotHandedBack()
         {
-            var browser = Properties("BACKUP", 21, 2);
+            var browser = Properties("BACKUP", 21, "Backup Options");
             browser.PostBack("Property_BackupOption$XbtMediaPassword");
             browser.Get(browser.Popups().Last());
             browser.PostBack("xbtOk", "", new Dictionary<string, string> { { "xtbNewPass", "secret" }, { "xtbConfirmPass", "secrte" } });
