@@ -274,6 +274,8 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);
