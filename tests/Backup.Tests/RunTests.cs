@@ -61,6 +61,8 @@ namespace Backup.Tests
 
             browser.Get(status);
             Assert.Contains("Job Status - Restore Documents", browser.Text());
+            // The timer's and the confirmations' script finds the form by its name.
+            Assert.Contains("<form name=\"Page_JobStatus\"", browser.Html);
             Assert.Matches("Starting|Running", browser.Fields()["JobStatus"]);
             Assert.Equal("2", browser.Fields()["ObjectsSelected"]);
             // The page's timer posts the refresh back until the job has ended.
