@@ -274,7 +274,7 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
-        } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
+        } else if (!strcmp(w[0], "jobsel") || !strcmp(w[0], "jobdev") || !strcmp(w[0], "jobrate")) {   /* run.c */
             tw_run_seed(w[0], w[1]);
         }
     }
