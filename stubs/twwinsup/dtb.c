@@ -91,7 +91,7 @@ static uint32_t fill(Ctx *x, Obj *o, cDTB_OBJECT *out)
         }
     out->childObjectId = c ? c->id : NULLID;
     out->parentObjectId = o->parent;
-    out->firstInstanceId = NULLID;
+    out->instanceCount = tw_inst_count(o->id, &out->firstInstanceId);
     out->classId = (int32_t)o->cls;
     out->flags = o->flags | tw_sel_flags(x, o);
     out->attributes = o->attrib;

@@ -287,12 +287,6 @@ void tw_seed_jobsel(const char *kind, char *rest)
         p->size = sizeof j;
         p->data = malloc(sizeof j);
         memcpy(p->data, &j, sizeof j);
-    } else if (!strcmp(kind, "backedup")) {   /* backedup <object> <days ago> */
-        Obj *o = tw_obj((uint32_t)strtoul(w[0], NULL, 10));
-        uint32_t t = g_start - (uint32_t)strtoul(w[1], NULL, 10) * 86400u;
-        for (int i = 0; o && i < n_g_obj; i++)
-            if ((g_obj[i].id == o->id || is_below(g_obj[i].id, o->id)) && g_obj[i].btime < t)
-                g_obj[i].btime = t;
     } else if (!strcmp(kind, "select")) {   /* select <job> <object> <1 marked, 0 unmarked> */
         Ctx x = { .job = (uint32_t)strtoul(w[0], NULL, 10) };
         Obj *o = tw_obj((uint32_t)strtoul(w[1], NULL, 10));

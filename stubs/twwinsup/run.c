@@ -149,11 +149,11 @@ static void finish(Run *r, uint32_t state, double end)
     job->pctDone = job->pctFail = 0;
     if (!r->wasQueued)
         job->queued = 0;             /* run now only: it leaves the queue */
-    if (job->cls == OC_JOB_BACKUP) { /* its backup: the files done carry the time, the media holds them */
+    if (job->cls == OC_JOB_BACKUP) { /* its backup: the files done have one more instance, the media holds them */
         for (uint32_t i = 0; i < r->done; i++) {
             Obj *f = tw_obj(r->files[i]);
             if (f)
-                f->btime = (uint32_t)end;
+                tw_inst_add(f, r->media, job->id, (uint32_t)end, f->size);
         }
         if (media)
             media->size += (uint32_t)r->doneBytes;

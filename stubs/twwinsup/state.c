@@ -274,10 +274,12 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
-        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
             tw_seed_jobsel(w[0], w[1]);
         } else if (!strcmp(w[0], "jobsel") || !strcmp(w[0], "jobdev") || !strcmp(w[0], "jobrate")) {   /* run.c */
             tw_run_seed(w[0], w[1]);
+        } else if (!strcmp(w[0], "instance")) {  /* instances.c */
+            tw_seed_instance(w[1]);
         }
     }
     fclose(f);

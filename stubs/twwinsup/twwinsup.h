@@ -171,9 +171,9 @@ typedef struct {
 typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) or unmarked in a job */
 
 uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
-int tw_sel_hidden(Ctx *x, Obj *o);       /* a restore or verify selection shows only what was backed up */
+int tw_sel_hidden(Ctx *x, Obj *o);       /* a restore or verify selection shows only what was backed up (has an instance) */
 void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
-void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt", "select" and "backedup" lines */
+void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt" and "select" lines */
 /* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
 #define E_JOB_RUNNING     230
 #define E_JOB_NOT_RUNNING 231
@@ -190,6 +190,11 @@ void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobsel, jobd
 Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
 void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
 void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
+
+/* backup instances (instances.c): what each backup wrote of an object, to which media, when */
+void tw_inst_add(Obj *o, uint32_t media, uint32_t job, uint32_t when, uint32_t size);
+uint32_t tw_inst_count(uint32_t obj, uint32_t *first);   /* how many; first: the latest's id or NULLID */
+void tw_seed_instance(const char *rest);   /* seed.txt "instance" lines */
 
 #pragma GCC visibility pop
 #endif
