@@ -1,0 +1,76 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Backup.Tests
+{
+    // Jobs 21 and 22: filter a job's selection or query a view (Page_Filters and its range pages),
+    // and choose the backup instance a restore takes (Page_Instances).
+    [Collection("site")]
+    public class FilterTests
+    {
+        readonly SiteFixture site;
+        public FilterTests(SiteFixture site) { this.site = site; }
+
+        const string Tree = "Property_Selection$selectionList$TreeView$TreeControl";
+        const string Bar = "Property_Selection$selectionList$Toolbar$ToolbarControl";
+
+        // A job's selection tab, its tree opened along the given nodes.
+        Browser Selection(string view, int job, params string[] nodes)
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Properties.aspx?view=" + view + "&objectId=" + job);
+            browser.PostBack("TabStrip", Regex.Match(browser.Html, "(tab:[0-9]+)&#39;\\)\"[^>]*>Selection</td>").Groups[1].Value);
+            foreach (string node in nodes) browser.PostBack(Tree, "exp:" + node);
+            return browser;
+        }
+
+        // Runs work on the instances page of a node of the selection tree (the toolbar's Instances
+        // button opens it), then comes back to the selection.
+        static void Instances(Browser selection, string node, System.Action<Browser> work)
+        {
+            selection.PostBack(Tree, "sel:" + node);
+            selection.PostBack(Bar, "btn:28");
+            string url = selection.Url, html = selection.Html;
+            selection.Get(selection.Popups().Last());
+            work(selection);
+            selection.Url = url;
+            selection.Html = html;
+        }
+
+        // The row of the instance the page shows chosen: date, status, media.
+        static string Chosen(Browser instances)
+        {
+            string row = Regex.Match(instances.Html, "<tr style=\"font-weight:bold;\">(.*?)</tr>", RegexOptions.Singleline).Groups[1].Value;
+            return Regex.Replace(Regex.Replace(row, "<[^>]*>", " ").Replace("&nbsp;", " "), "\\s+", " ").Trim();
+        }
+
+        [Fact]
+        public void TheOlderInstancesChosenForTwoFilesAreTheOnesTheRestoreJobHolds()
+        {
+            var browser = Selection("RESTORE", 32, "0.1", "0.1.0", "0.1.0.0");
+            browser.PostBack(Tree, "chk:0.1.0.0.0");
+            browser.PostBack(Tree, "exp:0.1.0.0.0");
+            foreach (string file in new[] { "0.1.0.0.0.0", "0.1.0.0.0.1" })
+                Instances(browser, file, popup =>
+                {
+                    // The normal content (the latest backup) first, then each instance, newest first.
+                    Assert.Matches("Date Status Media No content [A-Za-z]+day, .* Complete (WEEK-01|DAY-MON) [A-Za-z]+day, .* Complete (WEEK-02|DAY-TUE) ", popup.Text());
+                    Assert.Equal("No content", Chosen(popup));
+                    popup.PostBack("xdgInstances$ctl03$ctl00");
+                    popup.PostBack("xbnOk");
+                });
+            browser.PostBack("XbtOK");
+
+            browser = Selection("RESTORE", 32, "0.1", "0.1.0", "0.1.0.0", "0.1.0.0.0");
+            Instances(browser, "0.1.0.0.0.0", march =>
+            {
+                Assert.Contains("Instances of march.txt", march.Text());
+                Assert.EndsWith("Complete WEEK-02", Chosen(march));
+                march.PostBack("xbnDetails");
+                Assert.Equal("15360 bytes", march.Fields()["xtbDataSize"]);
+            });
+            Instances(browser, "0.1.0.0.0.1", april => Assert.EndsWith("Complete DAY-TUE", Chosen(april)));
+        }
+    }
+}
