@@ -234,6 +234,18 @@ uint32_t DtbCloseJob(uint32_t hSelectContext)
     return E_OK;
 }
 
+/* the object is marked in the job's saved selection */
+int tw_job_selects(uint32_t job, Obj *o)
+{
+    Ctx x = { .job = job };
+    SelEntry *e;
+    int on;
+    load(&x);
+    on = (e = deciding(&x, o)) && e->on;
+    free(x.sel);
+    return on;
+}
+
 /* one pass, no delay, no device or media chosen, new media formatted into the first media folder */
 void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p)
 {

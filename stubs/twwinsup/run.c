@@ -1,8 +1,8 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
    project's code run. Running jobs: run, stop, pause and continue a job, the job status handles
    and what they report, the job status objects (summary, device, media, stream). A running job
-   advances on the stand-in's clock over the files it was given (seed.txt "jobsel"), at the rate
-   of seed.txt "jobrate", until it completes; then it writes its backup and leaves the queue. */
+   advances on the stand-in's clock over the files its selection marks (jobsel.c), on the first
+   device and media of its options, at the rate of seed.txt "jobrate", until it completes; then it writes its backup and leaves the queue. */
 #include "twwinsup.h"
 #include <stdio.h>
 #include <stdlib.h>
@@ -51,14 +51,8 @@ typedef uint32_t (*JobStatusCb)(uint32_t focusType, uint32_t focusObject, const 
                                 uint32_t other);
 typedef uint32_t (*AlertCb)(uint32_t hAlert, void *alert, uint32_t other1, uint32_t other2);
 
-typedef struct { uint32_t job, obj; } JobSel;                   /* seed "jobsel" */
-typedef struct { uint32_t job, device, media; } JobDev;         /* seed "jobdev" */
 typedef struct { int used; uint32_t job; } StatusH;             /* an open job status handle */
 
-static JobSel *g_sel;
-static int n_g_sel;
-static JobDev *g_dev;
-static int n_g_dev;
 static Run *g_run;
 static int n_g_run;
 static StatusH *g_sth;
@@ -72,21 +66,11 @@ static double now_s(void)
     return (double)ts.tv_sec + ts.tv_nsec / 1e9;
 }
 
-/* seed.txt records of this file: jobsel, jobdev, jobrate */
+/* seed.txt record of this file: jobrate */
 void tw_run_seed(const char *kind, const char *rest)
 {
-    uint32_t a = 0, b = 0, c = 0;
-    int n = sscanf(rest, "%u %u %u", &a, &b, &c);
-    if (!strcmp(kind, "jobsel") && n >= 2) {
-        JobSel *s = ADD(g_sel);
-        s->job = a;
-        s->obj = b;
-    } else if (!strcmp(kind, "jobdev") && n >= 3) {
-        JobDev *d = ADD(g_dev);
-        d->job = a;
-        d->device = b;
-        d->media = c;
-    } else if (!strcmp(kind, "jobrate") && n >= 1 && a)
+    uint32_t a = 0;
+    if (!strcmp(kind, "jobrate") && sscanf(rest, "%u", &a) == 1 && a)
         g_kbPerMinute = a;
 }
 
@@ -116,18 +100,22 @@ static Obj *first_of(uint32_t cls)
     return NULL;
 }
 
-/* the files of the object's subtree, in store order, appended to r */
-static void add_files(Run *r, Obj *o)
+/* the files the job's saved selection marks, in store order */
+static void add_files(Run *r, uint32_t job)
 {
-    if (o->cls == OC_FILE) {
-        r->files = realloc(r->files, (r->nfiles + 1) * sizeof *r->files);
-        r->files[r->nfiles++] = o->id;
-        r->total += o->size;
-        return;
-    }
     for (int i = 0; i < n_g_obj; i++)
-        if (g_obj[i].parent == o->id)
-            add_files(r, &g_obj[i]);
+        if (g_obj[i].cls == OC_FILE && tw_job_selects(job, &g_obj[i])) {
+            r->files = realloc(r->files, (r->nfiles + 1) * sizeof *r->files);
+            r->files[r->nfiles++] = g_obj[i].id;
+            r->total += g_obj[i].size;
+        }
+}
+
+/* the first id of a job options list, else the first object of the class */
+static uint32_t first_chosen(const uint32_t *ids, uint32_t cls)
+{
+    Obj *o = ids[0] && ids[0] != NULLID ? tw_obj(ids[0]) : NULL;
+    return o ? o->id : first_of(cls) ? first_of(cls)->id : 0;
 }
 
 /* seconds a file takes: one, and its bytes at the job rate */
@@ -218,7 +206,6 @@ uint32_t DtbRunObject(uint32_t hContext, uint32_t objectId, uint32_t options)
     LOCKED;
     Obj *o;
     Run *r;
-    JobDev *d = NULL;
     uint32_t rc = job_of(hContext, objectId, &o);
     (void)options;
     if (rc)
@@ -233,14 +220,15 @@ uint32_t DtbRunObject(uint32_t hContext, uint32_t objectId, uint32_t options)
     free(r->files);
     memset(r, 0, sizeof *r);
     r->job = objectId;
-    for (int i = 0; i < n_g_sel; i++)
-        if (g_sel[i].job == objectId && tw_obj(g_sel[i].obj))
-            add_files(r, tw_obj(g_sel[i].obj));
-    for (int i = 0; i < n_g_dev; i++)
-        if (g_dev[i].job == objectId)
-            d = &g_dev[i];
-    r->device = d ? d->device : first_of(OC_DRIVER_DEVICE) ? first_of(OC_DRIVER_DEVICE)->id : 0;
-    r->media = d ? d->media : first_of(OC_MEDIA) ? first_of(OC_MEDIA)->id : 0;
+    add_files(r, objectId);
+    Prop *p = tw_prop(objectId, PID_BKP_JOB_OPTIONS);
+    cDTB_PRPJOBOPTIONS opt;
+    if (p && p->size >= sizeof opt)
+        memcpy(&opt, p->data, sizeof opt);
+    else
+        tw_job_options(o, &opt);
+    r->device = first_chosen(opt.deviceObjectId, OC_DRIVER_DEVICE);
+    r->media = first_chosen(opt.mediaObjectId, OC_MEDIA);
     r->start = now_s();
     r->state = JS_STARTING;
     r->wasQueued = o->queued;

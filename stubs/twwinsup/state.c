@@ -276,7 +276,7 @@ uint32_t tw_init(void)
             h->text = strdup(unescape(w[3]));
         } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
             tw_seed_jobsel(w[0], w[1]);
-        } else if (!strcmp(w[0], "jobsel") || !strcmp(w[0], "jobdev") || !strcmp(w[0], "jobrate")) {   /* run.c */
+        } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
             tw_run_seed(w[0], w[1]);
         }
     }

@@ -173,6 +173,7 @@ typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) 
 uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
 int tw_sel_hidden(Ctx *x, Obj *o);       /* a restore or verify selection shows only what was backed up */
 void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
+int tw_job_selects(uint32_t job, Obj *o);           /* o is marked in the job's saved selection */
 void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt", "select" and "backedup" lines */
 /* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
 #define E_JOB_RUNNING     230
@@ -186,7 +187,7 @@ typedef struct {                     /* a job's latest run */
     uint32_t *files, nfiles, done, current;   /* the files it works on, how many done, the current one */
     uint64_t total, doneBytes;
 } Run;
-void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobsel, jobdev, jobrate */
+void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobrate */
 Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
 void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
 void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
