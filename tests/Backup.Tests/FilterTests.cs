@@ -49,7 +49,7 @@ namespace Backup.Tests
         public void TheOlderInstancesChosenForTwoFilesAreTheOnesTheRestoreJobHolds()
         {
             var browser = Selection("RESTORE", 32, "0.1", "0.1.0", "0.1.0.0");
-            browser.PostBack(Tree, "chk:0.1.0.0.0");
+            // Reports is marked (seed.txt): its files restore their latest backup.
             browser.PostBack(Tree, "exp:0.1.0.0.0");
             foreach (string file in new[] { "0.1.0.0.0.0", "0.1.0.0.0.1" })
                 Instances(browser, file, popup =>
@@ -57,7 +57,8 @@ namespace Backup.Tests
                     // The normal content (the latest backup) first, then each instance, newest first.
                     Assert.Matches("Date Status Media No content [A-Za-z]+day, .* Complete (WEEK-01|DAY-MON) [A-Za-z]+day, .* Complete (WEEK-02|DAY-TUE) ", popup.Text());
                     Assert.Equal("No content", Chosen(popup));
-                    popup.PostBack("xdgInstances$ctl03$ctl00");
+                    // The oldest.
+                    popup.PostBack(Regex.Matches(popup.Html, "xdgInstances\\$ctl[0-9]+\\$ctl00").Cast<Match>().Last().Value);
                     popup.PostBack("xbnOk");
                 });
             browser.PostBack("XbtOK");
