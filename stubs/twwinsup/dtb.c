@@ -31,11 +31,15 @@ static Obj *first_of_class(uint32_t cls)
     return NULL;
 }
 
-/* the object an id names in a view: the cOBJID_* ids stand for the view's own containers */
+/* the object an id names in a view: the cOBJID_* ids stand for the view's own containers, and
+   id 0 for the root of the view */
 static Obj *resolve(Ctx *x, uint32_t id)
 {
     switch (id) {
     case OBJID_ROOT:
+        if (g_view[x->viewType].home)
+            return tw_obj(g_view[x->viewType].home);
+        /* fall through */
     case OBJID_DATABASE:
         for (int i = 0; i < n_g_obj; i++)
             if (g_obj[i].parent == NULLID)
@@ -60,7 +64,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return 1;
+    return tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */
@@ -157,6 +161,7 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
     g_ctx[i].viewType = (uint32_t)viewType;
+    free(g_ctx[i].query), g_ctx[i].query = NULL;
     *phContext = 0x1000u + (uint32_t)i;
     return E_OK;
 }
@@ -380,6 +385,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
     return E_OK;
 }
 

@@ -274,6 +274,8 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
+            tw_seed_wizard(w[0], w[1]);
         }
     }
     fclose(f);

@@ -244,7 +244,7 @@ uint32_t SvcGetTime(uint32_t *seconds)
     return E_OK;
 }
 
-/* format: one date flag (1 long, 2 short, 4 fixed) and one time flag (8 long, 0x10 short,
+/* format: one date flag (1 long, 2 short, 4 fixed) and/or one time flag (8 long, 0x10 short,
    0x20 fixed); 0x40 puts the time first */
 uint32_t SvcGetDateTimeString(uint32_t t, int32_t format, char *pString)
 {
@@ -254,7 +254,10 @@ uint32_t SvcGetDateTimeString(uint32_t t, int32_t format, char *pString)
     localtime_r(&tt, &tm);
     strftime(d, sizeof d, format & 1 ? "%A, %B %d, %Y" : format & 2 ? "%m/%d/%y" : "%m/%d/%Y", &tm);
     strftime(h, sizeof h, format & 8 ? "%I:%M:%S %p" : format & 0x10 ? "%I:%M %p" : "%H:%M:%S", &tm);
-    sprintf(pString, "%s %s", format & 0x40 ? h : d, format & 0x40 ? d : h);
+    if (!(format & 7) != !(format & 0x38))   /* a date alone or a time alone */
+        strcpy(pString, format & 7 ? d : h);
+    else
+        sprintf(pString, "%s %s", format & 0x40 ? h : d, format & 0x40 ? d : h);
     return E_OK;
 }
 

@@ -114,7 +114,7 @@ typedef struct { char *section, *key, *value; } ProfVal;
 typedef struct { char name[64]; uint32_t wizardMask; } Server;
 typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
 typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
-typedef struct { int used; uint32_t conn, viewType; } Ctx;
+typedef struct { int used; uint32_t conn, viewType; void *query; } Ctx;   /* query: wizard.c */
 typedef struct { uint32_t id; const char *text; } Msg;
 typedef struct { Msg *m; int n, cap; } Tab;
 
@@ -146,6 +146,12 @@ Conn *tw_conn(uint32_t h);
 void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
+
+/* wizards (wizard.c): view queries, the backup wizard's selection, scheduled jobs */
+#define E_INVALID_DATE_TIME 1201
+int tw_query_shows(Ctx *x, Obj *o);  /* the context's view query (if any) lets the object show */
+void tw_seed_wizard(const char *kind, char *rest);   /* seed.txt "role" and "written" lines */
+void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size);   /* queues a scheduled job */
 
 #pragma GCC visibility pop
 #endif

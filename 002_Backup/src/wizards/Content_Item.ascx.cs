@@ -71,9 +71,6 @@ namespace Backup.wizards {
       rootNode = contentList.TreeView.TreeControl.Nodes[0];
       rootNode.Nodes.Clear();
       rootNode.Expanded = false;
-      // Focus is moved to the root after its children are cleared, so the next expand fetches them
-      // again under the new filter.
-      contentList.TreeView_SetObjectFocus(m_hContext, uint.Parse(rootNode.ID));
       cDTB_VIEWTYPE viewType = cDTB_VIEWTYPE.cVT_DATABASE;
       Dtb.DtbGetViewType(m_hContext, ref viewType);
       // The filter is reset to the view defaults before the media id is written, so no earlier
@@ -85,6 +82,11 @@ namespace Backup.wizards {
       // A result of 1 is treated as success, the same as 0.
       if (errorCode == 1) errorCode = 0;
       if (App.Check(errorCode)) return;
+      // The root cannot be expanded by the user, so its children are fetched again here under the
+      // new filter, and the focus moves to the root so the list shows them too.
+      contentList.TreeView.LoadObject(rootNode, m_hContext, uint.Parse(rootNode.ID));
+      rootNode.Expanded = true;
+      contentList.TreeView_SetObjectFocus(m_hContext, uint.Parse(rootNode.ID));
       treeIsUpdated = true;
       ViewState["listIsFiltered"] = true;
     }
