@@ -94,7 +94,7 @@ static uint32_t fill(Ctx *x, Obj *o, cDTB_OBJECT *out)
     out->parentObjectId = o->parent;
     out->firstInstanceId = NULLID;
     out->classId = (int32_t)o->cls;
-    out->flags = o->flags;
+    out->flags = o->flags | tw_sel_flags(x, o);
     out->attributes = o->attrib;
     out->accessTime = o->atime;
     out->modifyTime = o->mtime;
@@ -160,10 +160,12 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
         ;
     if (i == n_g_ctx)
         ADD(g_ctx);
+    free(g_ctx[i].sel);              /* a slot an open job left */
+    free(g_ctx[i].query);
+    memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
     g_ctx[i].viewType = (uint32_t)viewType;
-    free(g_ctx[i].query), g_ctx[i].query = NULL;
     *phContext = 0x1000u + (uint32_t)i;
     return E_OK;
 }
@@ -341,6 +343,7 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;                  /* the wrapper passes 936 for a 648-byte record */
+    propertyId = JOB_OPTIONS_PID(propertyId);
     memset(property, 0, size);
     if (propertyId == PID_GENERIC) {
         cDTB_PRPGENERIC g = { 0 };
@@ -359,6 +362,11 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         memcpy(property, &g, size < sizeof g ? size : sizeof g);
     } else if ((p = tw_prop(o->id, propertyId)))
         memcpy(property, p->data, p->size < size ? p->size : size);
+    else if (propertyId == PID_BKP_JOB_OPTIONS) {
+        cDTB_PRPJOBOPTIONS j;
+        tw_job_options(o, &j);
+        memcpy(property, &j, size < sizeof j ? size : sizeof j);
+    }
     return E_OK;
 }
 
@@ -380,6 +388,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;
+    propertyId = JOB_OPTIONS_PID(propertyId);
     if (propertyId == PID_GENERIC) {
         const cDTB_PRPGENERIC *g = property;
         if (size < sizeof *g)
@@ -548,7 +557,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
         return E_ACCESS_DENIED;
     if (name && *name && name_used(o->id, name))
         return E_DUPLICATE;
-    o = tw_add_obj(0, o->id, classId, 0, name);
+    o = tw_add_obj(0, tw_job_folder(o, classId), classId, 0, name);
     o->temp = 1;
     *objectId = o->id;
     return E_OK;

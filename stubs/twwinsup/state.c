@@ -276,6 +276,8 @@ uint32_t tw_init(void)
             h->text = strdup(unescape(w[3]));
         } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
             tw_seed_wizard(w[0], w[1]);
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
+            tw_seed_jobsel(w[0], w[1]);
         }
     }
     fclose(f);

@@ -228,6 +228,22 @@ uint32_t DtbSelectBackupWizard(uint32_t hContext, uint32_t hSelectContext, uint3
     return rc;
 }
 
+/* a job added to the database object goes into the home folder of its kind's view */
+uint32_t tw_job_folder(Obj *parent, uint32_t cls)
+{
+    if (parent->parent != NULLID)
+        return parent->id;
+    switch (cls) {
+    case OC_JOB_BACKUP:
+        return g_view[VT_JOB_BACKUP].home;
+    case OC_JOB_RESTORE:
+        return g_view[VT_JOB_RESTORE].home;
+    case OC_JOB_VERIFY:
+        return g_view[VT_JOB_VERIFY].home;
+    }
+    return parent->id;
+}
+
 /* a schedule with a start time puts the job in the queue, to run then */
 void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size)
 {
