@@ -27,7 +27,9 @@ typedef struct {
 } cDTB_FILTER;                       /* 820 */
 
 typedef struct {
-    uint32_t scheduleType, lastRunTime, startTime;
+    uint32_t scheduleType, lastRunTime, startTime, executorObjectId;
+    uint16_t tapeSets[4], nextSets[4];
+    uint8_t tapeType[4], endOfWeekDay, dayOfWeekMask;
 } SchedHead;                         /* the start of cDTB_PRPSCHEDULE */
 
 typedef struct {
@@ -244,7 +246,8 @@ uint32_t tw_job_folder(Obj *parent, uint32_t cls)
     return parent->id;
 }
 
-/* a schedule with a start time puts the job in the queue, to run then */
+/* a schedule with a start time puts the job in the queue, to run then: weekly (4) on the days of
+   its weekday mask, else once (1) */
 void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size)
 {
     const SchedHead *s = data;
@@ -253,7 +256,7 @@ void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t si
     o->queued = 1;
     o->owner = tw_conn(x->conn)->user;
     o->runTime = s->startTime;
-    o->schedType = s->scheduleType;
+    o->schedType = s->dayOfWeekMask ? 4 : 1;
 }
 
 uint32_t SvcGetLocalSystemTime(uint32_t *pTime)

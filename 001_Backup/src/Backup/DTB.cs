@@ -2478,44 +2478,32 @@ namespace Backup
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 480)]
             public string oldPassword;
         }
-        [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [Serializable, StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPSCHEDULE
         {
-            [FieldOffset(0)]
             public uint scheduleType;
-            [FieldOffset(4)]
             public uint lastRunTime;
-            [FieldOffset(8)]
             public uint startTime;
-            [FieldOffset(12)]
             public uint executorObjectId;
             /// <summary>
             /// 4 ushorts take 8 bytes, so nextSets follows at 24 and tapeType at 32.
             /// </summary>
-            [FieldOffset(16)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public ushort[] tapeSets;
-            [FieldOffset(24)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public ushort[] nextSets;
             /// <summary>
             /// 4 bytes, ending at 35. The four single-byte fields then fill bytes 36 to 39.
             /// </summary>
-            [FieldOffset(32)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public byte[] tapeType;
-            [FieldOffset(36)]
             public byte endOfWeekDay;
-            [FieldOffset(37)]
             public byte dayOfWeekMask;
-            [FieldOffset(38)]
             public byte isBackup;
-            [FieldOffset(39)]
             public byte filler;
             /// <summary>
             /// The 3840-byte info block starts at 40.
             /// </summary>
-            [FieldOffset(40)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3840)]
             public byte[] info;
         }
