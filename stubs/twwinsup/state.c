@@ -278,6 +278,8 @@ uint32_t tw_init(void)
             tw_seed_wizard(w[0], w[1]);
         } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
             tw_seed_jobsel(w[0], w[1]);
+        } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);

@@ -155,6 +155,7 @@ uint32_t tw_licence_expiry(void);
 int tw_query_shows(Ctx *x, Obj *o);  /* the context's view query (if any) lets the object show */
 void tw_seed_wizard(const char *kind, char *rest);   /* seed.txt "role" and "written" lines */
 uint32_t tw_job_folder(Obj *parent, uint32_t cls);  /* where a job added to the database goes */
+void tw_media_written(Obj *job);     /* the files a backup run did are on its media */
 void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size);   /* queues a scheduled job */
 
 /* what a job backs up, restores or verifies, and its options (jobsel.c) */
@@ -181,6 +182,23 @@ typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) 
 uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
 void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
 void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt" and "select" lines */
+
+/* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
+#define E_JOB_RUNNING     230
+#define E_JOB_NOT_RUNNING 231
+#define E_JOB_NOT_PAUSED  232
+#define E_JOB_PAUSED      233
+typedef struct {                     /* a job's latest run */
+    uint32_t job, state;             /* job object id, cJS_* state */
+    double start, pausedAt, pausedFor, end;   /* seconds of the clock */
+    uint32_t device, media, wasQueued;        /* wasQueued: in the queue before it was run */
+    uint32_t *files, nfiles, done, current;   /* the files it works on, how many done, the current one */
+    uint64_t total, doneBytes;
+} Run;
+void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobsel, jobdev, jobrate */
+Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
+void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
+void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
 
 #pragma GCC visibility pop
 #endif

@@ -230,6 +230,18 @@ uint32_t DtbSelectBackupWizard(uint32_t hContext, uint32_t hSelectContext, uint3
     return rc;
 }
 
+/* the end of a backup run: the files it did are on its media from now on */
+void tw_media_written(Obj *job)
+{
+    Run *r = tw_run(job->id);
+    if (job->cls != OC_JOB_BACKUP || !r || !r->media)
+        return;
+    for (uint32_t i = 0; i < r->done; i++) {
+        Written *w = ADD(g_written);
+        w->media = r->media, w->job = job->id, w->time = (uint32_t)r->end, w->obj = r->files[i];
+    }
+}
+
 /* a job added to the database object goes into the home folder of its kind's view */
 uint32_t tw_job_folder(Obj *parent, uint32_t cls)
 {
