@@ -57,6 +57,13 @@ namespace Backup.Tests
             return b;
         }
 
+        // Deletes the object the properties window shows, so the trees are as the other tests expect.
+        static void Delete(Browser properties, string view)
+        {
+            properties.Get("Page_Confirm.aspx?view=" + view + "&objectId=" + Regex.Match(properties.Url, "objectId=(\\d+)").Groups[1].Value + "&action=Delete");
+            properties.PostBack("OKButton");
+        }
+
         static string Queue(SiteFixture site)
         {
             var b = Browser.AtConsole(site);
@@ -84,6 +91,7 @@ namespace Backup.Tests
             // the machine the server runs on is marked, the others are not
             Assert.True(Marked(b, "backupsrv"));
             Assert.False(Marked(b, "fileserver"));
+            Delete(b, "BACKUP");
         }
 
         [Fact]
@@ -107,6 +115,7 @@ namespace Backup.Tests
             b.PostBack("Property_Selection$selectionList$TreeView$TreeControl", "exp:0.1.0");
             Assert.True(Marked(b, "Shared"));
             Assert.False(Marked(b, "Projects"));
+            Delete(b, "RESTORE");
         }
 
         [Fact]
@@ -141,6 +150,7 @@ namespace Backup.Tests
             Next(b, "Welcome_Item$XtbJobName", "Weekly Full");
             Assert.Contains("Page_Error.aspx?errorCode=54", b.Popups()[0]);
             Assert.Contains("value=\"Weekly Full\"", b.Html);
+            b.PostBack("XbtCancel");
         }
 
         [Fact]
@@ -156,7 +166,9 @@ namespace Backup.Tests
             Assert.Equal("Page_Error.aspx?errorCode=1201&errorTitle=", b.Popups()[0]);
 
             Assert.DoesNotContain("Verify Leap", Queue(site));
-            Assert.Contains("value=\"Verify Leap\"", Properties(site, 3, "Tab_Verify", "Verify Leap").Html);
+            b = Properties(site, 3, "Tab_Verify", "Verify Leap");
+            Assert.Contains("value=\"Verify Leap\"", b.Html);
+            Delete(b, "VERIFY");
         }
     }
 }
