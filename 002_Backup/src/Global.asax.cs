@@ -248,6 +248,7 @@ namespace Backup
 		protected void Application_BeginRequest(Object sender, EventArgs e)
 		{
 			numErrors = 0;
+			hServerConn = 0;
 			DownLoadingFile = false;
 			hServerConn = 0;	// pooled instance: the connection is this request's session's (IsConnected)
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;

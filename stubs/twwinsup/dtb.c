@@ -31,14 +31,13 @@ static Obj *first_of_class(uint32_t cls)
     return NULL;
 }
 
-/* the object an id names in a view: the cOBJID_* ids stand for the view's own containers, and
-   id 0 for the root of the view */
+/* the object an id names in a view: the cOBJID_* ids stand for the view's own containers */
 static Obj *resolve(Ctx *x, uint32_t id)
 {
     switch (id) {
     case OBJID_ROOT:
-        if (g_view[x->viewType].home)
-            return tw_obj(g_view[x->viewType].home);
+        if (x->viewType >= VT_SELECT_BACKUP && x->viewType <= VT_SELECT_DEVICE)
+            return tw_obj(g_view[x->viewType].home);   /* a selection view is rooted at its home */
         /* fall through */
     case OBJID_DATABASE:
         for (int i = 0; i < n_g_obj; i++)
@@ -66,7 +65,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return tw_query_shows(x, o);
+    return !tw_sel_hidden(x, o) && tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */

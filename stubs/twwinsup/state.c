@@ -276,9 +276,9 @@ uint32_t tw_init(void)
             h->text = strdup(unescape(w[3]));
         } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
             tw_seed_wizard(w[0], w[1]);
-        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
             tw_seed_jobsel(w[0], w[1]);
-        } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
+        } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
             tw_run_seed(w[0], w[1]);
         }
     }

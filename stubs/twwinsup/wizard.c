@@ -65,10 +65,13 @@ void tw_seed_wizard(const char *kind, char *rest)
         for (char *p = e;; p = e) {
             uint32_t obj = (uint32_t)strtoul(p, &e, 10);
             Written *w;
+            Obj *o = tw_obj(obj);
             if (e == p)
                 break;
             w = ADD(g_written);
             w->media = media, w->job = job, w->time = when, w->obj = obj;
+            if (o && o->btime < when)
+                o->btime = when;     /* backed up then */
         }
     }
 }

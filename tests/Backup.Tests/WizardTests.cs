@@ -123,14 +123,16 @@ namespace Backup.Tests
         {
             var b = Open(site, 7);
             const string media = "Media_Item$mediaList$TreeControl", content = "Content_Item$contentList$TreeView$TreeControl";
+            b.PostBack(media, "exp:" + Node(b, "Media").Substring(4));
             b.PostBack(media, "exp:" + Node(b, "Weekly Set").Substring(4));
             b.PostBack(media, Node(b, "WEEK-02"));
             Next(b);
             Assert.DoesNotContain("fileserver", b.Text());
-            b.PostBack(content, "exp:0.0");
-            b.PostBack(content, "exp:0.0.0");
-            b.PostBack(content, "exp:0.0.0.0");
-            Assert.Contains("- workstation1 - C: - Documents + notes.txt + budget.xls", b.Text());
+            b.PostBack(content, "exp:0.1");
+            b.PostBack(content, "exp:0.1.0");
+            b.PostBack(content, "exp:0.1.0.0");
+            Assert.Contains("+ backupsrv - workstation1 - C: - Documents + notes.txt", b.Text());
+            Assert.DoesNotContain("budget.xls", b.Text());
 
             b.PostBack("XbtBack");
             b.PostBack(media, "exp:" + Node(b, "Daily Set").Substring(4));
