@@ -250,7 +250,6 @@ namespace Backup
 			numErrors = 0;
 			hServerConn = 0;
 			DownLoadingFile = false;
-			hServerConn = 0;	// pooled instance: the connection is this request's session's (IsConnected)
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;
 			if (bVer < 5)
 				BrowserSupported = false;
