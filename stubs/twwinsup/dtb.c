@@ -65,7 +65,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return !tw_sel_hidden(x, o);
+    return !tw_sel_hidden(x, o) && tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */
@@ -160,6 +160,7 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
     if (i == n_g_ctx)
         ADD(g_ctx);
     free(g_ctx[i].sel);              /* a slot an open job left */
+    free(g_ctx[i].query);
     memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
@@ -409,6 +410,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
     return E_OK;
 }
 
@@ -556,7 +558,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
         return E_ACCESS_DENIED;
     if (name && *name && name_used(o->id, name))
         return E_DUPLICATE;
-    o = tw_add_obj(0, o->id, classId, 0, name);
+    o = tw_add_obj(0, tw_job_folder(o, classId), classId, 0, name);
     o->temp = 1;
     *objectId = o->id;
     return E_OK;
