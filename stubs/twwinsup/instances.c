@@ -113,15 +113,13 @@ uint32_t tw_inst_count(uint32_t obj, uint32_t *first)
     return n;
 }
 
-/* instance <object id> <media id> <job id> <days ago> <size in bytes, or - for the object's size> */
-void tw_seed_instance(const char *rest)
+/* the object has an instance on the media */
+int tw_inst_on_media(uint32_t obj, uint32_t media)
 {
-    uint32_t obj = 0, media = 0, job = 0, days = 0, size = 0;
-    int n = sscanf(rest, "%u %u %u %u %u", &obj, &media, &job, &days, &size);
-    Obj *o = tw_obj(obj);
-    if (n < 4 || !o || !tw_obj(media))
-        return;
-    tw_inst_add(o, media, job, g_start - days * 86400u, n == 5 ? size : o->size);
+    for (int i = 0; i < n_g_inst; i++)
+        if (g_inst[i].r.objectId == obj && g_inst[i].r.mediaObjectId == media)
+            return 1;
+    return 0;
 }
 
 /* the object's instances, newest first; a non-zero callback result ends the walk and is returned */

@@ -55,7 +55,7 @@ namespace Backup.Tests
                 Instances(browser, file, popup =>
                 {
                     // The normal content (the latest backup) first, then each instance, newest first.
-                    Assert.Matches("Date Status Media No content [A-Za-z]+day, .* Complete (WEEK-01|DAY-MON) [A-Za-z]+day, .* Complete (WEEK-02|DAY-TUE) ", popup.Text());
+                    Assert.Matches("Date Status Media No content [A-Za-z]+day, .* Complete DAY-(MON|TUE) [A-Za-z]+day, .* Complete (WEEK-01|DAY-TUE) ", popup.Text());
                     Assert.Equal("No content", Chosen(popup));
                     // The oldest.
                     popup.PostBack(Regex.Matches(popup.Html, "xdgInstances\\$ctl[0-9]+\\$ctl00").Cast<Match>().Last().Value);
@@ -67,7 +67,7 @@ namespace Backup.Tests
             Instances(browser, "0.1.0.0.0.0", march =>
             {
                 Assert.Contains("Instances of march.txt", march.Text());
-                Assert.EndsWith("Complete WEEK-02", Chosen(march));
+                Assert.EndsWith("Complete WEEK-01", Chosen(march));
                 march.PostBack("xbnDetails");
                 Assert.Equal("15360 bytes", march.Fields()["xtbDataSize"]);
             });
