@@ -1,6 +1,11 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Members" Src="~/PropertyPages/Property_Members.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Equivalencies" Src="~/PropertyPages/Property_Equivalencies.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_LogonControl" Src="~/PropertyPages/Property_LogonControl.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -8,6 +13,11 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Permissions id="Property_Permissions" runat="server" />
+<pp:Property_Groups id="Property_Groups" runat="server" />
+<pp:Property_Members id="Property_Members" runat="server" />
+<pp:Property_Equivalencies id="Property_Equivalencies" runat="server" />
+<pp:Property_LogonControl id="Property_LogonControl" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>

@@ -120,6 +120,9 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         Obj *o = tw_obj(g_user[i].obj);
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
+            uint32_t rc = tw_sec_login(o->id);
+            if (rc)
+                return rc;
             c->user = o->id;
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
             *pExpireDateTime = tw_licence_expiry();
@@ -352,6 +355,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         memcpy(property, &g, size < sizeof g ? size : sizeof g);
     } else if ((p = tw_prop(o->id, propertyId)))
         memcpy(property, p->data, p->size < size ? p->size : size);
+    else
+        tw_sec_default(o, propertyId, size, property);
     return E_OK;
 }
 
@@ -380,6 +385,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_sec_put(o, propertyId);
     return E_OK;
 }
 

@@ -147,5 +147,19 @@ void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and l
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
+/* security.c: users and groups, rights, passwords, set and logon control properties */
+#define PID_TRUSTEE 0x41000007u      /* cPID_TRUSTEE, cPID_RIGHTS, cPID_GROUPS, cPID_MEMBERS, cPID_EQUIV */
+#define PID_RIGHTS  0x41000008u
+#define PID_GROUPS  0x41000009u
+#define PID_MEMBERS 0x4100000Au
+#define PID_EQUIV   0x4100000Bu
+#define PID_MEMBERS_OF 0x41000041u   /* DTB_PROP_MEMBERS_OF of the wrapper */
+#define SET_SLOTS 125
+typedef struct { uint32_t objectId[SET_SLOTS], otherInfo[SET_SLOTS]; } SetProp;  /* cDTB_PRPSET */
+void tw_sec_default(Obj *o, uint32_t pid, uint32_t size, void *property);  /* a property never put */
+void tw_sec_put(Obj *o, uint32_t pid);          /* after a put: the other side of a membership */
+uint32_t tw_sec_login(uint32_t user);           /* at login: logon control, then the user's rights */
+void tw_sec_seed(char *spec);        /* seed: "<object id> <pid> <id>[:<other info>]..." */
+
 #pragma GCC visibility pop
 #endif

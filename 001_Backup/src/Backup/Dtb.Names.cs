@@ -169,9 +169,12 @@ namespace Backup
         {
             public const uint OBJ_PRINTER = 0x00000761;
         }
+        /// <summary>
+        /// The machines of the network container, from which a user may be let log on.
+        /// </summary>
         public class cRDB_CLASSID
         {
-            public const uint RDB_CLASSID_FILESERVER = 0x00000762;
+            public const uint RDB_CLASSID_FILESERVER = (uint)cDTB_CLASS.cOC_DRIVER_MACHINE;
         }
 
         /// <summary>

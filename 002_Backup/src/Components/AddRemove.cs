@@ -49,10 +49,12 @@ namespace Backup.Components
 
 			ObjectId	= objectId;
 			this.hContext	= hContext;
-			// The writers property draws candidates from writer objects; every other property id
-			// draws from sub-clients.
+			// The writers property draws candidates from writer objects, the groups property from
+			// groups; every other property id draws from sub-clients.
 			if ( propertyId == Dtb.cDTB_PID.DTB_PID_JOB_VSSWRITERS )
 				classId	= Dtb.cDTB_CLASS.DTB_CLASS_VSSWRITER;
+			else if ( propertyId == Dtb.cDTB_PID.cPID_GROUPS )
+				classId	= Dtb.cDTB_CLASS.cOC_GROUP;
 			else
 			    classId	= Dtb.cDTB_CLASS.DTB_CLASS_SUBCLIENT;
 

@@ -1,0 +1,15 @@
+<%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_ChangePassword" %>
+<html>
+<head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
+<body>
+<form id="Page_ChangePassword" method="post" runat="server">
+<table>
+<tr><td id="xtdOldPass" runat="server"></td><td><asp:TextBox id="xtbOldPass" runat="server" TextMode="Password" /></td></tr>
+<tr><td id="xtdNewPass" runat="server"></td><td><asp:TextBox id="xtbNewPass" runat="server" TextMode="Password" /></td></tr>
+<tr><td id="xtdConfirmPass" runat="server"></td><td><asp:TextBox id="xtbConfirmPass" runat="server" TextMode="Password" /></td></tr>
+<tr><td id="xtdErrorMessage" runat="server" colspan="2"></td></tr>
+</table>
+<p><asp:Button id="xbtOk" runat="server" /> <asp:Button id="xbtCancel" runat="server" /></p>
+</form>
+</body>
+</html>
