@@ -266,7 +266,8 @@ namespace Backup
 
 		public bool IsConnected()
 		{
-			if (hServerConn == 0) // retrieve the server connection id stored in session var
+			// retrieve the server connection id stored in session var: this application object
+			// serves other sessions' requests too
 			{
 				object conn = Session["ServerConn"];
 				if (conn == null) return false;
