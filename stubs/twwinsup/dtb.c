@@ -557,6 +557,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
 /* the object and everything below it, with their properties and hives */
 static void remove_tree(uint32_t id)
 {
+    tw_sec_gone(id);
     for (int i = 0; i < n_g_obj; i++)
         if (g_obj[i].parent == id && g_obj[i].id != id) {
             remove_tree(g_obj[i].id);

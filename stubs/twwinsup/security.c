@@ -208,6 +208,20 @@ uint32_t tw_sec_login(uint32_t user)
     return E_OK;
 }
 
+/* an object removed from the store leaves every set */
+void tw_sec_gone(uint32_t id)
+{
+    for (int i = 0; i < n_g_prop; i++)
+        if (is_set(g_prop[i].pid) && g_prop[i].size >= sizeof(SetProp)) {
+            SetProp *s = (SetProp *)g_prop[i].data;
+            for (int k = 0; k < SET_SLOTS; k++)
+                if (s->objectId[k] == id) {
+                    s->objectId[k] = NULLID;
+                    s->otherInfo[k] = 0;
+                }
+        }
+}
+
 /* seed.txt "set" record: fills a set property */
 void tw_sec_seed(char *spec)
 {
@@ -275,9 +289,11 @@ uint32_t DtbChangePassword(uint32_t hContext, const char *userName, const char *
     logon_control(o, &l);
     if (o->cls == OC_USER && l.requirePassword && strlen(newPassword ? newPassword : "") < l.minimumPasswordLength)
         return E_PASSWORD_SHORT;
-    if (!u) {
+    if (!u) {                        /* a new user's first password: its rights go with it */
+        uint32_t r = own_rights(o);
         u = ADD(g_user);
         u->obj = o->id;
+        u->rights = r;
     }
     tw_copy(u->password, newPassword, sizeof u->password);
     return E_OK;

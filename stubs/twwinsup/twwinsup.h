@@ -160,6 +160,7 @@ typedef struct { uint32_t objectId[SET_SLOTS], otherInfo[SET_SLOTS]; } SetProp; 
 void tw_sec_default(Obj *o, uint32_t pid, uint32_t size, void *property);  /* a property never put */
 void tw_sec_put(Obj *o, uint32_t pid);          /* after a put: the other side of a membership */
 uint32_t tw_sec_login(uint32_t user);           /* at login: logon control, then the user's rights */
+void tw_sec_gone(uint32_t id);                  /* an object removed: out of every set */
 void tw_sec_seed(char *spec);        /* seed: "<object id> <pid> <id>[:<other info>]..." */
 
 #pragma GCC visibility pop
