@@ -208,9 +208,12 @@ uint32_t tw_sec_login(uint32_t user)
     return E_OK;
 }
 
-/* an object removed from the store leaves every set */
+/* an object removed from the store leaves every set, and its password goes */
 void tw_sec_gone(uint32_t id)
 {
+    User *u = tw_user(id);
+    if (u)
+        u->obj = NULLID;
     for (int i = 0; i < n_g_prop; i++)
         if (is_set(g_prop[i].pid) && g_prop[i].size >= sizeof(SetProp)) {
             SetProp *s = (SetProp *)g_prop[i].data;
