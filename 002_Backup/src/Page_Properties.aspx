@@ -6,6 +6,10 @@
 <%@ Register TagPrefix="pp" TagName="Property_Members" Src="~/PropertyPages/Property_Members.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Equivalencies" Src="~/PropertyPages/Property_Equivalencies.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_LogonControl" Src="~/PropertyPages/Property_LogonControl.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Selection" Src="~/PropertyPages/Property_Selection.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_BackupOption" Src="~/PropertyPages/Property_BackupOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_RestoreOption" Src="~/PropertyPages/Property_RestoreOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_VerifyOption" Src="~/PropertyPages/Property_VerifyOption.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -18,6 +22,10 @@
 <pp:Property_Members id="Property_Members" runat="server" />
 <pp:Property_Equivalencies id="Property_Equivalencies" runat="server" />
 <pp:Property_LogonControl id="Property_LogonControl" runat="server" />
+<pp:Property_Selection id="Property_Selection" runat="server" />
+<pp:Property_BackupOption id="Property_BackupOption" runat="server" />
+<pp:Property_RestoreOption id="Property_RestoreOption" runat="server" />
+<pp:Property_VerifyOption id="Property_VerifyOption" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>
