@@ -439,7 +439,7 @@ namespace Backup
 		{
 			System.Text.StringBuilder sJavaScript = new System.Text.StringBuilder("<script language=\"JavaScript\" type=\"text/javascript\">\n");
 			sJavaScript.Append("var wndParent = window.opener;\n");
-			sJavaScript.Append("if(wndParent.closed == false){\n");
+			sJavaScript.Append("if(wndParent != null && wndParent.closed == false){\n");
 			sJavaScript.Append("var thisForm = wndParent.document.forms[0];\n");
 			sJavaScript.Append("thisForm.__EVENTTARGET.value = \"xbnRefresh\" \n");
 			sJavaScript.Append("thisForm.__EVENTARGUMENT.value = \"\"\n");
