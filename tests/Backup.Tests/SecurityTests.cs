@@ -127,6 +127,32 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void ATrusteeGivenSupervisorOnAUserSetsItsPasswordWithoutTheOldOne()
+        {
+            var admin = AdminAtSecurity();
+            string id = NewUser(admin, "ann", "annann");
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:1");
+            admin.PostBack("Property_Permissions$xbtAdd");
+            admin.Get(admin.Popups().Last());
+            admin.PostBack("TreeControl$TreeControl", Node(admin, "operator"));
+            admin.PostBack("OKButton");
+
+            // The picked trustee is in the list when the properties open again.
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:1");
+            admin.PostBack("Property_Permissions$xtvTrustee", Node(admin, "operator"));
+            admin.PostBack("XbtOK", "", Values("Property_Permissions$xcbSupervisor", "on"));
+
+            var op = LogIn(site, "operator", "operator");
+            op.PostBack("TabStrip", "tab:7");
+            op.Get("Page_ChangePassword.aspx?objectId=" + id);
+            Assert.DoesNotContain("Old password:", op.Text());
+            op.PostBack("xbtOk", "", Values("xtbNewPass", "annnew", "xtbConfirmPass", "annnew"));
+            Assert.EndsWith("default.aspx", LogIn(site, "ann", "annnew").Url);
+        }
+
+        [Fact]
         public void ADisabledAccountIsRefusedAtLogin()
         {
             var admin = AdminAtSecurity();
