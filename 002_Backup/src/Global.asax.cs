@@ -248,6 +248,7 @@ namespace Backup
 		protected void Application_BeginRequest(Object sender, EventArgs e)
 		{
 			numErrors = 0;
+			hServerConn = 0;
 			DownLoadingFile = false;
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;
 			if (bVer < 5)
@@ -266,8 +267,7 @@ namespace Backup
 
 		public bool IsConnected()
 		{
-			// retrieve the server connection id stored in session var: this application object
-			// serves other sessions' requests too
+			if (hServerConn == 0) // retrieve the server connection id stored in session var
 			{
 				object conn = Session["ServerConn"];
 				if (conn == null) return false;

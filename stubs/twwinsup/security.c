@@ -13,9 +13,9 @@
 #include <strings.h>
 #include <time.h>
 
-#define E_BAD_PASSWORD    230
-#define E_ACCOUNT_DISABLED 231
-#define E_PASSWORD_SHORT  232
+#define E_BAD_PASSWORD    250
+#define E_ACCOUNT_DISABLED 251
+#define E_PASSWORD_SHORT  252
 
 #define SS_SUPERVISOR 0x40u
 #define SS_DEFAULT_USER  0x3Fu       /* cSS_DEFAULT_USER_RIGHTS */

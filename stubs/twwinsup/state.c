@@ -278,6 +278,8 @@ uint32_t tw_init(void)
             tw_sec_seed(w[1]);
         } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
             tw_seed_jobsel(w[0], w[1]);
+        } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);

@@ -162,7 +162,7 @@ namespace Backup.Tests
             admin.PostBack("XbtOK", "", Values("Property_LogonControl$xcbAccountDisabled", "on"));
 
             var kim = new Browser(site.BaseUrl).LogIn("kim", "kimkim");
-            Assert.StartsWith("Page_Error.aspx?errorCode=231", kim.Popups().Single());
+            Assert.StartsWith("Page_Error.aspx?errorCode=251", kim.Popups().Single());
             admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
             admin.PostBack("TabStrip", "tab:4");
             Assert.Contains("checked", Regex.Match(admin.Html, "<input[^>]*xcbAccountDisabled[^>]*>").Value);
@@ -176,7 +176,7 @@ namespace Backup.Tests
             op.Get("Page_ChangePassword.aspx?objectId=91");
             op.PostBack("xbtOk", "", Values("xtbOldPass", "wrong", "xtbNewPass", "other1", "xtbConfirmPass", "other1"));
             op.Get(op.Popups().Single());
-            Assert.Contains("Error 230: The old password is not correct.", op.Text());
+            Assert.Contains("Error 250: The old password is not correct.", op.Text());
             Assert.EndsWith("default.aspx", LogIn(site, "operator", "operator").Url);
         }
 
@@ -199,7 +199,7 @@ namespace Backup.Tests
             op.PostBack("TabStrip", "tab:7");
             op.Get("Page_ChangePassword.aspx?objectId=91");
             op.PostBack("xbtOk", "", Values("xtbOldPass", "operator", "xtbNewPass", "abc", "xtbConfirmPass", "abc"));
-            Assert.StartsWith("Page_Error.aspx?errorCode=232", op.Popups().Single());
+            Assert.StartsWith("Page_Error.aspx?errorCode=252", op.Popups().Single());
             Assert.EndsWith("default.aspx", LogIn(site, "operator", "operator").Url);
         }
     }
