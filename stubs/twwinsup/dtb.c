@@ -125,6 +125,9 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         Obj *o = tw_obj(g_user[i].obj);
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
+            uint32_t rc = tw_sec_login(o->id);
+            if (rc)
+                return rc;
             c->user = o->id;
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
             *pExpireDateTime = tw_licence_expiry();
@@ -366,7 +369,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         cDTB_PRPJOBOPTIONS j;
         tw_job_options(o, &j);
         memcpy(property, &j, size < sizeof j ? size : sizeof j);
-    }
+    } else
+        tw_sec_default(o, propertyId, size, property);
     return E_OK;
 }
 
@@ -411,6 +415,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     memcpy(p->data, property, size);
     p->size = size;
     tw_schedule_put(x, o, propertyId, property, size);
+    tw_sec_put(o, propertyId);
     return E_OK;
 }
 
@@ -567,6 +572,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
 /* the object and everything below it, with their properties and hives */
 static void remove_tree(uint32_t id)
 {
+    tw_sec_gone(id);
     for (int i = 0; i < n_g_obj; i++)
         if (g_obj[i].parent == id && g_obj[i].id != id) {
             remove_tree(g_obj[i].id);

@@ -157,6 +157,20 @@ void tw_seed_wizard(const char *kind, char *rest);   /* seed.txt "role" and "wri
 uint32_t tw_job_folder(Obj *parent, uint32_t cls);  /* where a job added to the database goes */
 void tw_media_written(Obj *job);     /* the files a backup run did are on its media */
 void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size);   /* queues a scheduled job */
+/* security.c: users and groups, rights, passwords, set and logon control properties */
+#define PID_TRUSTEE 0x41000007u      /* cPID_TRUSTEE, cPID_RIGHTS, cPID_GROUPS, cPID_MEMBERS, cPID_EQUIV */
+#define PID_RIGHTS  0x41000008u
+#define PID_GROUPS  0x41000009u
+#define PID_MEMBERS 0x4100000Au
+#define PID_EQUIV   0x4100000Bu
+#define PID_MEMBERS_OF 0x41000041u   /* DTB_PROP_MEMBERS_OF of the wrapper */
+#define SET_SLOTS 125
+typedef struct { uint32_t objectId[SET_SLOTS], otherInfo[SET_SLOTS]; } SetProp;  /* cDTB_PRPSET */
+void tw_sec_default(Obj *o, uint32_t pid, uint32_t size, void *property);  /* a property never put */
+void tw_sec_put(Obj *o, uint32_t pid);          /* after a put: the other side of a membership */
+uint32_t tw_sec_login(uint32_t user);           /* at login: logon control, then the user's rights */
+void tw_sec_gone(uint32_t id);                  /* an object removed: out of every set */
+void tw_sec_seed(char *spec);        /* seed: "<object id> <pid> <id>[:<other info>]..." */
 
 /* what a job backs up, restores or verifies, and its options (jobsel.c) */
 #define PID_SELECTION       0x41000012u  /* a job's saved selection: SelEntry records */
