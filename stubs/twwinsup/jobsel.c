@@ -158,6 +158,7 @@ uint32_t DtbOpenJob(uint32_t hContext, uint32_t jobObjectId, uint32_t *hSelectCo
         ADD(g_ctx);
     x = &g_ctx[i];
     free(x->sel);
+    free(x->query);
     memset(x, 0, sizeof *x);
     x->used = 1;
     x->conn = conn;
@@ -219,6 +220,7 @@ uint32_t DtbSaveJob(uint32_t hSelectContext)
     if (!(o = tw_obj(x->job)))
         return E_INVALID_OBJECT;
     save(x);
+    tw_filter_save(x);
     o->mtime = (uint32_t)time(NULL);
     return E_OK;
 }
@@ -230,6 +232,7 @@ uint32_t DtbCloseJob(uint32_t hSelectContext)
     if (!x)
         return E_INVALID_CONTEXT;
     free(x->sel);
+    free(x->query);
     memset(x, 0, sizeof *x);
     return E_OK;
 }

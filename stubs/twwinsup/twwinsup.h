@@ -215,6 +215,28 @@ Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
 void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
 void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
 
+/* filters (filters.c): a view's filter or query, a job's saved filter, their date, size and
+   instance ranges (the name, attribute and media parts: wizard.c) */
+#define PID_JOB_FILTER 0x41000013u   /* a job's saved filter: one cDTB_FILTER */
+#pragma pack(push, 1)
+typedef struct {
+    uint32_t classFilter[16];
+    uint32_t browseMode, flagsRequired, flagsNotAllowed, backupMode, backupTimeOnOrAfter, backupTimeOnOrBefore;
+    uint32_t modifyMode, modifyTimeOnOrAfter, modifyTimeOnOrBefore, createMode, createTimeOnOrAfter,
+        createTimeOnOrBefore;
+    uint32_t deleteMode, deleteTimeOnOrAfter, deleteTimeOnOrBefore, accessMode, accessTimeOnOrAfter,
+        accessTimeOnOrBefore;
+    uint32_t sizeMode, minSize, maxSize, instanceMode, minInstances, maxInstances;
+    uint32_t attribRequired, attribNotAllowed, allowParents, allowChildren, nameMode;
+    char includeName[256], excludeName[256];
+    uint32_t mediaObjectId[32];      /* NULLID: a free slot */
+} cDTB_FILTER;                       /* 820 */
+#pragma pack(pop)
+_Static_assert(sizeof(cDTB_FILTER) == 820, "cDTB_FILTER is 820 bytes");
+const cDTB_FILTER *tw_filter_of(Ctx *x);   /* the filter a context shows through, or NULL */
+int tw_filter_ranges(const cDTB_FILTER *f, Obj *o);   /* o is within the filter's ranges */
+void tw_filter_save(Ctx *x);         /* a job context's own filter becomes the job's saved filter */
+
 /* backup instances (instances.c): what each backup wrote of an object, to which media, when */
 void tw_inst_add(Obj *o, uint32_t media, uint32_t job, uint32_t when, uint32_t size);
 uint32_t tw_inst_count(uint32_t obj, uint32_t *first);   /* how many; first: the latest's id or NULLID */

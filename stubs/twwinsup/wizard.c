@@ -14,19 +14,6 @@
 
 #pragma pack(push, 1)
 typedef struct {
-    uint32_t classFilter[16];
-    uint32_t browseMode, flagsRequired, flagsNotAllowed, backupMode, backupTimeOnOrAfter, backupTimeOnOrBefore;
-    uint32_t modifyMode, modifyTimeOnOrAfter, modifyTimeOnOrBefore, createMode, createTimeOnOrAfter,
-        createTimeOnOrBefore;
-    uint32_t deleteMode, deleteTimeOnOrAfter, deleteTimeOnOrBefore, accessMode, accessTimeOnOrAfter,
-        accessTimeOnOrBefore;
-    uint32_t sizeMode, minSize, maxSize, instanceMode, minInstances, maxInstances;
-    uint32_t attribRequired, attribNotAllowed, allowParents, allowChildren, nameMode;
-    char includeName[256], excludeName[256];
-    uint32_t mediaObjectId[32];      /* NULLID: a free slot */
-} cDTB_FILTER;                       /* 820 */
-
-typedef struct {
     uint32_t scheduleType, lastRunTime, startTime, executorObjectId;
     uint16_t tapeSets[4], nextSets[4];
     uint8_t tapeType[4], endOfWeekDay, dayOfWeekMask;
@@ -36,8 +23,6 @@ typedef struct {
     uint32_t year, month, day, hour, minute, second, dayOfWeek, dayOfYear;
 } cLOCALTIME;                        /* 32 */
 #pragma pack(pop)
-
-_Static_assert(sizeof(cDTB_FILTER) == 820, "cDTB_FILTER is 820 bytes");
 
 typedef uint32_t (*ViewQueryCb)(uint32_t parentsScanned, uint32_t other);
 
@@ -70,7 +55,7 @@ void tw_seed_wizard(const char *kind, char *rest)
     }
 }
 
-/* the object itself meets the filter (the date, size and instance ranges are not applied yet) */
+/* the object itself meets the filter */
 static int matches(const cDTB_FILTER *f, Obj *o)
 {
     int any = 0, hit = 0;
@@ -88,6 +73,8 @@ static int matches(const cDTB_FILTER *f, Obj *o)
     if (f->includeName[0] && fnmatch(f->includeName, o->name, FNM_CASEFOLD))
         return 0;
     if (f->excludeName[0] && !fnmatch(f->excludeName, o->name, FNM_CASEFOLD))
+        return 0;
+    if (!tw_filter_ranges(f, o))
         return 0;
     any = hit = 0;
     for (int i = 0; i < 32; i++)
@@ -108,7 +95,7 @@ static int below_matches(const cDTB_FILTER *f, uint32_t id)
 
 int tw_query_shows(Ctx *x, Obj *o)
 {
-    const cDTB_FILTER *f = x->query;
+    const cDTB_FILTER *f = tw_filter_of(x);
     if (!f || matches(f, o))
         return 1;
     if (f->allowParents && below_matches(f, o->id))
@@ -119,12 +106,17 @@ int tw_query_shows(Ctx *x, Obj *o)
     return 0;
 }
 
-/* a filter that lets everything through: no classes, flags, ranges, names or media */
+/* a filter that lets everything through: no classes, flags, names or media; its ranges are
+   unused (any) and span from nothing to the most: dates up to now, any size or count */
 uint32_t DtbSetDefaultFilter(int32_t viewType, cDTB_FILTER *filter)
 {
+    uint32_t now = (uint32_t)time(NULL);
     if (viewType <= 0 || viewType >= VT_MAX)
         return E_INVALID_VIEW;
     memset(filter, 0, sizeof *filter);
+    filter->backupTimeOnOrBefore = filter->modifyTimeOnOrBefore = filter->createTimeOnOrBefore = now;
+    filter->deleteTimeOnOrBefore = filter->accessTimeOnOrBefore = now;
+    filter->maxSize = filter->maxInstances = NULLID;
     filter->allowParents = 1;
     filter->allowChildren = 1;
     for (int i = 0; i < 32; i++)
@@ -319,12 +311,13 @@ static int parse(const char *s, const char *const *formats, struct tm *tm)
     return 0;
 }
 
-/* the date and time as SvcGetDateTimeString writes them (short, long or fixed); an empty date
-   is the day of "current" (0: now), an empty time midnight */
+/* the date and time as SvcGetDateTimeString writes them (short, long or fixed; a short date may
+   carry its time, which a time string overrides); an empty date is the day of "current" (0: now),
+   an empty time midnight */
 uint32_t SvcParseDateTimeString(uint32_t current, const char *dateString, const char *timeString,
                                 uint32_t *timeValue)
 {
-    static const char *const dates[] = { "%m/%d/%y", "%m/%d/%Y", "%A, %B %d, %Y", NULL };
+    static const char *const dates[] = { "%m/%d/%y", "%m/%d/%Y", "%A, %B %d, %Y", "%m/%d/%y %I:%M %p", NULL };
     static const char *const times[] = { "%I:%M %p", "%I:%M:%S %p", "%H:%M:%S", "%H:%M", NULL };
     time_t t = current ? current : time(NULL);
     struct tm tm, want;
