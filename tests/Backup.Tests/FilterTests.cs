@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -72,6 +73,50 @@ namespace Backup.Tests
                 Assert.Equal("15360 bytes", march.Fields()["xtbDataSize"]);
             });
             Instances(browser, "0.1.0.0.0.1", april => Assert.EndsWith("Complete DAY-TUE", Chosen(april)));
+        }
+
+        // The job's filter page, opened from the selection's toolbar.
+        static void Filters(Browser selection)
+        {
+            selection.PostBack(Bar, "btn:50");
+            selection.Get(selection.Popups().Last());
+        }
+
+        [Fact]
+        public void ASizeFilterHidesTheLargerFilesOfAJobsSelectionUntilItIsReset()
+        {
+            var browser = Selection("BACKUP", 20, "0.1", "0.1.0", "0.1.0.0");
+            Assert.Contains("- Projects + Reports + plan.txt + Shared", browser.Text());
+            Filters(browser);
+            Assert.Equal("Any size", browser.Fields()["xtbSizeRange"]);
+            browser.PostBack("xbnSizeRange");
+            browser.PostBack("xddlRangeType", "", new Dictionary<string, string> { { "xddlRangeType", "Less than" } });
+            browser.PostBack("xbnOk", "", new Dictionary<string, string> { { "xtbMaxSize", "10000" } });
+            Assert.Equal("Less than 10000 bytes", browser.Fields()["xtbSizeRange"]);
+            browser.PostBack("xbnOk");
+            Assert.Contains("window.close()", browser.Html);
+
+            // Only plan.txt (4096 bytes) is left in Projects; Reports and Shared hold larger files.
+            browser = Selection("BACKUP", 20, "0.1", "0.1.0", "0.1.0.0");
+            Assert.Contains("- fileserver - D: - Projects + plan.txt + workstation1", browser.Text());
+            Filters(browser);
+            browser.PostBack("xbnReset");
+            Assert.Equal("Any size", browser.Fields()["xtbSizeRange"]);
+            browser.PostBack("xbnOk");
+
+            Assert.Contains("- Projects + Reports + plan.txt + Shared", Selection("BACKUP", 20, "0.1", "0.1.0", "0.1.0.0").Text());
+        }
+
+        [Fact]
+        public void ASizeRangeWhoseMinimumIsAboveItsMaximumIsPulledDownToIt()
+        {
+            var browser = Selection("BACKUP", 20);
+            Filters(browser);
+            browser.PostBack("xbnSizeRange");
+            browser.PostBack("xddlRangeType", "", new Dictionary<string, string> { { "xddlRangeType", "Between" } });
+            browser.PostBack("xbnOk", "", new Dictionary<string, string> { { "xtbMinSize", "50000" }, { "xtbMaxSize", "20000" } });
+            Assert.Equal("Between 20000 and 20000 bytes", browser.Fields()["xtbSizeRange"]);
+            browser.PostBack("xbnCancel");
         }
     }
 }
