@@ -463,6 +463,7 @@ namespace Backup
 			// Clean up session memory.
 			Session.Remove("filter");  // This is used by the other filter windows.
 			Session.Remove("rangeType");  // This is used by the other filter windows.
+			Session.Remove("queryMode");  // This is used by the other filter windows.
 			Session.Remove("hSelectContext");
 
 			WebUtil.CloseWindow(this.Page);

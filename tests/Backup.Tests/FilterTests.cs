@@ -118,5 +118,29 @@ namespace Backup.Tests
             Assert.Equal("Between 20000 and 20000 bytes", browser.Fields()["xtbSizeRange"]);
             browser.PostBack("xbnCancel");
         }
+
+        [Fact]
+        public void AQueryOfTheDatabaseForWhatAMediaHoldsLeavesOnlyThoseMachinesInItsTree()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.PostBack("TabStrip", "tab:8");
+            browser.PostBack("Tab_Database$ComboView$Toolbar$ToolbarControl", "btn:62");
+            browser.Get(browser.Popups().Last());
+            Assert.Contains("Query Filters", browser.Text());
+            // The media list takes a media picked in Page_TreeView, in the same window.
+            browser.PostBack("xbnAddMedia");
+            browser.PostBack("TreeControl$TreeControl", "exp:0.0");
+            browser.PostBack("TreeControl$TreeControl", "exp:0.0.0");
+            browser.PostBack("TreeControl$TreeControl", "sel:0.0.0.1");
+            browser.PostBack("OKButton");
+            Assert.EndsWith("Hard link Image WEEK-02", browser.Text().Replace(" Last updated by the backup server", "").TrimEnd());
+            browser.PostBack("xbnOk");
+
+            browser.Get("default.aspx");
+            browser.PostBack("TabStrip", "tab:8");
+            browser.PostBack("Tab_Database$ComboView$TreeView$TreeControl", "exp:0.0");
+            // WEEK-02 holds files of backupsrv and workstation1 only.
+            Assert.Contains("Backup Server - Network + backupsrv + workstation1 Network", browser.Text());
+        }
     }
 }
