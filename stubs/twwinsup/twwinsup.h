@@ -147,5 +147,8 @@ void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and l
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
+/* logs.c: object hives, job logs, media requirements */
+void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or replace a hive's text */
+
 #pragma GCC visibility pop
 #endif
