@@ -380,6 +380,8 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    if (propertyId == PID_LOGS)
+        tw_logs_kept(o->id);         /* the logs of the slots emptied are deleted */
     return E_OK;
 }
 

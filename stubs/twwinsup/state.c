@@ -274,6 +274,11 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "log")) {       /* log <job id> <slot> <hours ago> <text> */
+            split(w[1], w + 1, 4);
+            tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));
+        } else if (!strcmp(w[0], "jobmedia")) {  /* jobmedia <job id> <device id>... - <media id>... */
+            tw_job_media(w[1]);
         }
     }
     fclose(f);

@@ -148,7 +148,12 @@ Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in,
 uint32_t tw_licence_expiry(void);
 
 /* logs.c: object hives, job logs, media requirements */
+#define PID_LOGS 0x01000003u         /* cPID_LOGS */
+#define MAX_LOGS 64                  /* cMAX_LOGS: slots of a job's logs property */
 void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or replace a hive's text */
+void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* slot < 0: a free one */
+void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
+void tw_job_media(char *spec);       /* seed: "<job id> <device id>... - <media id>..." */
 
 #pragma GCC visibility pop
 #endif
