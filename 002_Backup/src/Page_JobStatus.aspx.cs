@@ -485,7 +485,11 @@ namespace Backup
         private void OnContinue(Object sender, EventArgs e)
         {
             uint retVal = Dtb.DtbContinueObject(m_hContext, m_objectId);
-            App.Check(retVal);
+            if (App.Check(retVal))
+                return;
+            // Read again: a paused job counts as not running, so the page had no refresh timer
+            // and would go on showing the job paused.
+            UpdateJobStatus(m_focusType, m_focusObjectId);
         }
 
 

@@ -270,6 +270,7 @@ uint32_t DtbGetContextInfo(uint32_t hContext, uint32_t objectId, tagCONTEXTINFO 
     uint32_t r;
     int edit, del;
     VIEW_OBJ(hContext, objectId);
+    tw_jobs_tick();
     r = rights_of(x);
     edit = !(o->flags & EF_SYSTEM) && (r & SS_MODIFY);
     del = !(o->flags & EF_SYSTEM) && (r & SS_DELETE);
@@ -431,6 +432,7 @@ uint32_t DtbEnumQueuedObjects(uint32_t hQueueView, QueueCb cb)
         LOCKED;
         if (!tw_ctx(hQueueView))
             return E_INVALID_CONTEXT;
+        tw_jobs_tick();
         q = malloc((n_g_obj + 1) * sizeof *q);
         for (int i = 0; i < n_g_obj; i++)
             if (g_obj[i].queued) {

@@ -279,6 +279,8 @@ uint32_t tw_init(void)
             tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));
         } else if (!strcmp(w[0], "jobmedia")) {  /* jobmedia <job id> <device id>... - <media id>... */
             tw_job_media(w[1]);
+        } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);

@@ -156,5 +156,22 @@ void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* sl
 void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
 void tw_job_media(char *spec);       /* seed: "<job id> <device id>... - <media id>..." */
 
+/* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
+#define E_JOB_RUNNING     230
+#define E_JOB_NOT_RUNNING 231
+#define E_JOB_NOT_PAUSED  232
+#define E_JOB_PAUSED      233
+typedef struct {                     /* a job's latest run */
+    uint32_t job, state;             /* job object id, cJS_* state */
+    double start, pausedAt, pausedFor, end;   /* seconds of the clock */
+    uint32_t device, media, wasQueued;        /* wasQueued: in the queue before it was run */
+    uint32_t *files, nfiles, done, current;   /* the files it works on, how many done, the current one */
+    uint64_t total, doneBytes;
+} Run;
+void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobsel, jobdev, jobrate */
+Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
+void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
+void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
+
 #pragma GCC visibility pop
 #endif
