@@ -163,6 +163,24 @@ void tw_logs_kept(uint32_t obj)
         }
 }
 
+/* the log a run leaves when it ends, completed or stopped: its device and media, the files done */
+void tw_log_run(Obj *job)
+{
+    Run *r = tw_run(job->id);
+    Obj *dev, *med;
+    char text[1024];
+    if (!r)
+        return;
+    dev = tw_obj(r->device);
+    med = tw_obj(r->media);
+    snprintf(text, sizeof text, "Job %s\nStarted on %s, media %s.\n%s %u of %u files, %llu KB.\n%s\n", job->name,
+             dev ? dev->name : "no device", med ? med->name : "no media",
+             job->cls == OC_JOB_RESTORE ? "Restored" : job->cls == OC_JOB_VERIFY ? "Verified" : "Backed up", r->done,
+             r->nfiles, (unsigned long long)(r->doneBytes + 1023) / 1024,
+             r->done < r->nfiles ? "Stopped before the end." : "Completed without errors.");
+    tw_log_add(job->id, -1, (uint32_t)r->end, text);
+}
+
 uint32_t DtbGetDisplayPath(uint32_t hContext, uint32_t objectId, uint32_t rootClassId, uint32_t options,
                            char *path);
 
@@ -178,6 +196,7 @@ uint32_t DtbEnumLogs(uint32_t hContext, uint32_t ageDays, LogCb cb, uint32_t oth
         int64_t since = ageDays == NULLID ? 0 : (int64_t)time(NULL) - (int64_t)ageDays * 86400;
         if (!tw_ctx(hContext))
             return E_INVALID_CONTEXT;
+        tw_jobs_tick();              /* a run ended by now has written its log */
         for (int i = 0; i < n_g_prop; i++) {
             Obj *o = tw_obj(g_prop[i].obj);
             uint32_t *t;
@@ -278,7 +297,8 @@ static int by_run_time(const void *a, const void *b)
 #define MEDIA_REQ_HIVE 0x10000u      /* the tree root's hive holding the media instructions */
 
 /* writes the media instructions (each queued job in run order: when it runs, its devices and the
-   media it needs, from its options) into a hive of the tree root and names that hive */
+   media it needs, from its options or else from what its last run used and wrote) into a hive of
+   the tree root and names that hive */
 uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t *objectId, uint32_t *hiveId)
 {
     LOCKED;
@@ -290,6 +310,7 @@ uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t 
     (void)options;
     if (!tw_ctx(hContext))
         return E_INVALID_CONTEXT;
+    tw_jobs_tick();                  /* the queue as it stands now */
     for (int i = 0; i < n_g_obj && !root; i++)
         if (g_obj[i].parent == NULLID)
             root = &g_obj[i];
@@ -306,12 +327,18 @@ uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t 
         fprintf(f, "No job in the queue needs media.\n");
     for (int i = 0; i < n; i++) {
         Prop *p = job_options(q[i]);
+        Run *r = tw_run(q[i]->id);
+        unsigned char ran[2][64] = { { 0 } };      /* else the device and media its last run wrote */
         time_t t = q[i]->runTime;
         strftime(when, sizeof when, "%Y-%m-%d %H:%M", localtime(&t));
         path[0] = 0;
         DtbGetDisplayPath(hContext, q[i]->parent, NULLID, 0, path);
-        names(p && p->size >= OPT_DEVICE + 64 ? p->data + OPT_DEVICE : NULL, dev, sizeof dev, "any available device");
-        names(p && p->size >= OPT_MEDIA + 64 ? p->data + OPT_MEDIA : NULL, med, sizeof med, "any new or scratch media");
+        if (r) {
+            memcpy(ran[0], &r->device, 4);
+            memcpy(ran[1], &r->media, 4);
+        }
+        names(p && p->size >= OPT_DEVICE + 64 ? p->data + OPT_DEVICE : ran[0], dev, sizeof dev, "any available device");
+        names(p && p->size >= OPT_MEDIA + 64 ? p->data + OPT_MEDIA : ran[1], med, sizeof med, "any new or scratch media");
         fprintf(f, "%s (%s)\n  Runs:   %s\n  Device: %s\n  Media:  %s\n\n", q[i]->name, path, when, dev, med);
     }
     fclose(f);

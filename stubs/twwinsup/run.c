@@ -448,5 +448,5 @@ __attribute__((weak)) uint32_t DtbEnumAlerts(uint32_t hConn, uint32_t objectId, 
    of its end are written from here. */
 void tw_job_ended(Obj *job)
 {
-    (void)job;
+    tw_log_run(job);
 }

@@ -277,7 +277,7 @@ uint32_t tw_init(void)
         } else if (!strcmp(w[0], "log")) {       /* log <job id> <slot> <hours ago> <text> */
             split(w[1], w + 1, 4);
             tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));
-        } else if (!strcmp(w[0], "jobmedia")) {  /* jobmedia <job id> <device id>... - <media id>... */
+        } else if (!strcmp(w[0], "mediareq")) {  /* mediareq <job id> <device id>... - <media id>... */
             tw_job_media(w[1]);
         } else if (!strncmp(w[0], "job", 3)) {   /* jobsel, jobdev, jobrate: run.c */
             tw_run_seed(w[0], w[1]);

@@ -155,6 +155,7 @@ void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or re
 void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* slot < 0: a free one */
 void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
 void tw_job_media(char *spec);       /* seed: "<job id> <device id>... - <media id>..." */
+void tw_log_run(Obj *job);           /* the log of the job's run that just ended (tw_run) */
 
 /* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
 #define E_JOB_RUNNING     230

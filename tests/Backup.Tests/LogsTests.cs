@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Backup.Tests
@@ -57,18 +58,23 @@ namespace Backup.Tests
         public void ADeletedLogIsGoneFromTheListAndFromTheJob()
         {
             var browser = LogsTab(site);
-            SelectLog(browser, "Restore Documents");
+            SelectLog(browser, "File Server");
             browser.PostBack("Logs_Item$xbtView");
             string log = browser.Popups()[0];
             browser.PostBack("Logs_Item$XbtDelete");
             Confirm(browser);
 
             browser.Get("Page_Instruction_Logs.aspx?wizardId=9&wizardTitle=Logs&ActiveTab=1");
-            Assert.DoesNotContain("Restore Documents", browser.Text());
-            browser.Get("Page_Properties.aspx?view=RESTORE&objectId=30&activeTab=16777219");
+            Assert.DoesNotContain("File Server", browser.Text());
+            browser.Get("Page_Properties.aspx?view=BACKUP&objectId=24&activeTab=16777219");
             Assert.DoesNotContain("XtvLogsList&#39;,&#39;sel:", browser.Html);
             browser.Get(log);
-            Assert.DoesNotContain("Restored 2 files", browser.Text());
+            Assert.DoesNotContain("Backed up 1 files", browser.Text());
+        }
+
+        static int Logs(Browser browser)
+        {
+            return Regex.Matches(browser.Html, "XtvLogsList&#39;,&#39;sel:").Count;
         }
 
         [Fact]
@@ -76,32 +82,57 @@ namespace Backup.Tests
         {
             var browser = Browser.AtConsole(site);
             browser.Get("Page_Properties.aspx?view=BACKUP&objectId=20&activeTab=16777219");
-            Assert.Equal(3, Regex.Matches(browser.Html, "XtvLogsList&#39;,&#39;sel:").Count);
+            int kept = Logs(browser);
             browser.PostBack("Property_Log$XtvLogsList", "sel:1");
             browser.PostBack("Property_Log$XbtDelete");
             Confirm(browser);
             browser.PostBack("xbnRefresh");
-            Assert.Equal(2, Regex.Matches(browser.Html, "XtvLogsList&#39;,&#39;sel:").Count);
+            Assert.Equal(kept - 1, Logs(browser));
             browser.PostBack("XbtCancel");
             browser.Get("Page_Properties.aspx?view=BACKUP&objectId=20&activeTab=16777219");
-            Assert.Equal(3, Regex.Matches(browser.Html, "XtvLogsList&#39;,&#39;sel:").Count);
+            Assert.Equal(kept, Logs(browser));
 
             browser.PostBack("Property_Log$XtvLogsList", "sel:1");
             browser.PostBack("Property_Log$XbtDelete");
             Confirm(browser);
             browser.PostBack("xbnRefresh");
             browser.PostBack("XbtOK");
-            browser.Get("Page_Instruction_Logs.aspx?ActiveTab=1");
-            Assert.Equal(2, Regex.Matches(browser.Text(), "Daily Incremental Backup Jobs").Count);
+            browser.Get("Page_Properties.aspx?view=BACKUP&objectId=20&activeTab=16777219");
+            Assert.Equal(kept - 1, Logs(browser));
+        }
+
+        [Fact]
+        public void AJobRunWritesItsOwnLog()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Properties.aspx?view=RESTORE&objectId=32&activeTab=16777219");
+            int kept = Logs(browser);
+            // Closed with Cancel, the window keeps no copy of the logs in the session.
+            browser.PostBack("XbtCancel");
+            browser.Get("Page_YesNo.aspx?view=RESTORE&objectId=32&messageId=460273");
+            browser.PostBack("xbnYes");
+            for (int i = 0, now = kept; i < 30 && now == kept; i++)
+            {
+                Thread.Sleep(1000);
+                browser.Get("Page_Properties.aspx?view=RESTORE&objectId=32&activeTab=16777219");
+                now = Logs(browser);
+                browser.PostBack("XbtCancel");
+            }
+            browser.Get("Page_Properties.aspx?view=RESTORE&objectId=32&activeTab=16777219");
+            Assert.Equal(kept + 1, Logs(browser));
+            browser.PostBack("Property_Log$XtvLogsList", "sel:0");
+            browser.PostBack("Property_Log$XbtView");
+            browser.Get(browser.Popups()[0]);
+            Assert.Contains("Job Restore Project Reports Started on Tape Drive 0, media WEEK-02. Restored 2 of 2 files, 39 KB. Completed", browser.Text());
         }
 
         [Fact]
         public void LogsOlderThanTheDaysChosenShowOnlyWithAllLogs()
         {
             var browser = LogsTab(site);
-            Assert.Single(Regex.Matches(browser.Text(), "Weekly Full Backup Jobs"));
+            int recent = Regex.Matches(browser.Text(), "Weekly Full Backup Jobs").Count;
             browser.PostBack("Logs_Item$xrdAllLogs", "", new Dictionary<string, string> { { "Logs_Item$Age", "xrdAllLogs" } });
-            Assert.Equal(2, Regex.Matches(browser.Text(), "Weekly Full Backup Jobs").Count);
+            Assert.Equal(recent + 1, Regex.Matches(browser.Text(), "Weekly Full Backup Jobs").Count);
         }
 
         [Fact]
@@ -110,7 +141,8 @@ namespace Backup.Tests
             var browser = Browser.AtConsole(site);
             browser.Get("Page_Instruction_Logs.aspx");
             Assert.Matches("Daily Incremental \\(Backup Jobs\\) Runs: [-0-9: ]+ Device: Tape Drive 0 Media: DAY-MON, DAY-TUE", browser.Text());
-            Assert.Contains("Device: Autoloader 0 Media: WEEK-01, WEEK-02", browser.Text());
+            Assert.Contains("Weekly Full (Backup Jobs) Runs:", browser.Text());
+            Assert.Contains("Device: Tape Drive 0 Media: WEEK-01, WEEK-02", browser.Text());
 
             browser.PostBack("Instructions_Item$xbtDownLoad");
             Assert.StartsWith("Media instructions\n", browser.Html);
