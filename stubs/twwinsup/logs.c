@@ -176,7 +176,7 @@ void tw_log_run(Obj *job)
     snprintf(text, sizeof text, "Job %s\nStarted on %s, media %s.\n%s %u of %u files, %llu KB.\n%s\n", job->name,
              dev ? dev->name : "no device", med ? med->name : "no media",
              job->cls == OC_JOB_RESTORE ? "Restored" : job->cls == OC_JOB_VERIFY ? "Verified" : "Backed up", r->done,
-             r->nfiles, (unsigned long long)(r->doneBytes + 1023) / 1024,
+             r->nfiles, (unsigned long long)r->doneBytes / 1024,
              r->done < r->nfiles ? "Stopped before the end." : "Completed without errors.");
     tw_log_add(job->id, -1, (uint32_t)r->end, text);
 }
