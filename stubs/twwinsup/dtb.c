@@ -36,6 +36,9 @@ static Obj *resolve(Ctx *x, uint32_t id)
 {
     switch (id) {
     case OBJID_ROOT:
+        if (x->viewType >= VT_SELECT_BACKUP && x->viewType <= VT_SELECT_DEVICE)
+            return tw_obj(g_view[x->viewType].home);   /* a selection view is rooted at its home */
+        /* fall through */
     case OBJID_DATABASE:
         for (int i = 0; i < n_g_obj; i++)
             if (g_obj[i].parent == NULLID)
@@ -62,7 +65,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return 1;
+    return !tw_sel_hidden(x, o) && tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */
@@ -90,7 +93,7 @@ static uint32_t fill(Ctx *x, Obj *o, cDTB_OBJECT *out)
     out->parentObjectId = o->parent;
     out->firstInstanceId = NULLID;
     out->classId = (int32_t)o->cls;
-    out->flags = o->flags;
+    out->flags = o->flags | tw_sel_flags(x, o);
     out->attributes = o->attrib;
     out->accessTime = o->atime;
     out->modifyTime = o->mtime;
@@ -122,6 +125,9 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         Obj *o = tw_obj(g_user[i].obj);
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
+            uint32_t rc = tw_sec_login(o->id);
+            if (rc)
+                return rc;
             c->user = o->id;
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
             *pExpireDateTime = tw_licence_expiry();
@@ -156,6 +162,9 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
         ;
     if (i == n_g_ctx)
         ADD(g_ctx);
+    free(g_ctx[i].sel);              /* a slot an open job left */
+    free(g_ctx[i].query);
+    memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
     g_ctx[i].viewType = (uint32_t)viewType;
@@ -339,6 +348,7 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         tw_jobs_tick();              /* a run ended by now has written its log */
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;                  /* the wrapper passes 936 for a 648-byte record */
+    propertyId = JOB_OPTIONS_PID(propertyId);
     memset(property, 0, size);
     if (propertyId == PID_GENERIC) {
         cDTB_PRPGENERIC g = { 0 };
@@ -357,6 +367,12 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         memcpy(property, &g, size < sizeof g ? size : sizeof g);
     } else if ((p = tw_prop(o->id, propertyId)))
         memcpy(property, p->data, p->size < size ? p->size : size);
+    else if (propertyId == PID_BKP_JOB_OPTIONS) {
+        cDTB_PRPJOBOPTIONS j;
+        tw_job_options(o, &j);
+        memcpy(property, &j, size < sizeof j ? size : sizeof j);
+    } else
+        tw_sec_default(o, propertyId, size, property);
     return E_OK;
 }
 
@@ -378,6 +394,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;
+    propertyId = JOB_OPTIONS_PID(propertyId);
     if (propertyId == PID_GENERIC) {
         const cDTB_PRPGENERIC *g = property;
         if (size < sizeof *g)
@@ -399,6 +416,8 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
+    tw_sec_put(o, propertyId);
     if (propertyId == PID_LOGS)
         tw_logs_kept(o->id);         /* the logs of the slots emptied are deleted */
     return E_OK;
@@ -548,7 +567,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
         return E_ACCESS_DENIED;
     if (name && *name && name_used(o->id, name))
         return E_DUPLICATE;
-    o = tw_add_obj(0, o->id, classId, 0, name);
+    o = tw_add_obj(0, tw_job_folder(o, classId), classId, 0, name);
     o->temp = 1;
     *objectId = o->id;
     return E_OK;
@@ -557,6 +576,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
 /* the object and everything below it, with their properties and hives */
 static void remove_tree(uint32_t id)
 {
+    tw_sec_gone(id);
     for (int i = 0; i < n_g_obj; i++)
         if (g_obj[i].parent == id && g_obj[i].id != id) {
             remove_tree(g_obj[i].id);

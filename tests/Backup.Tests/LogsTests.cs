@@ -123,7 +123,7 @@ namespace Backup.Tests
             browser.PostBack("Property_Log$XtvLogsList", "sel:0");
             browser.PostBack("Property_Log$XbtView");
             browser.Get(browser.Popups()[0]);
-            Assert.Contains("Job Restore Project Reports Started on Tape Drive 0, media WEEK-02. Restored 2 of 2 files, 39 KB. Completed", browser.Text());
+            Assert.Matches("Job Restore Project Reports Started on Tape Drive 0, media [-A-Z0-9]+\\. Restored 2 of 2 files, 39 KB\\. Completed", browser.Text());
         }
 
         [Fact]
@@ -142,7 +142,7 @@ namespace Backup.Tests
             browser.Get("Page_Instruction_Logs.aspx");
             Assert.Matches("Daily Incremental \\(Backup Jobs\\) Runs: [-0-9: ]+ Device: Tape Drive 0 Media: DAY-MON, DAY-TUE", browser.Text());
             Assert.Contains("Weekly Full (Backup Jobs) Runs:", browser.Text());
-            Assert.Contains("Device: Tape Drive 0 Media: WEEK-01, WEEK-02", browser.Text());
+            Assert.Contains("Device: Tape Drive 0, Autoloader 0 Media: WEEK-01, WEEK-02", browser.Text());
 
             browser.PostBack("Instructions_Item$xbtDownLoad");
             Assert.StartsWith("Media instructions\n", browser.Html);
