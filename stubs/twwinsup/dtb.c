@@ -647,7 +647,7 @@ uint32_t DtbMoveObject(uint32_t hContext, uint32_t parentObjectId, uint32_t obje
     return E_OK;
 }
 
-/* a copy of the object, its properties and (for a folder) what it holds */
+/* a copy of the object, its properties and hives and (for a folder) what it holds */
 static Obj *copy_tree(Obj *o, uint32_t parent)
 {
     Obj src = *o, *c = tw_add_obj(0, parent, src.cls, src.flags & ~EF_SYSTEM, src.name);
@@ -661,6 +661,13 @@ static Obj *copy_tree(Obj *o, uint32_t parent)
             p->obj = id;
             p->data = malloc(p->size ? p->size : 1);
             memcpy(p->data, g_prop[i].data, p->size);
+        }
+    for (int i = 0, n = n_g_hive; i < n; i++)
+        if (g_hive[i].obj == src.id) {
+            Hive *h = ADD(g_hive);
+            *h = g_hive[i];
+            h->obj = id;
+            h->text = strdup(g_hive[i].text);
         }
     for (int i = 0, n = n_g_obj; i < n; i++)
         if (g_obj[i].parent == src.id)
