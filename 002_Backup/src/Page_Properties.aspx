@@ -1,6 +1,12 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Address" Src="~/PropertyPages/Property_Address.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Command" Src="~/PropertyPages/Property_Command.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Drivers" Src="~/PropertyPages/Property_Drivers.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Storage" Src="~/PropertyPages/Property_Storage.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_MediaControl" Src="~/PropertyPages/Property_MediaControl.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Audit" Src="~/PropertyPages/Property_Audit.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -8,6 +14,12 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Address id="Property_Address" runat="server" />
+<pp:Property_Command id="Property_Command" runat="server" />
+<pp:Property_Drivers id="Property_Drivers" runat="server" />
+<pp:Property_Storage id="Property_Storage" runat="server" />
+<pp:Property_MediaControl id="Property_MediaControl" runat="server" />
+<pp:Property_Audit id="Property_Audit" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>

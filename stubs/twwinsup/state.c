@@ -274,6 +274,8 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "setting")) {   /* setting <object id> <kind> <fields> */
+            tw_seed_setting(w[1]);
         }
     }
     fclose(f);

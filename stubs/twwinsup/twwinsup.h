@@ -147,5 +147,8 @@ void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and l
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
+/* settings.c: device, media and storage settings */
+void tw_seed_setting(char *s);        /* a seed.txt "setting" record, after its kind */
+
 #pragma GCC visibility pop
 #endif

@@ -68,7 +68,7 @@ namespace Backup.Components
 					TreeNode newNode	= new TreeNode();
 					newNode.Text		= viewObject.name;
 					newNode.CheckBox	= viewEnableCheckBox;
-					newNode.Expandable	= ExpandableValue.Auto;
+					newNode.Expandable	= ExpandableValue.Always;
 					newNode.ID			= viewRootObjectId.ToString();
 					newNode.ImageUrl	= ImageClass.GetImageUrl( viewObject.classId, viewObject.flags, true );
 
@@ -210,7 +210,7 @@ namespace Backup.Components
 				TreeNode	newNode			= new TreeNode();
 				newNode.Text				= nodeInfo[i].objectName;
 				newNode.CheckBox			= viewEnableCheckBox;
-				newNode.Expandable			= ExpandableValue.Auto;
+				newNode.Expandable			= ExpandableValue.Always;
 				newNode.ID					= nodeInfo[i].classType.ToString();
 				newNode.ImageUrl	= ImageClass.GetImageUrl( Dtb.cDTB_CLASS.cOC_FILE, 0, true );
 
