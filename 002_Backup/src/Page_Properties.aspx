@@ -7,6 +7,7 @@
 <%@ Register TagPrefix="pp" TagName="Property_Storage" Src="~/PropertyPages/Property_Storage.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_MediaControl" Src="~/PropertyPages/Property_MediaControl.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Audit" Src="~/PropertyPages/Property_Audit.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -20,6 +21,7 @@
 <pp:Property_Storage id="Property_Storage" runat="server" />
 <pp:Property_MediaControl id="Property_MediaControl" runat="server" />
 <pp:Property_Audit id="Property_Audit" runat="server" />
+<pp:Property_Log id="Property_Log" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>
