@@ -79,6 +79,51 @@ namespace Backup.Tests
             Assert.Contains("Megabytes written: 25 Megabytes read: 1180 Times written: 6 Times read: 2 Sessions: 6", browser.Text());
         }
 
+        // The audit page of a media's properties after the user confirmed its Clear (Yes or No).
+        static Browser ClearAudit(SiteFixture site, string node, string answer)
+        {
+            var browser = Properties(site, 4, "Tab_Media", node);
+            browser.PostBack("TabStrip", "tab:2");
+            string url = browser.Url, html = browser.Html;
+            browser.PostBack("Property_Audit$xbtClear");
+            browser.Get(browser.Popups().Last());
+            Assert.Contains("Clear the audit log?", browser.Text());
+            browser.PostBack(answer);
+            // The confirmation posts its opener back.
+            browser.Url = url;
+            browser.Html = html;
+            browser.PostBack("xbnRefresh");
+            return browser;
+        }
+
+        [Fact]
+        public void AMediasAuditLogIsShownDownloadedAndCleared()
+        {
+            var browser = Properties(site, 4, "Tab_Media", "0.0.0");
+            browser.PostBack("TabStrip", "tab:2");
+            Assert.Contains("11/20/2026 14:00 admin Formatted WEEK-01 12/02/2026 18:30 operator Wrote 25 MB", browser.Text());
+            browser.PostBack("Property_Audit$xbtDownload");
+            Assert.Equal("11/20/2026 14:00  admin  Formatted WEEK-01\n12/02/2026 18:30  operator  Wrote 25 MB to WEEK-01 (Weekly Full)", browser.Html);
+
+            browser = ClearAudit(site, "0.0.0", "xbnYes");
+            Assert.DoesNotContain("Formatted WEEK-01", browser.Text());
+            browser.PostBack("XbtOK");
+            browser.Get(browser.Url);
+            browser.PostBack("TabStrip", "tab:2");
+            Assert.DoesNotContain("Formatted WEEK-01", browser.Text());
+        }
+
+        [Fact]
+        public void ACancelledClearKeepsTheAuditLog()
+        {
+            var browser = ClearAudit(site, "0.0.1", "xbnYes");
+            Assert.DoesNotContain("Wrote 50 MB", browser.Text());
+            browser.PostBack("XbtCancel");
+            browser.Get(browser.Url);
+            browser.PostBack("TabStrip", "tab:2");
+            Assert.Contains("Wrote 50 MB to WEEK-02", browser.Text());
+        }
+
         [Fact]
         public void WithoutTheModifyRightThePagesOnlyShowTheSettings()
         {

@@ -76,9 +76,9 @@ namespace Backup.PropertyPages
       if (status != Dtb.DTB_DB_STATUS.DTB_STATUS_OK)
         return;
 
-      // The read leaves hiveSize as the count of characters read, and the single character at that
-      // position is removed from the end.
-      strNodeValues.Remove((int)hiveSize, 1);
+      // The read leaves hiveSize as the count of characters read; the last of them, the log's
+      // closing line break, is removed.
+      strNodeValues.Remove((int)hiveSize - 1, 1);
 
       // release the hive
       Dtb.DtbCloseObjectHive(hContext, objectId, hHive);
@@ -135,6 +135,13 @@ namespace Backup.PropertyPages
 
       hContext = (uint)this.ViewState["Context"];
       objectId = (uint)this.ViewState["ObjectId"];
+
+      // The confirmation (Page_YesNo) posts this page back: its answer is taken now.
+      if (IsPostBack && Session["ClearAudit_" + objectId.ToString()] != null)
+      {
+        GetProperty(App, hContext, objectId, false);
+        xtbAudit.Text = "";
+      }
     
       status = Dtb.DtbGetObject(hContext, objectId, 
         0, obj);
