@@ -249,6 +249,7 @@ namespace Backup
 		{
 			numErrors = 0;
 			DownLoadingFile = false;
+			hServerConn = 0;	// this instance may have served another session: IsConnected reads it again
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;
 			if (bVer < 5)
 				BrowserSupported = false;
