@@ -7,6 +7,10 @@
 <%@ Register TagPrefix="pp" TagName="Property_Storage" Src="~/PropertyPages/Property_Storage.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_MediaControl" Src="~/PropertyPages/Property_MediaControl.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Audit" Src="~/PropertyPages/Property_Audit.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Ping" Src="~/PropertyPages/Property_Ping.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_CommTest" Src="~/PropertyPages/Property_CommTest.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Connections" Src="~/PropertyPages/Property_Connections.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Diagnostics" Src="~/PropertyPages/Property_Diagnostics.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
@@ -21,6 +25,10 @@
 <pp:Property_Storage id="Property_Storage" runat="server" />
 <pp:Property_MediaControl id="Property_MediaControl" runat="server" />
 <pp:Property_Audit id="Property_Audit" runat="server" />
+<pp:Property_Ping id="Property_Ping" runat="server" />
+<pp:Property_CommTest id="Property_CommTest" runat="server" />
+<pp:Property_Connections id="Property_Connections" runat="server" />
+<pp:Property_Diagnostics id="Property_Diagnostics" runat="server" />
 <pp:Property_Log id="Property_Log" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />

@@ -281,6 +281,8 @@ uint32_t tw_init(void)
             tw_job_media(w[1]);
         } else if (!strcmp(w[0], "setting")) {   /* setting <object id> <kind> <fields> */
             tw_seed_setting(w[1]);
+        } else if (!strcmp(w[0], "host")) {      /* host <machine id> <up|down> <round trip ms> <KB/s> */
+            tw_seed_host(w[1]);
         }
     }
     fclose(f);

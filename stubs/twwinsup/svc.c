@@ -223,6 +223,8 @@ uint32_t SvcAllocateServiceConnection(const char *serviceName, int32_t serviceId
     g_conn[i].used = 1;
     g_conn[i].server = s;
     g_conn[i].user = 0;
+    tw_copy(g_conn[i].purpose, purpose, sizeof g_conn[i].purpose);
+    g_conn[i].since = (uint32_t)time(NULL);
     *phConn = 0x100u + (uint32_t)i;
     return E_OK;
 }

@@ -113,7 +113,7 @@ typedef struct { uint32_t obj, hive; char *text; } Hive;
 typedef struct { char *section, *key, *value; } ProfVal;
 typedef struct { char name[64]; uint32_t wizardMask; } Server;
 typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
-typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
+typedef struct { int used; int server; uint32_t user; char purpose[32]; uint32_t since; } Conn;  /* user 0: not logged in */
 typedef struct { int used; uint32_t conn, viewType; } Ctx;
 typedef struct { uint32_t id; const char *text; } Msg;
 typedef struct { Msg *m; int n, cap; } Tab;
@@ -157,6 +157,9 @@ void tw_job_media(char *spec);       /* seed: "<job id> <device id>... - <media 
 
 /* settings.c: device, media and storage settings */
 void tw_seed_setting(char *s);        /* a seed.txt "setting" record, after its kind */
+
+/* net.c: network diagnostics (ping, communication test, connections, diagnostics) */
+void tw_seed_host(char *s);           /* a seed.txt "host" record, after its kind */
 
 #pragma GCC visibility pop
 #endif

@@ -13,7 +13,7 @@ namespace Backup.Tests
         public SettingsTests(SiteFixture site) { this.site = site; }
 
         // The properties window of the object selected in the tab's tree, opened with the toolbar.
-        static Browser Properties(SiteFixture site, int tab, string control, string node, string user = "admin")
+        internal static Browser Properties(SiteFixture site, int tab, string control, string node, string user = "admin")
         {
             var browser = new Browser(site.BaseUrl).LogIn(user, user);
             browser.PostBack("btnContinue");

@@ -284,7 +284,7 @@ namespace Backup.PropertyPages
 
 			// Posting back with this event target raises the refresh click on the server, which
 			// reloads the statistics.
-			sb.Append("\ttargetControl.value = \"Property_CommTest:xbnRefresh\" \n");
+			sb.Append("\ttargetControl.value = \"Property_CommTest$xbnRefresh\" \n");
 			sb.Append("\targumentControl.value = \"\"\n");
 			sb.Append("\tthisForm.submit();\n");
 			sb.Append("}\n");

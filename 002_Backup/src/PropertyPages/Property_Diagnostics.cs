@@ -229,7 +229,7 @@ namespace Backup.PropertyPages
 			// Posts back as though xbnRefresh had been clicked, so the Refresh click handler fires
 			// and Page_Load rebinds. This relies on the control's client id being exactly this
 			// string.
-			sJavaScript.Append("\ttargetControl.value = \"Property_Diagnostics:xbnRefresh\" \n");
+			sJavaScript.Append("\ttargetControl.value = \"Property_Diagnostics$xbnRefresh\" \n");
 			sJavaScript.Append("\targumentControl.value = \"\"\n");
 			sJavaScript.Append("\tthisForm.submit();\n");
 			sJavaScript.Append("}\n");

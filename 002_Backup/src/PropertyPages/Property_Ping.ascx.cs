@@ -355,7 +355,7 @@ namespace Backup.PropertyPages
 			scriptString.Append("\tvar argumentControl = document.getElementById(\"__EVENTARGUMENT\");\n");
 			// This fakes a postback from the refresh button, so the server runs xbnRefresh_Click
 			// and shows the latest values. The control name must match the rendered ID.
-			scriptString.Append("\ttargetControl.value = \"Property_Ping:xbnRefresh\" \n");
+			scriptString.Append("\ttargetControl.value = \"Property_Ping$xbnRefresh\" \n");
 			scriptString.Append("\targumentControl.value = \"\"\n");
 			scriptString.Append("\tthisForm.submit();\n");
 			scriptString.Append("}\n");
