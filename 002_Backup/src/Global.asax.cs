@@ -248,8 +248,8 @@ namespace Backup
 		protected void Application_BeginRequest(Object sender, EventArgs e)
 		{
 			numErrors = 0;
+			hServerConn = 0;
 			DownLoadingFile = false;
-			hServerConn = 0;	// this instance may have served another session: IsConnected reads it again
 			double bVer = Request.Browser.MajorVersion + Request.Browser.MinorVersion;
 			if (bVer < 5)
 				BrowserSupported = false;

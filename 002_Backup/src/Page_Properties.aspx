@@ -12,6 +12,10 @@
 <%@ Register TagPrefix="pp" TagName="Property_Connections" Src="~/PropertyPages/Property_Connections.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Diagnostics" Src="~/PropertyPages/Property_Diagnostics.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Selection" Src="~/PropertyPages/Property_Selection.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_BackupOption" Src="~/PropertyPages/Property_BackupOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_RestoreOption" Src="~/PropertyPages/Property_RestoreOption.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_VerifyOption" Src="~/PropertyPages/Property_VerifyOption.ascx" %>
 <html>
 <head><title id="PageTitle" runat="server"></title><link rel="stylesheet" href="default.css" /></head>
 <body>
@@ -30,6 +34,10 @@
 <pp:Property_Connections id="Property_Connections" runat="server" />
 <pp:Property_Diagnostics id="Property_Diagnostics" runat="server" />
 <pp:Property_Log id="Property_Log" runat="server" />
+<pp:Property_Selection id="Property_Selection" runat="server" />
+<pp:Property_BackupOption id="Property_BackupOption" runat="server" />
+<pp:Property_RestoreOption id="Property_RestoreOption" runat="server" />
+<pp:Property_VerifyOption id="Property_VerifyOption" runat="server" />
 </asp:PlaceHolder>
 <input type="hidden" id="SecondsToRefresh" name="SecondsToRefresh" value="0" />
 <p><asp:Button id="XbtOK" runat="server" /> <asp:Button id="XbtCancel" runat="server" /> <asp:Button id="XbtApply" runat="server" /> <asp:Button id="XbtHelp" runat="server" /><asp:Button id="xbnRefresh" runat="server" style="display:none" /></p>

@@ -19,6 +19,8 @@
 #define PID_ADDRESS 0x01000000u
 #define PACKET_KB 32                 /* one packet of the transfer test */
 #define TRANSFER_PACKETS 1024        /* a transfer test moves 32 MB in each direction */
+#define TRANSFER_TRIES 10            /* packets a transfer test sends to a machine that does not answer */
+#define TIMEOUT_MS 500               /* the wait for an acknowledgement */
 
 typedef uint32_t (*PingCb)(uint32_t packetNumber, uint32_t tripTime, uint32_t other);
 typedef uint32_t (*TransferCb)(uint32_t packetNumber, uint32_t kbPerSec, uint32_t acksSent, uint32_t nacksSent,
@@ -127,14 +129,14 @@ uint32_t DtbGetHostObjectId(uint32_t hContext, uint32_t objectId, uint32_t *host
     return E_OK;
 }
 
-/* a connection to the machine of the object; a machine marked down does not answer */
+/* a connection to the machine of the object (made here: whether the machine answers shows in
+   the tests run on it) */
 uint32_t DtbAllocateConnection(uint32_t hContext, uint32_t hostObjectId, const char *message, uint32_t options,
                                uint32_t *hConn)
 {
     LOCKED;
     Ctx *x = tw_ctx(hContext);
     Obj *o;
-    Host *h;
     int i;
     (void)options;
     if (!x)
@@ -142,8 +144,6 @@ uint32_t DtbAllocateConnection(uint32_t hContext, uint32_t hostObjectId, const c
     if (!(o = object(hostObjectId)))
         return E_INVALID_OBJECT;
     o = host_of(o);
-    if ((h = host_info(o->id)) && h->down)
-        return E_HOST_UNREACHABLE;
     for (i = 0; i < n_g_link && g_link[i].used; i++)
         ;
     if (i == n_g_link)
@@ -168,7 +168,8 @@ uint32_t DtbReleaseConnection(uint32_t hConn)
     return E_OK;
 }
 
-/* the link's round trip, or 0 when the link is gone */
+/* the link's round trip, DOWN when its machine does not answer, or 0 when the link is gone */
+#define DOWN 0xFFFFFFFFu
 static uint32_t link_rtt(uint32_t hConn)
 {
     LOCKED;
@@ -177,7 +178,7 @@ static uint32_t link_rtt(uint32_t hConn)
     if (!l)
         return 0;
     h = host_info(l->host);
-    return h ? h->rttMs : 1;
+    return !h ? 1 : h->down ? DOWN : h->rttMs ? h->rttMs : 1;
 }
 
 static void count(uint32_t hConn, uint32_t sent, uint32_t received)
@@ -191,7 +192,10 @@ static void count(uint32_t hConn, uint32_t sent, uint32_t received)
 }
 
 /* one packet a second, each answered after the host's round trip, until the callback says
-   stop (or the connection is released) */
+   stop (or the connection is released). A machine that does not answer leaves PING_TRIES
+   packets unanswered, one second each: no reply to report, and the test ends. (Not an error
+   code: the page takes the result on its worker thread, after its request is over.) */
+#define PING_TRIES 3
 uint32_t BasPingTest(uint32_t hConn, PingCb cb, uint32_t other)
 {
     uint32_t rtt, start, packet = 0;
@@ -200,6 +204,13 @@ uint32_t BasPingTest(uint32_t hConn, PingCb cb, uint32_t other)
     for (;;) {
         if (!(rtt = link_rtt(hConn)))
             return E_OK;
+        if (rtt == DOWN) {
+            if (++packet > PING_TRIES)
+                return E_OK;
+            count(hConn, 1, 0);
+            usleep(1000000);
+            continue;
+        }
         start = now_ms();
         usleep(rtt * 1000);
         count(hConn, 1, 1);
@@ -229,6 +240,17 @@ uint32_t BasTransferTest(uint32_t hConn, uint32_t dataChecking, uint32_t transfe
             return E_INVALID_COMMAND;
         h = host_info(l->host);
         kbps = h && h->kbPerSec ? h->kbPerSec : 10000;
+    }
+    if (link_rtt(hConn) == DOWN) {
+        /* no packet is acknowledged: each times out after TIMEOUT_MS; the test gives up after
+           TRANSFER_TRIES of them */
+        for (uint32_t p = 1; p <= TRANSFER_TRIES; p++) {
+            usleep(TIMEOUT_MS * 1000);
+            count(hConn, 1, 0);
+            if (cb(p, 0, 0, 0, p, other))
+                return E_OK;
+        }
+        return E_HOST_UNREACHABLE;
     }
     packets = TRANSFER_PACKETS * ways[transferType];
     src = malloc(PACKET_KB * 1024);

@@ -283,6 +283,12 @@ uint32_t tw_init(void)
             tw_seed_setting(w[1]);
         } else if (!strcmp(w[0], "host")) {      /* host <machine id> <up|down> <round trip ms> <KB/s> */
             tw_seed_host(w[1]);
+        } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
+            tw_seed_wizard(w[0], w[1]);
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
+            tw_seed_jobsel(w[0], w[1]);
+        } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);

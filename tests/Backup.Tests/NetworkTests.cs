@@ -46,14 +46,21 @@ namespace Backup.Tests
         }
 
         [Fact]
-        public void APingOfAMachineThatDoesNotAnswerFails()
+        public void AMachineThatDoesNotAnswerLeavesThePingUnansweredAndTheTransferTimedOut()
         {
             var browser = Machine("0.2", "3");
             browser.PostBack("Property_Ping$xbnStartStop");
-            var error = browser.Popups().Single(u => u.StartsWith("Page_Error.aspx"));
-            Assert.StartsWith("Page_Error.aspx?errorCode=261", error);
-            browser.Get(error);
-            Assert.Contains("The machine does not answer.", browser.Text());
+            Thread.Sleep(1200);
+            Refresh(browser, "Property_Ping");
+            Assert.Equal("", Value(browser, "Property_Ping$xtfPacketNo"));
+
+            browser = Machine("0.2", "4");
+            browser.PostBack("Property_CommTest$xbnStartStop");
+            Thread.Sleep(1200);
+            Refresh(browser, "Property_CommTest");
+            Assert.True(int.Parse(Value(browser, "Property_CommTest$xtfNumberOfTimeouts")) >= 1);
+            Assert.Equal("0", Value(browser, "Property_CommTest$xtfNumberOfAcks"));
+            browser.PostBack("Property_CommTest$xbnStartStop");
         }
 
         [Fact]
