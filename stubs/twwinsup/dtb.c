@@ -125,6 +125,9 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         Obj *o = tw_obj(g_user[i].obj);
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
+            uint32_t rc = tw_sec_login(o->id);
+            if (rc)
+                return rc;
             c->user = o->id;
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
             *pExpireDateTime = tw_licence_expiry();
@@ -341,6 +344,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
 {
     Prop *p;
     VIEW_OBJ(hContext, objectId);
+    if (propertyId == PID_LOGS)
+        tw_jobs_tick();              /* a run ended by now has written its log */
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;                  /* the wrapper passes 936 for a 648-byte record */
     propertyId = JOB_OPTIONS_PID(propertyId);
@@ -366,7 +371,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         cDTB_PRPJOBOPTIONS j;
         tw_job_options(o, &j);
         memcpy(property, &j, size < sizeof j ? size : sizeof j);
-    }
+    } else
+        tw_sec_default(o, propertyId, size, property);
     return E_OK;
 }
 
@@ -410,9 +416,10 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
+    tw_sec_put(o, propertyId);
     if (propertyId == PID_LOGS)
         tw_logs_kept(o->id);         /* the logs of the slots emptied are deleted */
-    tw_schedule_put(x, o, propertyId, property, size);
     return E_OK;
 }
 
@@ -569,6 +576,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
 /* the object and everything below it, with their properties and hives */
 static void remove_tree(uint32_t id)
 {
+    tw_sec_gone(id);
     for (int i = 0; i < n_g_obj; i++)
         if (g_obj[i].parent == id && g_obj[i].id != id) {
             remove_tree(g_obj[i].id);
@@ -639,7 +647,7 @@ uint32_t DtbMoveObject(uint32_t hContext, uint32_t parentObjectId, uint32_t obje
     return E_OK;
 }
 
-/* a copy of the object, its properties and (for a folder) what it holds */
+/* a copy of the object, its properties and hives and (for a folder) what it holds */
 static Obj *copy_tree(Obj *o, uint32_t parent)
 {
     Obj src = *o, *c = tw_add_obj(0, parent, src.cls, src.flags & ~EF_SYSTEM, src.name);
@@ -653,6 +661,13 @@ static Obj *copy_tree(Obj *o, uint32_t parent)
             p->obj = id;
             p->data = malloc(p->size ? p->size : 1);
             memcpy(p->data, g_prop[i].data, p->size);
+        }
+    for (int i = 0, n = n_g_hive; i < n; i++)
+        if (g_hive[i].obj == src.id) {
+            Hive *h = ADD(g_hive);
+            *h = g_hive[i];
+            h->obj = id;
+            h->text = strdup(g_hive[i].text);
         }
     for (int i = 0, n = n_g_obj; i < n; i++)
         if (g_obj[i].parent == src.id)

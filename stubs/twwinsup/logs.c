@@ -163,6 +163,24 @@ void tw_logs_kept(uint32_t obj)
         }
 }
 
+/* the log a run leaves when it ends, completed or stopped: its device and media, the files done */
+void tw_log_run(Obj *job)
+{
+    Run *r = tw_run(job->id);
+    Obj *dev, *med;
+    char text[1024];
+    if (!r)
+        return;
+    dev = tw_obj(r->device);
+    med = tw_obj(r->media);
+    snprintf(text, sizeof text, "Job %s\nStarted on %s, media %s.\n%s %u of %u files, %llu KB.\n%s\n", job->name,
+             dev ? dev->name : "no device", med ? med->name : "no media",
+             job->cls == OC_JOB_RESTORE ? "Restored" : job->cls == OC_JOB_VERIFY ? "Verified" : "Backed up", r->done,
+             r->nfiles, (unsigned long long)r->doneBytes / 1024,
+             r->done < r->nfiles ? "Stopped before the end." : "Completed without errors.");
+    tw_log_add(job->id, -1, (uint32_t)r->end, text);
+}
+
 uint32_t DtbGetDisplayPath(uint32_t hContext, uint32_t objectId, uint32_t rootClassId, uint32_t options,
                            char *path);
 
@@ -178,6 +196,7 @@ uint32_t DtbEnumLogs(uint32_t hContext, uint32_t ageDays, LogCb cb, uint32_t oth
         int64_t since = ageDays == NULLID ? 0 : (int64_t)time(NULL) - (int64_t)ageDays * 86400;
         if (!tw_ctx(hContext))
             return E_INVALID_CONTEXT;
+        tw_jobs_tick();              /* a run ended by now has written its log */
         for (int i = 0; i < n_g_prop; i++) {
             Obj *o = tw_obj(g_prop[i].obj);
             uint32_t *t;
@@ -203,65 +222,13 @@ uint32_t DtbEnumLogs(uint32_t hContext, uint32_t ageDays, LogCb cb, uint32_t oth
     return rc;
 }
 
-/* a job's options record (cPID_BKP/VER/RST_JOB_OPTIONS): media ids at 16, device ids at 80 */
-#define OPT_SIZE 468
-#define OPT_MEDIA 16
-#define OPT_DEVICE 80
-
-static uint32_t options_pid(uint32_t cls)
-{
-    return cls == OC_JOB_VERIFY ? 0x01000016u : cls == OC_JOB_RESTORE ? 0x01000017u : 0x01000015u;
-}
-
-static Prop *job_options(Obj *job)
-{
-    Prop *p = tw_prop(job->id, options_pid(job->cls));
-    return p ? p : tw_prop(job->id, 0x01000015u);
-}
-
-/* seed: the devices and media of a job's options; the ids not given stay empty (0xFFFFFFFF) */
-void tw_job_media(char *spec)
-{
-    char *e;
-    Obj *o = tw_obj((uint32_t)strtoul(spec, &e, 10));
-    Prop *p;
-    int at = OPT_DEVICE, n = 0;
-    if (!o)
-        return;
-    if (!(p = job_options(o))) {
-        p = ADD(g_prop);
-        p->obj = o->id;
-        p->pid = options_pid(o->cls);
-    }
-    if (p->size < OPT_SIZE) {
-        p->data = realloc(p->data, OPT_SIZE);
-        memset(p->data + p->size, 0, OPT_SIZE - p->size);
-        p->size = OPT_SIZE;
-    }
-    memset(p->data + OPT_MEDIA, 0xFF, 32 * 4);
-    for (spec = e;; spec = e) {
-        uint32_t id;
-        spec += strspn(spec, " \t");
-        if (*spec == '-') {
-            at = OPT_MEDIA, n = 0, e = spec + 1;
-            continue;
-        }
-        id = (uint32_t)strtoul(spec, &e, 10);
-        if (e == spec)
-            break;
-        if (n < 16)
-            memcpy(p->data + at + 4 * n++, &id, 4);
-    }
-}
-
-/* names of the objects of 16 ids at data (empty: 0 or 0xFFFFFFFF), joined by ", " */
-static void names(const unsigned char *data, char *out, size_t size, const char *none)
+/* names of the objects of 16 ids (empty: 0 or 0xFFFFFFFF), joined by ", " */
+static void names(const uint32_t *ids, char *out, size_t size, const char *none)
 {
     out[0] = 0;
-    for (int i = 0; data && i < 16; i++) {
-        uint32_t id;
+    for (int i = 0; i < 16; i++) {
+        uint32_t id = ids[i];
         Obj *o;
-        memcpy(&id, data + 4 * i, 4);
         if (id && id != NULLID && (o = tw_obj(id)))
             snprintf(out + strlen(out), size - strlen(out), "%s%s", out[0] ? ", " : "", o->name);
     }
@@ -278,7 +245,8 @@ static int by_run_time(const void *a, const void *b)
 #define MEDIA_REQ_HIVE 0x10000u      /* the tree root's hive holding the media instructions */
 
 /* writes the media instructions (each queued job in run order: when it runs, its devices and the
-   media it needs, from its options) into a hive of the tree root and names that hive */
+   media it needs, from its options or else from what its last run used and wrote) into a hive of
+   the tree root and names that hive */
 uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t *objectId, uint32_t *hiveId)
 {
     LOCKED;
@@ -290,6 +258,7 @@ uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t 
     (void)options;
     if (!tw_ctx(hContext))
         return E_INVALID_CONTEXT;
+    tw_jobs_tick();                  /* the queue as it stands now */
     for (int i = 0; i < n_g_obj && !root; i++)
         if (g_obj[i].parent == NULLID)
             root = &g_obj[i];
@@ -305,13 +274,29 @@ uint32_t DtbOpenMediaRequirements(uint32_t hContext, uint32_t options, uint32_t 
     if (!n)
         fprintf(f, "No job in the queue needs media.\n");
     for (int i = 0; i < n; i++) {
-        Prop *p = job_options(q[i]);
+        Prop *p = tw_prop(q[i]->id, PID_BKP_JOB_OPTIONS);
+        Run *r = tw_run(q[i]->id);
+        cDTB_PRPJOBOPTIONS opt;
+        uint32_t ran[2][16];         /* else the device and media its last run used and wrote */
         time_t t = q[i]->runTime;
+        if (p && p->size >= sizeof opt)
+            memcpy(&opt, p->data, sizeof opt);
+        else
+            tw_job_options(q[i], &opt);
+        memset(ran, 0, sizeof ran);
+        if (r) {
+            ran[0][0] = r->device;
+            ran[1][0] = r->media;
+        }
         strftime(when, sizeof when, "%Y-%m-%d %H:%M", localtime(&t));
         path[0] = 0;
         DtbGetDisplayPath(hContext, q[i]->parent, NULLID, 0, path);
-        names(p && p->size >= OPT_DEVICE + 64 ? p->data + OPT_DEVICE : NULL, dev, sizeof dev, "any available device");
-        names(p && p->size >= OPT_MEDIA + 64 ? p->data + OPT_MEDIA : NULL, med, sizeof med, "any new or scratch media");
+        names(opt.deviceObjectId, dev, sizeof dev, "");
+        names(opt.mediaObjectId, med, sizeof med, "");
+        if (!dev[0])
+            names(ran[0], dev, sizeof dev, "any available device");
+        if (!med[0])
+            names(ran[1], med, sizeof med, "the media chosen when it runs");
         fprintf(f, "%s (%s)\n  Runs:   %s\n  Device: %s\n  Media:  %s\n\n", q[i]->name, path, when, dev, med);
     }
     fclose(f);

@@ -437,4 +437,5 @@ __attribute__((weak)) uint32_t DtbEnumAlerts(uint32_t hConn, uint32_t objectId, 
 void tw_job_ended(Obj *job)
 {
     tw_media_written(job);
+    tw_log_run(job);
 }

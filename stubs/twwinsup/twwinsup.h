@@ -150,6 +150,14 @@ void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and l
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
+/* logs.c: object hives, job logs, media requirements */
+#define PID_LOGS 0x01000003u         /* cPID_LOGS */
+#define MAX_LOGS 64                  /* cMAX_LOGS: slots of a job's logs property */
+void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or replace a hive's text */
+void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* slot < 0: a free one */
+void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
+void tw_log_run(Obj *job);           /* the log of the job's run that just ended (tw_run) */
+
 /* wizards (wizard.c): view queries, the backup wizard's selection, scheduled jobs */
 #define E_INVALID_DATE_TIME 1201
 int tw_query_shows(Ctx *x, Obj *o);  /* the context's view query (if any) lets the object show */
@@ -157,6 +165,20 @@ void tw_seed_wizard(const char *kind, char *rest);   /* seed.txt "role" and "wri
 uint32_t tw_job_folder(Obj *parent, uint32_t cls);  /* where a job added to the database goes */
 void tw_media_written(Obj *job);     /* the files a backup run did are on its media */
 void tw_schedule_put(Ctx *x, Obj *o, uint32_t pid, const void *data, uint32_t size);   /* queues a scheduled job */
+/* security.c: users and groups, rights, passwords, set and logon control properties */
+#define PID_TRUSTEE 0x41000007u      /* cPID_TRUSTEE, cPID_RIGHTS, cPID_GROUPS, cPID_MEMBERS, cPID_EQUIV */
+#define PID_RIGHTS  0x41000008u
+#define PID_GROUPS  0x41000009u
+#define PID_MEMBERS 0x4100000Au
+#define PID_EQUIV   0x4100000Bu
+#define PID_MEMBERS_OF 0x41000041u   /* DTB_PROP_MEMBERS_OF of the wrapper */
+#define SET_SLOTS 125
+typedef struct { uint32_t objectId[SET_SLOTS], otherInfo[SET_SLOTS]; } SetProp;  /* cDTB_PRPSET */
+void tw_sec_default(Obj *o, uint32_t pid, uint32_t size, void *property);  /* a property never put */
+void tw_sec_put(Obj *o, uint32_t pid);          /* after a put: the other side of a membership */
+uint32_t tw_sec_login(uint32_t user);           /* at login: logon control, then the user's rights */
+void tw_sec_gone(uint32_t id);                  /* an object removed: out of every set */
+void tw_sec_seed(char *spec);        /* seed: "<object id> <pid> <id>[:<other info>]..." */
 
 /* what a job backs up, restores or verifies, and its options (jobsel.c) */
 #define PID_SELECTION       0x41000012u  /* a job's saved selection: SelEntry records */
@@ -200,14 +222,6 @@ void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobrate */
 Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
 void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
 void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
-
-/* logs.c: object hives, job logs, media requirements */
-#define PID_LOGS 0x01000003u         /* cPID_LOGS */
-#define MAX_LOGS 64                  /* cMAX_LOGS: slots of a job's logs property */
-void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or replace a hive's text */
-void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* slot < 0: a free one */
-void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
-void tw_job_media(char *spec);       /* seed: "<job id> <device id>... - <media id>..." */
 
 /* settings.c: device, media and storage settings */
 void tw_seed_setting(char *s);        /* a seed.txt "setting" record, after its kind */
