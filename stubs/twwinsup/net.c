@@ -192,10 +192,9 @@ static void count(uint32_t hConn, uint32_t sent, uint32_t received)
 }
 
 /* one packet a second, each answered after the host's round trip, until the callback says
-   stop (or the connection is released). A machine that does not answer leaves PING_TRIES
-   packets unanswered, one second each: no reply to report, and the test ends. (Not an error
-   code: the page takes the result on its worker thread, after its request is over.) */
-#define PING_TRIES 3
+   stop (or the connection is released). A machine that does not answer leaves every packet
+   unanswered: after each one's second the callback still comes, with packet 0 and no round
+   trip (no packet answered), so that the page can stop the test. */
 uint32_t BasPingTest(uint32_t hConn, PingCb cb, uint32_t other)
 {
     uint32_t rtt, start, packet = 0;
@@ -205,10 +204,10 @@ uint32_t BasPingTest(uint32_t hConn, PingCb cb, uint32_t other)
         if (!(rtt = link_rtt(hConn)))
             return E_OK;
         if (rtt == DOWN) {
-            if (++packet > PING_TRIES)
-                return E_OK;
             count(hConn, 1, 0);
             usleep(1000000);
+            if (cb(0, 0, other))
+                return E_OK;
             continue;
         }
         start = now_ms();

@@ -50,9 +50,13 @@ namespace Backup.Tests
         {
             var browser = Machine("0.2", "3");
             browser.PostBack("Property_Ping$xbnStartStop");
-            Thread.Sleep(1200);
+            Thread.Sleep(1300);
             Refresh(browser, "Property_Ping");
-            Assert.Equal("", Value(browser, "Property_Ping$xtfPacketNo"));
+            // No packet answered.
+            Assert.Equal("0", Value(browser, "Property_Ping$xtfPacketNo"));
+            Assert.Equal("0", Value(browser, "Property_Ping$xtfTripTime"));
+            browser.PostBack("Property_Ping$xbnStartStop");
+            Assert.Contains("value=\"Start Test\"", browser.Html);
 
             browser = Machine("0.2", "4");
             browser.PostBack("Property_CommTest$xbnStartStop");
