@@ -1,6 +1,16 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Address" Src="~/PropertyPages/Property_Address.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Command" Src="~/PropertyPages/Property_Command.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Drivers" Src="~/PropertyPages/Property_Drivers.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Storage" Src="~/PropertyPages/Property_Storage.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_MediaControl" Src="~/PropertyPages/Property_MediaControl.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Audit" Src="~/PropertyPages/Property_Audit.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Ping" Src="~/PropertyPages/Property_Ping.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_CommTest" Src="~/PropertyPages/Property_CommTest.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Connections" Src="~/PropertyPages/Property_Connections.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Diagnostics" Src="~/PropertyPages/Property_Diagnostics.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
@@ -18,6 +28,16 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Address id="Property_Address" runat="server" />
+<pp:Property_Command id="Property_Command" runat="server" />
+<pp:Property_Drivers id="Property_Drivers" runat="server" />
+<pp:Property_Storage id="Property_Storage" runat="server" />
+<pp:Property_MediaControl id="Property_MediaControl" runat="server" />
+<pp:Property_Audit id="Property_Audit" runat="server" />
+<pp:Property_Ping id="Property_Ping" runat="server" />
+<pp:Property_CommTest id="Property_CommTest" runat="server" />
+<pp:Property_Connections id="Property_Connections" runat="server" />
+<pp:Property_Diagnostics id="Property_Diagnostics" runat="server" />
 <pp:Property_Log id="Property_Log" runat="server" />
 <pp:Property_Permissions id="Property_Permissions" runat="server" />
 <pp:Property_Groups id="Property_Groups" runat="server" />

@@ -277,6 +277,10 @@ uint32_t tw_init(void)
         } else if (!strcmp(w[0], "log")) {       /* log <job id> <slot> <hours ago> <text> */
             split(w[1], w + 1, 4);
             tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));
+        } else if (!strcmp(w[0], "setting")) {   /* setting <object id> <kind> <fields> */
+            tw_seed_setting(w[1]);
+        } else if (!strcmp(w[0], "host")) {      /* host <machine id> <up|down> <round trip ms> <KB/s> */
+            tw_seed_host(w[1]);
         } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
             tw_seed_wizard(w[0], w[1]);
         } else if (!strcmp(w[0], "set")) {       /* set <object id> <pid> <id>[:<other info>]... */

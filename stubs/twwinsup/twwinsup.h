@@ -114,7 +114,7 @@ typedef struct { uint32_t obj, hive; char *text; } Hive;
 typedef struct { char *section, *key, *value; } ProfVal;
 typedef struct { char name[64]; uint32_t wizardMask; } Server;
 typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
-typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
+typedef struct { int used; int server; uint32_t user; char purpose[32]; uint32_t since; } Conn;  /* user 0: not logged in */
 typedef struct { int used; uint32_t conn, viewType;
                  uint32_t job, *sel; int nsel;  /* job: an open job (jobsel.c), sel: nsel entries */
                  void *query; } Ctx;            /* query: the view's query (wizard.c) */
@@ -249,6 +249,11 @@ void tw_filter_save(Ctx *x);         /* a job context's own filter becomes the j
 void tw_inst_add(Obj *o, uint32_t media, uint32_t job, uint32_t when, uint32_t size);
 uint32_t tw_inst_count(uint32_t obj, uint32_t *first);   /* how many; first: the latest's id or NULLID */
 int tw_inst_on_media(uint32_t obj, uint32_t media);
+/* settings.c: device, media and storage settings */
+void tw_seed_setting(char *s);        /* a seed.txt "setting" record, after its kind */
+
+/* net.c: network diagnostics (ping, communication test, connections, diagnostics) */
+void tw_seed_host(char *s);           /* a seed.txt "host" record, after its kind */
 
 #pragma GCC visibility pop
 #endif

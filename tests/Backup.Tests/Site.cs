@@ -92,7 +92,8 @@ namespace Backup.Tests
             }
             if (values != null) foreach (var v in values) form[v.Key] = v.Value;
             var body = new StringBuilder();
-            foreach (var f in form) body.Append(Uri.EscapeDataString(f.Key)).Append('=').Append(Uri.EscapeDataString(f.Value)).Append('&');
+            // UrlEncode: EscapeDataString refuses a value past 32766 characters, as a view state can be.
+            foreach (var f in form) body.Append(Uri.EscapeDataString(f.Key)).Append('=').Append(WebUtility.UrlEncode(f.Value)).Append('&');
             string action = WebUtility.HtmlDecode(Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"").Groups[1].Value);
             return Send(new Uri(new Uri(Url), action).ToString(), body.ToString());
         }

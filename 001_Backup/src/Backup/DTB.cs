@@ -1958,14 +1958,15 @@ namespace Backup
             cOC_VIRTUAL_OBJECT = 0x00000101, cOC_SYSCONTAINER = 0x00000100, cOC_JOB = 0x00000004, cOC_DRIVER_CONTAINER = 0x00000003,
             cOC_DRIVER_OBJECT = 0x00000002, cOC_ROOT_OBJECT = 0x00000001,
             // Class ids the web application names. The three containers are the roots of the home,
-            // network and security views, and the sub-clients that the security container's sets hold
-            // are its users; the others are new ids from 0x700 up, clear of every cOC_ value.
+            // network and security views, the device is the device driver, and the sub-clients that the
+            // security container's sets hold are its users; the others are new ids from 0x700 up, clear
+            // of every cOC_ value.
             DTB_CLASS_4MM = 0x00000700, DTB_CLASS_ARCHIVEGROUP = 0x00000701, DTB_CLASS_BACKUPSET = 0x00000702,
             DTB_CLASS_BT_ROOT = 0x00000703, DTB_CLASS_BT_SET = 0x00000704, DTB_CLASS_CLIENT = 0x00000705,
             DTB_CLASS_CLIENTS_GROUP = 0x00000706, DTB_CLASS_COLLECTION = 0x00000707, DTB_CLASS_CONFIG = 0x00000708,
             DTB_CLASS_CONFIG_KEY = 0x00000709, DTB_CLASS_CONFIG_ROOT = 0x0000070A, DTB_CLASS_CONFIG_VALUE = 0x0000070B,
             DTB_CLASS_CONTAINER = 0x0000070C, DTB_CLASS_CONTEXT = 0x0000070D, DTB_CLASS_DATABASE_FOLDER = 0x0000070E,
-            DTB_CLASS_DATABASE_SET = 0x0000070F, DTB_CLASS_DEVICE = 0x00000710, DTB_CLASS_DRIVER_FILTER = 0x00000711,
+            DTB_CLASS_DATABASE_SET = 0x0000070F, DTB_CLASS_DEVICE = cOC_DRIVER_DEVICE, DTB_CLASS_DRIVER_FILTER = 0x00000711,
             DTB_CLASS_DRIVER_MONITOR = 0x00000712, DTB_CLASS_DRIVER_NETWORK_SERVICE = 0x00000713, DTB_CLASS_DRIVER_REMOTE_SERVICE = 0x00000714,
             DTB_CLASS_EXCH_SERVER = 0x00000715, DTB_CLASS_EXCH_STORE = 0x00000716, DTB_CLASS_FOLDER = 0x00000717,
             DTB_CLASS_FORMAT = 0x00000718, DTB_CLASS_GROUP_FOLDER = 0x00000719, DTB_CLASS_MANUAL = 0x0000071A,
