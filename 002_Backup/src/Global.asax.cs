@@ -262,6 +262,18 @@ namespace Backup
 			
 		}
 
+		/// <summary>
+		/// The licence of this session's login: a pooled application object may have served
+		/// another session's request last.
+		/// </summary>
+		protected void Application_AcquireRequestState(Object sender, EventArgs e)
+		{
+			if (Context.Session == null)
+				return;
+			licenseFlags = Session["LicenseFlags"] == null ? 0 : (uint)Session["LicenseFlags"];
+			m_expire = Session["LicenseExpire"] == null ? 0 : (uint)Session["LicenseExpire"];
+		}
+
 		uint hServerConn;
 		int numErrors;
 
@@ -319,6 +331,8 @@ namespace Backup
 			}
 
 			Session["ServerConn"] = hServerConn;
+			Session["LicenseFlags"] = licenseFlags;
+			Session["LicenseExpire"] = m_expire;
 			return 0;
 		}
 
