@@ -121,11 +121,13 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
             c->user = o->id;
+            tw_trace("User %s logged in.", o->name);
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
             *pExpireDateTime = tw_licence_expiry();
             return E_OK;
         }
     }
+    tw_trace("Login refused for user %s.", userName ? userName : "");
     return E_LOGIN_FAILED;
 }
 
@@ -136,6 +138,8 @@ uint32_t DtbLogout(uint32_t hConn)
     if (!c)
         return E_INVALID_CONN;
     tw_drop_views(hConn);
+    if (tw_obj(c->user))
+        tw_trace("User %s logged out.", tw_obj(c->user)->name);
     c->user = 0;
     return E_OK;
 }
@@ -386,7 +390,7 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
 uint32_t DtbIsAlertPending(uint32_t hConn)
 {
     LOCKED;
-    return tw_conn(hConn) ? 0 : E_INVALID_CONN;     /* no alerts are raised yet */
+    return tw_conn(hConn) ? n_g_alert > 0 : E_INVALID_CONN;     /* 1: an alert waits for an answer */
 }
 
 /* wizard tiles offered for a server (seed.txt "server" line) */

@@ -274,6 +274,10 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "alert")) {     /* alert: see the alerts section of seed.txt */
+            split(w[1], w + 1, 7);
+            tw_raise_alert(D(4), U(5), D(1), *w[2] == '-' ? 0 : D(2), *w[3] == '-' ? 0 : D(3), w[7]);
+            g_alert[n_g_alert - 1].a.alertTime = g_start - D(6) * 60u;
         }
     }
     fclose(f);

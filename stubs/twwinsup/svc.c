@@ -56,8 +56,11 @@ static const char *error_text(uint32_t code)
 uint32_t SvcInitialize(int32_t initType, uint32_t argC, char **argV)
 {
     LOCKED;
-    (void)initType, (void)argC, (void)argV;
-    return tw_init();
+    uint32_t rc = tw_init();
+    (void)initType;
+    if (!rc)
+        tw_trace_at(argC && argV ? argV[0] : NULL);     /* <InstallPath>\<prefix>admin.exe */
+    return rc;
 }
 
 uint32_t SvcDeinitialize(int32_t initType)

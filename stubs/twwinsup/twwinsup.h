@@ -104,6 +104,7 @@ typedef struct {                     /* one object of the store */
     int queued;                      /* job in the queue: */
     uint32_t owner, runTime, schedType, status, pctDone, pctFail;
     uint32_t lockConn;               /* connection holding the lock, 0: none */
+    uint32_t alertAnswer;            /* job: the last answer (cAF_OK, RETRY, CANCEL) to an alert it raised */
 } Obj;
 
 typedef struct { uint32_t cls; int container; char name[33]; uint32_t pages[16]; int npages; } Cls;
@@ -146,6 +147,25 @@ Conn *tw_conn(uint32_t h);
 void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
+
+/* alerts, the server's trace file, reports (alerts.c, reports.c) */
+#define E_ALERT_NOT_FOUND 1501
+#define AF_OK     1u                 /* cAF_* alert flags: the answers an alert takes */
+#define AF_RETRY  2u
+#define AF_CANCEL 4u
+#pragma pack(push, 1)
+typedef struct {
+    uint32_t alertCode, alertFlags, objectId1, objectId2, objectId3;   /* job, device, media */
+    char other[252];                 /* what the job asks for, as text */
+    uint32_t alertTime;
+} cDTB_ALERT;                        /* 276 */
+#pragma pack(pop)
+typedef struct { uint32_t id; cDTB_ALERT a; } Alert;               /* a pending alert */
+LIST(Alert, g_alert);
+uint32_t tw_raise_alert(uint32_t code, uint32_t flags, uint32_t job, uint32_t device, uint32_t media,
+                        const char *text);   /* the new alert's handle */
+void tw_trace_at(const char *installFile);    /* the trace file goes beside this file */
+void tw_trace(const char *fmt, ...) __attribute__((format(printf, 1, 2)));
 
 #pragma GCC visibility pop
 #endif

@@ -1,0 +1,83 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Backup.Tests
+{
+    // Jobs 16 and 19: alerts are seen and answered, the server's trace messages read.
+    [Collection("site")]
+    public class AlertsTests
+    {
+        readonly SiteFixture site;
+        public AlertsTests(SiteFixture site) { this.site = site; }
+
+        // Opens the alert of that job from the alert list, as its View button does.
+        static void OpenAlert(Browser b, string job)
+        {
+            b.Get("Page_Alert.aspx");
+            var row = Regex.Matches(b.Html, "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>().First(m => m.Value.Contains(job));
+            b.PostBack(Regex.Match(row.Value, "__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value);
+            b.PostBack("xbtView");
+            b.Get(b.Popups().Last());
+        }
+
+        [Fact]
+        public void PendingAlertIsListedAnsweredAndGone()
+        {
+            var browser = Browser.AtConsole(site);
+            Assert.Contains("src=\"Images\\alert_animation.gif\"", browser.Html);
+            browser.PostBack("ximgAlert", "", new Dictionary<string, string> { { "ximgAlert.x", "1" }, { "ximgAlert.y", "1" } });
+            Assert.StartsWith("Page_Alert.aspx", browser.Popups().Last());
+
+            OpenAlert(browser, "Weekly Full");
+            Assert.Contains("The media was not found. Insert the media WEEK-01 into Tape Drive 0, then choose Retry. Job: Weekly Full Device: Tape Drive 0 Media: WEEK-01", browser.Text());
+            Assert.Contains("src=\"Images\\alert_warning.gif\"", browser.Html);
+            browser.PostBack("xbtAbort");
+            Assert.Contains("window.close()", browser.Html);
+
+            browser.Get("Page_Alert.aspx");
+            Assert.Contains("Daily Incremental A job needs attention.", browser.Text());
+            Assert.DoesNotContain("Weekly Full", browser.Text());
+            browser.Get("Page_Messages.aspx");
+            Assert.Contains("of job Weekly Full answered Abort by admin.", browser.Text());
+        }
+
+        [Fact]
+        public void AnAnsweredAlertCannotBeAnsweredAgain()
+        {
+            var browser = Browser.AtConsole(site);
+            OpenAlert(browser, "Mail Server");
+            string prompt = browser.Url;
+            browser.PostBack("xbtContinue");
+
+            browser.Get(prompt);
+            Assert.DoesNotContain("File not found.", browser.Text());
+            browser.Get(browser.Popups().Single());
+            Assert.Contains("The alert was already answered.", browser.Text());
+        }
+
+        [Fact]
+        public void TracePageShowsTheLinesTheServerWroteForLogins()
+        {
+            new Browser(site.BaseUrl).LogIn("operator", "operator");
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Messages.aspx");
+            Assert.Contains("User operator logged in.", browser.Text());
+
+            new Browser(site.BaseUrl).LogIn("operator", "guess");
+            Assert.DoesNotContain("Login refused for user operator.", browser.Text());
+            browser.PostBack("xbtRefresh");
+            Assert.Contains("Login refused for user operator.", browser.Text());
+        }
+
+        [Fact]
+        public void TracePageClosesWithoutALogin()
+        {
+            var browser = new Browser(site.BaseUrl);
+            browser.Get("Page_Messages.aspx");
+            Assert.Contains("window.close();", browser.Html);
+            Assert.DoesNotContain("logged in.", browser.Text());
+        }
+    }
+}
