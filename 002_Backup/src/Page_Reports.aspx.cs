@@ -127,7 +127,7 @@ namespace	Backup
 			if (!IsPostBack)
 			{
 				// Fill the list of reports.
-				for(int i=0;i<reportTypeArray.Count-3;i+=3)
+				for(int i=0;i<=reportTypeArray.Count-3;i+=3)
 					xdlReportType.Items.Add((string)reportTypeArray[i+1]);
 				
 				

@@ -1,11 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 16 and 19: alerts are seen and answered, the server's trace messages read.
+    // Jobs 16, 19 and 20: alerts are seen and answered, the server's trace messages read, reports
+    // run and downloaded.
     [Collection("site")]
     public class AlertsTests
     {
@@ -20,6 +22,17 @@ namespace Backup.Tests
             b.PostBack(Regex.Match(row.Value, "__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value);
             b.PostBack("xbtView");
             b.Get(b.Popups().Last());
+        }
+
+        // The report Download started: Refresh, once the report is done, sends it.
+        static string Report(Browser b)
+        {
+            for (int i = 0; i < 20 && b.Html.Contains("<form"); i++)
+            {
+                Thread.Sleep(250);
+                b.PostBack("xbtRefresh");
+            }
+            return b.Html;
         }
 
         [Fact]
@@ -78,6 +91,41 @@ namespace Backup.Tests
             browser.Get("Page_Messages.aspx");
             Assert.Contains("window.close();", browser.Html);
             Assert.DoesNotContain("logged in.", browser.Text());
+        }
+
+        [Fact]
+        public void JobReportDownloadsWithTheSeededJobs()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Reports.aspx");
+            Assert.Contains("Job Report", browser.Fields()["xdlReportType"]);
+            Assert.Equal("Backup Server", browser.Fields()["xtbStartingObj"]);
+
+            browser.PostBack("xbtDownload");
+            string report = Report(browser);
+            Assert.Contains("Starting object: Backup Server", report);
+            Assert.Contains("1  Backup Jobs\\Daily Incremental", report);
+            Assert.Contains("6  Restore Jobs\\Archive\\Restore Project Reports", report);
+            Assert.Contains("8  Verify Jobs\\Verify Daily", report);
+            browser.Get("Page_Messages.aspx");
+            Assert.Contains("Report Job Report printed for Backup Server.", browser.Text());
+        }
+
+        [Fact]
+        public void ARangeThatIsNoNumberBecomesOneToTen()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Reports.aspx");
+            browser.PostBack("xdlReportType", "", new Dictionary<string, string> { { "xdlReportType", "Media Report" } });
+            Assert.Equal("Media", browser.Fields()["xtbStartingObj"]);
+            browser.PostBack("xrdRange", "", new Dictionary<string, string> { { "Range", "xrdRange" } });
+            browser.PostBack("xbtDownload", "", new Dictionary<string, string> { { "xtbFrom", "two" }, { "xtbTo", "3" } });
+            Assert.Equal("1", browser.Fields()["xtbFrom"]);
+            Assert.Equal("10", browser.Fields()["xtbTo"]);
+
+            string report = Report(browser);
+            Assert.Contains("2  Weekly Set\\WEEK-02", report);
+            Assert.Contains("5  SCRATCH-01", report);
         }
     }
 }
