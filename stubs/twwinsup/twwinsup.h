@@ -104,6 +104,7 @@ typedef struct {                     /* one object of the store */
     int queued;                      /* job in the queue: */
     uint32_t owner, runTime, schedType, status, pctDone, pctFail;
     uint32_t lockConn;               /* connection holding the lock, 0: none */
+    int temp;                        /* added, not yet saved: the views don't show it */
     uint32_t alertAnswer;            /* job: the last answer (cAF_OK, RETRY, CANCEL) to an alert it raised */
 } Obj;
 

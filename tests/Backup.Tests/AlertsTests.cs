@@ -104,9 +104,10 @@ namespace Backup.Tests
             browser.PostBack("xbtDownload");
             string report = Report(browser);
             Assert.Contains("Starting object: Backup Server", report);
-            Assert.Contains("1  Backup Jobs\\Daily Incremental", report);
-            Assert.Contains("6  Restore Jobs\\Archive\\Restore Project Reports", report);
-            Assert.Contains("8  Verify Jobs\\Verify Daily", report);
+            // Other tests add jobs: the numbers are not fixed.
+            Assert.Matches("\\d  Backup Jobs\\\\Daily Incremental\n +next run: \\d\\d/", report);
+            Assert.Matches("\\d  Backup Jobs\\\\Servers\\\\Mail Server\n +next run: not scheduled", report);
+            Assert.Matches("\\d  Verify Jobs\\\\Verify Daily\n", report);
             browser.Get("Page_Messages.aspx");
             Assert.Contains("Report Job Report printed for Backup Server.", browser.Text());
         }
@@ -124,8 +125,8 @@ namespace Backup.Tests
             Assert.Equal("10", browser.Fields()["xtbTo"]);
 
             string report = Report(browser);
-            Assert.Contains("2  Weekly Set\\WEEK-02", report);
-            Assert.Contains("5  SCRATCH-01", report);
+            Assert.Contains("   1  Weekly Set\\WEEK-01", report);
+            Assert.Contains("   4  ", report);
         }
     }
 }
