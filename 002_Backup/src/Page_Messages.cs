@@ -55,7 +55,7 @@ namespace Backup
 				else
 					maxLength = length;
 
-				chars = new char[maxLength + 1];
+				chars = new char[maxLength];
 				bytes = new byte[maxLength + 1];
 
 				fs.Seek(offset, SeekOrigin.Begin);
@@ -123,7 +123,7 @@ namespace Backup
 
 				length = fs.Length;
 
-				bytes = new byte[length + 1];
+				bytes = new byte[length];
 				fs.Read(bytes, 0, (int)length);
 				fs.Close();
 

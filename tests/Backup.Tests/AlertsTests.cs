@@ -82,6 +82,8 @@ namespace Backup.Tests
             Assert.DoesNotContain("Login refused for user operator.", browser.Text());
             browser.PostBack("xbtRefresh");
             Assert.Contains("Login refused for user operator.", browser.Text());
+            browser.PostBack("xbnDownload");
+            Assert.EndsWith("  Login refused for user operator.\n", browser.Html);
         }
 
         [Fact]
