@@ -115,6 +115,28 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void ABrowsedStartingObjectLimitsTheReport()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Reports.aspx");
+            string url = browser.Url, page = browser.Html;
+            browser.PostBack("xbtBrowse");
+            browser.Get(browser.Popups().Last());
+            browser.PostBack("TreeControl$TreeControl", Regex.Match(browser.Html, "&#39;(sel:[\\d.]+)&#39;\\)\"[^>]*>(?:<img[^>]*>)*Verify Jobs</a>").Groups[1].Value);
+            browser.PostBack("OKButton");
+            Assert.Contains("thisForm.__EVENTTARGET.value = \"xbnRefresh\"", browser.Html);
+
+            browser.Url = url;
+            browser.Html = page;
+            browser.PostBack("xbnRefresh");
+            Assert.Equal("Verify Jobs", browser.Fields()["xtbStartingObj"]);
+            browser.PostBack("xbtDownload");
+            string report = Report(browser);
+            Assert.Contains("Verify Daily", report);
+            Assert.DoesNotContain("Daily Incremental", report);
+        }
+
+        [Fact]
         public void ARangeThatIsNoNumberBecomesOneToTen()
         {
             var browser = Browser.AtConsole(site);
