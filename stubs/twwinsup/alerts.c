@@ -1,6 +1,7 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
-   project's code run. Alerts: a job that needs an answer (a media to insert, a file it cannot
-   read) raises one; the console lists, shows and answers them, and the answer goes to the job.
+   project's code run. Alerts: a job raises one when it needs the operator (a media to insert, a
+   file it cannot read, a run stopped before its end); the console lists, shows and answers them,
+   and the answer goes to the job.
    The server's trace file <InstallPath>/<prefix>Trace.txt, a line for what the server does. */
 #include "twwinsup.h"
 #include <stdarg.h>
@@ -75,6 +76,24 @@ uint32_t tw_raise_alert(uint32_t code, uint32_t flags, uint32_t job, uint32_t de
     tw_copy(a->a.other, text, sizeof a->a.other);
     tw_trace("Alert %u raised by job %s: %s", a->id, name_of(job), SvcGetErrorMessagePtr(code));
     return a->id;
+}
+
+/* the run ended: completed, or stopped (cJS_TERMINATED) before it got through its files, which
+   the operator is told of by an alert */
+void tw_alert_job_ended(Obj *job)
+{
+    LOCKED;
+    Run *r = tw_run(job->id);
+    char text[252];
+    if (!r)
+        return;
+    tw_trace("Job %s %s, %u of %u files done.", job->name, r->state == 36 ? "stopped" : "completed", r->done,
+             r->nfiles);
+    if (r->state != 36)
+        return;
+    snprintf(text, sizeof text, "The job was stopped before it completed: %u of %u files were done.", r->done,
+             r->nfiles);
+    tw_raise_alert(177, 0x01010001u, job->id, r->device, r->media, text);
 }
 
 static Alert *alert_of(uint32_t hAlert)

@@ -49,7 +49,6 @@ typedef struct { JstSummary summary; JstDevice device; JstMedia media; JstStream
 
 typedef uint32_t (*JobStatusCb)(uint32_t focusType, uint32_t focusObject, const char *col1, const char *col2,
                                 uint32_t other);
-typedef uint32_t (*AlertCb)(uint32_t hAlert, void *alert, uint32_t other1, uint32_t other2);
 
 typedef struct { int used; uint32_t job; } StatusH;             /* an open job status handle */
 
@@ -238,6 +237,7 @@ uint32_t DtbRunObject(uint32_t hContext, uint32_t objectId, uint32_t options)
         o->runTime = (uint32_t)r->start;
         o->schedType = 1;
     }
+    tw_trace("Job %s started.", o->name);
     tick(r);
     return E_OK;
 }
@@ -420,21 +420,11 @@ uint32_t DtbGetDeviceName(uint32_t hContext, uint32_t deviceObjectId, char *devi
     return E_OK;
 }
 
-/* No alert is raised here (DtbIsAlertPending says the same); the alerts' own file defines the
-   real enumerator, which takes the place of this weak one. */
-__attribute__((weak)) uint32_t DtbEnumAlerts(uint32_t hConn, uint32_t objectId, AlertCb cb, uint32_t other1,
-                                             uint32_t other2)
-{
-    LOCKED;
-    (void)objectId, (void)cb, (void)other1, (void)other2;
-    return tw_conn(hConn) ? E_OK : E_INVALID_CONN;
-}
-
 /* Called once when a run ends, completed or stopped, after the job's object took the result
    (status back to not running, out of the queue if it was run only now, its backup written).
    tw_run(job->id) holds the run: state, times, files and bytes done. The job's log and any alert
    of its end are written from here. */
 void tw_job_ended(Obj *job)
 {
-    (void)job;
+    tw_alert_job_ended(job);
 }

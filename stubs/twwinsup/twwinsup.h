@@ -168,6 +168,7 @@ uint32_t tw_raise_alert(uint32_t code, uint32_t flags, uint32_t job, uint32_t de
                         const char *text);   /* the new alert's handle */
 void tw_trace_at(const char *installFile);    /* the trace file goes beside this file */
 void tw_trace(const char *fmt, ...) __attribute__((format(printf, 1, 2)));
+void tw_alert_job_ended(Obj *job);  /* a run ended (tw_job_ended): its trace line, the alert of a stopped run */
 
 /* what a job backs up, restores or verifies, and its options (jobsel.c) */
 #define PID_SELECTION       0x41000012u  /* a job's saved selection: SelEntry records */

@@ -51,9 +51,26 @@ namespace Backup.Tests
 
             browser.Get("Page_Alert.aspx");
             Assert.Contains("Daily Incremental A job needs attention.", browser.Text());
-            Assert.DoesNotContain("Weekly Full", browser.Text());
+            Assert.DoesNotContain("Weekly Full The media was not found.", browser.Text());
             browser.Get("Page_Messages.aspx");
             Assert.Contains("of job Weekly Full answered Abort by admin.", browser.Text());
+        }
+
+        [Fact]
+        public void AJobStoppedBeforeItsEndRaisesAnAlert()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_YesNo.aspx?view=BACKUP&objectId=24&messageId=460273");
+            browser.PostBack("xbnYes");
+            browser.Get("Page_YesNo.aspx?view=BACKUP&objectId=24&messageId=460274");
+            browser.PostBack("xbnYes");
+
+            OpenAlert(browser, "File Server");
+            Assert.Contains("A job needs attention. The job was stopped before it completed: 0 of 1 files were done. Job: File Server Device: Tape Drive 0", browser.Text());
+            browser.PostBack("xbtContinue");
+            browser.Get("Page_Messages.aspx");
+            Assert.Matches("Job File Server started.\\s+[0-9/: ]+Job File Server stopped, 0 of 1 files done.\\s+[0-9/: ]+Alert [0-9]+ raised by job File Server: A job needs attention.", browser.Text());
+            Assert.Contains("of job File Server answered Continue by admin.", browser.Text());
         }
 
         [Fact]
