@@ -1,6 +1,11 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Members" Src="~/PropertyPages/Property_Members.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Equivalencies" Src="~/PropertyPages/Property_Equivalencies.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_LogonControl" Src="~/PropertyPages/Property_LogonControl.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Selection" Src="~/PropertyPages/Property_Selection.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_BackupOption" Src="~/PropertyPages/Property_BackupOption.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_RestoreOption" Src="~/PropertyPages/Property_RestoreOption.ascx" %>
@@ -12,6 +17,11 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Permissions id="Property_Permissions" runat="server" />
+<pp:Property_Groups id="Property_Groups" runat="server" />
+<pp:Property_Members id="Property_Members" runat="server" />
+<pp:Property_Equivalencies id="Property_Equivalencies" runat="server" />
+<pp:Property_LogonControl id="Property_LogonControl" runat="server" />
 <pp:Property_Selection id="Property_Selection" runat="server" />
 <pp:Property_BackupOption id="Property_BackupOption" runat="server" />
 <pp:Property_RestoreOption id="Property_RestoreOption" runat="server" />

@@ -65,7 +65,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return !tw_sel_hidden(x, o);
+    return !tw_sel_hidden(x, o) && tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */
@@ -125,6 +125,9 @@ uint32_t DtbLogin(uint32_t hConn, const char *userName, const char *password, ui
         Obj *o = tw_obj(g_user[i].obj);
         if (o && o->cls == OC_USER && userName && !strcasecmp(o->name, userName)
             && !strcmp(g_user[i].password, password ? password : "")) {
+            uint32_t rc = tw_sec_login(o->id);
+            if (rc)
+                return rc;
             c->user = o->id;
             tw_trace("User %s logged in.", o->name);
             *pLicenseFlags = LF_EVAL; /* always an evaluation licence */
@@ -164,6 +167,7 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
     if (i == n_g_ctx)
         ADD(g_ctx);
     free(g_ctx[i].sel);              /* a slot an open job left */
+    free(g_ctx[i].query);
     memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
@@ -369,7 +373,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         cDTB_PRPJOBOPTIONS j;
         tw_job_options(o, &j);
         memcpy(property, &j, size < sizeof j ? size : sizeof j);
-    }
+    } else
+        tw_sec_default(o, propertyId, size, property);
     return E_OK;
 }
 
@@ -413,6 +418,8 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
+    tw_sec_put(o, propertyId);
     return E_OK;
 }
 
@@ -560,7 +567,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
         return E_ACCESS_DENIED;
     if (name && *name && name_used(o->id, name))
         return E_DUPLICATE;
-    o = tw_add_obj(0, o->id, classId, 0, name);
+    o = tw_add_obj(0, tw_job_folder(o, classId), classId, 0, name);
     o->temp = 1;
     *objectId = o->id;
     return E_OK;
@@ -569,6 +576,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
 /* the object and everything below it, with their properties and hives */
 static void remove_tree(uint32_t id)
 {
+    tw_sec_gone(id);
     for (int i = 0; i < n_g_obj; i++)
         if (g_obj[i].parent == id && g_obj[i].id != id) {
             remove_tree(g_obj[i].id);

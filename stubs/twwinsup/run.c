@@ -427,4 +427,5 @@ uint32_t DtbGetDeviceName(uint32_t hContext, uint32_t deviceObjectId, char *devi
 void tw_job_ended(Obj *job)
 {
     tw_alert_job_ended(job);
+    tw_media_written(job);
 }

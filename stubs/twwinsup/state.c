@@ -278,6 +278,10 @@ uint32_t tw_init(void)
             split(w[1], w + 1, 7);
             tw_raise_alert(D(4), U(5), D(1), *w[2] == '-' ? 0 : D(2), *w[3] == '-' ? 0 : D(3), w[7]);
             g_alert[n_g_alert - 1].a.alertTime = g_start - D(6) * 60u;
+        } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
+            tw_seed_wizard(w[0], w[1]);
+        } else if (!strcmp(w[0], "set")) {       /* set <object id> <pid> <id>[:<other info>]... */
+            tw_sec_seed(w[1]);
         } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
             tw_seed_jobsel(w[0], w[1]);
         } else if (!strcmp(w[0], "jobrate")) {   /* run.c */

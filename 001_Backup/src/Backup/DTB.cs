@@ -1958,7 +1958,8 @@ namespace Backup
             cOC_VIRTUAL_OBJECT = 0x00000101, cOC_SYSCONTAINER = 0x00000100, cOC_JOB = 0x00000004, cOC_DRIVER_CONTAINER = 0x00000003,
             cOC_DRIVER_OBJECT = 0x00000002, cOC_ROOT_OBJECT = 0x00000001,
             // Class ids the web application names. The three containers are the roots of the home,
-            // network and security views; the others are new ids from 0x700 up, clear of every cOC_ value.
+            // network and security views, and the sub-clients that the security container's sets hold
+            // are its users; the others are new ids from 0x700 up, clear of every cOC_ value.
             DTB_CLASS_4MM = 0x00000700, DTB_CLASS_ARCHIVEGROUP = 0x00000701, DTB_CLASS_BACKUPSET = 0x00000702,
             DTB_CLASS_BT_ROOT = 0x00000703, DTB_CLASS_BT_SET = 0x00000704, DTB_CLASS_CLIENT = 0x00000705,
             DTB_CLASS_CLIENTS_GROUP = 0x00000706, DTB_CLASS_COLLECTION = 0x00000707, DTB_CLASS_CONFIG = 0x00000708,
@@ -1987,7 +1988,7 @@ namespace Backup
             DTB_CLASS_SQL_DATABASE = 0x0000074B, DTB_CLASS_SQL_DATAFILE = 0x0000074C, DTB_CLASS_SQL_FILEGROUP = 0x0000074D,
             DTB_CLASS_SQL_INDEX = 0x0000074E, DTB_CLASS_SQL_LOGFILE = 0x0000074F, DTB_CLASS_SQL_ROOT = 0x00000750,
             DTB_CLASS_SQL_SERVER = 0x00000751, DTB_CLASS_SQL_TABLE = 0x00000752, DTB_CLASS_STORAGEPOLICY = 0x00000753,
-            DTB_CLASS_SUBCLIENT = 0x00000754, DTB_CLASS_SYSGRP = 0x00000755, DTB_CLASS_SYSTEM_STATE = 0x00000756,
+            DTB_CLASS_SUBCLIENT = cOC_USER, DTB_CLASS_SYSGRP = 0x00000755, DTB_CLASS_SYSTEM_STATE = 0x00000756,
             DTB_CLASS_TSE = 0x00000757, DTB_CLASS_USER_DIRECTORY = 0x00000758, DTB_CLASS_USER_FILE = 0x00000759,
             DTB_CLASS_USER_FOLDER = 0x0000075A, DTB_CLASS_VERIFYSET = 0x0000075B, DTB_CLASS_VIRGINMEDIAPOOL = 0x0000075C,
             DTB_CLASS_VSSWRITER = 0x0000075D, DTB_CLASS_ZONE = 0x0000075E, LOADER_MEDIACONTAINER = 0x0000075F,
@@ -2478,44 +2479,32 @@ namespace Backup
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 480)]
             public string oldPassword;
         }
-        [Serializable, StructLayout(LayoutKind.Explicit, Pack = 1), MiscellaneousBits(1)]
+        [Serializable, StructLayout(LayoutKind.Sequential, Pack = 1), MiscellaneousBits(1)]
         public class cDTB_PRPSCHEDULE
         {
-            [FieldOffset(0)]
             public uint scheduleType;
-            [FieldOffset(4)]
             public uint lastRunTime;
-            [FieldOffset(8)]
             public uint startTime;
-            [FieldOffset(12)]
             public uint executorObjectId;
             /// <summary>
             /// 4 ushorts take 8 bytes, so nextSets follows at 24 and tapeType at 32.
             /// </summary>
-            [FieldOffset(16)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public ushort[] tapeSets;
-            [FieldOffset(24)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public ushort[] nextSets;
             /// <summary>
             /// 4 bytes, ending at 35. The four single-byte fields then fill bytes 36 to 39.
             /// </summary>
-            [FieldOffset(32)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 4)]
             public byte[] tapeType;
-            [FieldOffset(36)]
             public byte endOfWeekDay;
-            [FieldOffset(37)]
             public byte dayOfWeekMask;
-            [FieldOffset(38)]
             public byte isBackup;
-            [FieldOffset(39)]
             public byte filler;
             /// <summary>
             /// The 3840-byte info block starts at 40.
             /// </summary>
-            [FieldOffset(40)]
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3840)]
             public byte[] info;
         }
