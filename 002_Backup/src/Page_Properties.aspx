@@ -1,6 +1,7 @@
 <%@ Page language="c#" AutoEventWireup="false" Inherits="Backup.Page_Properties" %>
 <%@ Register TagPrefix="ie" Namespace="Microsoft.Web.UI.WebControls" Assembly="Microsoft.Web.UI.WebControls" %>
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Members" Src="~/PropertyPages/Property_Members.ascx" %>
@@ -17,6 +18,7 @@
 <ie:TabStrip id="TabStrip" runat="server" />
 <asp:PlaceHolder id="PageContainer" runat="server">
 <pp:Property_Generic id="Property_Generic" runat="server" />
+<pp:Property_Log id="Property_Log" runat="server" />
 <pp:Property_Permissions id="Property_Permissions" runat="server" />
 <pp:Property_Groups id="Property_Groups" runat="server" />
 <pp:Property_Members id="Property_Members" runat="server" />

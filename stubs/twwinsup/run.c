@@ -428,4 +428,5 @@ void tw_job_ended(Obj *job)
 {
     tw_alert_job_ended(job);
     tw_media_written(job);
+    tw_log_run(job);
 }

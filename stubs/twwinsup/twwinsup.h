@@ -171,6 +171,14 @@ void tw_trace_at(const char *installFile);    /* the trace file goes beside this
 void tw_trace(const char *fmt, ...) __attribute__((format(printf, 1, 2)));
 void tw_alert_job_ended(Obj *job);  /* a run ended (tw_job_ended): its trace line, the alert of a stopped run */
 
+/* logs.c: object hives, job logs, media requirements */
+#define PID_LOGS 0x01000003u         /* cPID_LOGS */
+#define MAX_LOGS 64                  /* cMAX_LOGS: slots of a job's logs property */
+void tw_hive_put(uint32_t obj, uint32_t hive, const char *text);   /* make or replace a hive's text */
+void tw_log_add(uint32_t obj, int slot, uint32_t time, const char *text);  /* slot < 0: a free one */
+void tw_logs_kept(uint32_t obj);     /* drop the texts of the log slots emptied */
+void tw_log_run(Obj *job);           /* the log of the job's run that just ended (tw_run) */
+
 /* wizards (wizard.c): view queries, the backup wizard's selection, scheduled jobs */
 #define E_INVALID_DATE_TIME 1201
 int tw_query_shows(Ctx *x, Obj *o);  /* the context's view query (if any) lets the object show */
