@@ -67,6 +67,11 @@ namespace Backup.Tests
 
             OpenAlert(browser, "File Server");
             Assert.Contains("A job needs attention. The job was stopped before it completed: 0 of 1 files were done. Job: File Server Device: Tape Drive 0", browser.Text());
+            string prompt = browser.Url;
+            browser.PostBack("xbtViewLog");
+            browser.Get(browser.Popups().Single(u => u.StartsWith("Page_ViewLog.aspx?")));
+            Assert.Contains("Job File Server Started on Tape Drive 0", browser.Text());
+            browser.Get(prompt);
             browser.PostBack("xbtContinue");
             browser.Get("Page_Messages.aspx");
             Assert.Matches("Job File Server started.\\s+[0-9/: ]+Job File Server stopped, 0 of 1 files done.\\s+[0-9/: ]+Alert [0-9]+ raised by job File Server: A job needs attention.", browser.Text());
