@@ -25,7 +25,8 @@ void tw_trace_at(const char *installFile)
 {
     LOCKED;
     char name[64] = "$prefix$Trace.txt";
-    const char *bs = installFile ? strrchr(installFile, '\\') : NULL, *sl = installFile ? strrchr(installFile, '/') : NULL;
+    const char *bs = installFile ? strrchr(installFile, '\\') : NULL;
+    const char *sl = installFile ? strrchr(installFile, '/') : NULL;
     if (g_trace[0] || !(bs || sl))
         return;
     if (!bs || (sl && sl > bs))
