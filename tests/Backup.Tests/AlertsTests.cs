@@ -14,11 +14,12 @@ namespace Backup.Tests
         readonly SiteFixture site;
         public AlertsTests(SiteFixture site) { this.site = site; }
 
-        // Opens the alert of that job from the alert list, as its View button does.
-        static void OpenAlert(Browser b, string job)
+        // Opens the alert of that job with that text from the alert list, as its View button does.
+        static void OpenAlert(Browser b, string job, string details)
         {
             b.Get("Page_Alert.aspx");
-            var row = Regex.Matches(b.Html, "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>().First(m => m.Value.Contains(job));
+            var row = Regex.Matches(b.Html, "<tr.*?</tr>", RegexOptions.Singleline).Cast<Match>()
+                .First(m => m.Value.Contains(">" + job + "<") && m.Value.Contains(">" + details + "<"));
             b.PostBack(Regex.Match(row.Value, "__doPostBack\\(&#39;([^&]*)&#39;").Groups[1].Value);
             b.PostBack("xbtView");
             b.Get(b.Popups().Last());
@@ -43,7 +44,7 @@ namespace Backup.Tests
             browser.PostBack("ximgAlert", "", new Dictionary<string, string> { { "ximgAlert.x", "1" }, { "ximgAlert.y", "1" } });
             Assert.StartsWith("Page_Alert.aspx", browser.Popups().Last());
 
-            OpenAlert(browser, "Weekly Full");
+            OpenAlert(browser, "Weekly Full", "The media was not found.");
             Assert.Contains("The media was not found. Insert the media WEEK-01 into Tape Drive 0, then choose Retry. Job: Weekly Full Device: Tape Drive 0 Media: WEEK-01", browser.Text());
             Assert.Contains("src=\"Images\\alert_warning.gif\"", browser.Html);
             browser.PostBack("xbtAbort");
@@ -65,7 +66,7 @@ namespace Backup.Tests
             browser.Get("Page_YesNo.aspx?view=BACKUP&objectId=24&messageId=460274");
             browser.PostBack("xbnYes");
 
-            OpenAlert(browser, "File Server");
+            OpenAlert(browser, "File Server", "A job needs attention.");
             Assert.Contains("A job needs attention. The job was stopped before it completed: 0 of 1 files were done. Job: File Server Device: Tape Drive 0", browser.Text());
             string prompt = browser.Url;
             browser.PostBack("xbtViewLog");
@@ -82,7 +83,7 @@ namespace Backup.Tests
         public void AnAnsweredAlertCannotBeAnsweredAgain()
         {
             var browser = Browser.AtConsole(site);
-            OpenAlert(browser, "Mail Server");
+            OpenAlert(browser, "Mail Server", "File not found.");
             string prompt = browser.Url;
             browser.PostBack("xbtContinue");
 
