@@ -158,6 +158,7 @@ uint32_t DtbOpenJob(uint32_t hContext, uint32_t jobObjectId, uint32_t *hSelectCo
         ADD(g_ctx);
     x = &g_ctx[i];
     free(x->sel);
+    free(x->query);
     memset(x, 0, sizeof *x);
     x->used = 1;
     x->conn = conn;
@@ -219,6 +220,7 @@ uint32_t DtbSaveJob(uint32_t hSelectContext)
     if (!(o = tw_obj(x->job)))
         return E_INVALID_OBJECT;
     save(x);
+    tw_filter_save(x);
     o->mtime = (uint32_t)time(NULL);
     return E_OK;
 }
@@ -230,6 +232,7 @@ uint32_t DtbCloseJob(uint32_t hSelectContext)
     if (!x)
         return E_INVALID_CONTEXT;
     free(x->sel);
+    free(x->query);
     memset(x, 0, sizeof *x);
     return E_OK;
 }
@@ -299,12 +302,6 @@ void tw_seed_jobsel(const char *kind, char *rest)
         p->size = sizeof j;
         p->data = malloc(sizeof j);
         memcpy(p->data, &j, sizeof j);
-    } else if (!strcmp(kind, "backedup")) {   /* backedup <object> <days ago> */
-        Obj *o = tw_obj((uint32_t)strtoul(w[0], NULL, 10));
-        uint32_t t = g_start - (uint32_t)strtoul(w[1], NULL, 10) * 86400u;
-        for (int i = 0; o && i < n_g_obj; i++)
-            if ((g_obj[i].id == o->id || is_below(g_obj[i].id, o->id)) && g_obj[i].btime < t)
-                g_obj[i].btime = t;
     } else if (!strcmp(kind, "select")) {   /* select <job> <object> <1 marked, 0 unmarked> */
         Ctx x = { .job = (uint32_t)strtoul(w[0], NULL, 10) };
         Obj *o = tw_obj((uint32_t)strtoul(w[1], NULL, 10));

@@ -285,7 +285,7 @@ uint32_t tw_init(void)
             tw_seed_wizard(w[0], w[1]);
         } else if (!strcmp(w[0], "set")) {       /* set <object id> <pid> <id>[:<other info>]... */
             tw_sec_seed(w[1]);
-        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select")) {
             tw_seed_jobsel(w[0], w[1]);
         } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
             tw_run_seed(w[0], w[1]);
