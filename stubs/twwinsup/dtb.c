@@ -350,7 +350,9 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         tw_copy(g.className, c ? c->name : "", sizeof g.className);
         tw_copy(g.name, o->name, sizeof g.name);
         memcpy(property, &g, size < sizeof g ? size : sizeof g);
-    } else if ((p = tw_prop(o->id, propertyId)))
+    } else if (propertyId == PID_LOADER_STATUS)
+        return tw_ldr_get_status(o, property, size);
+    else if ((p = tw_prop(o->id, propertyId)))
         memcpy(property, p->data, p->size < size ? p->size : size);
     return E_OK;
 }
@@ -372,6 +374,8 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
         o->mtime = (uint32_t)time(NULL);
         return E_OK;
     }
+    if (propertyId == PID_LOADER_STATUS)
+        return tw_ldr_put_status(o, property, size);
     if (!(p = tw_prop(o->id, propertyId))) {
         p = ADD(g_prop);
         p->obj = o->id;

@@ -274,6 +274,9 @@ uint32_t tw_init(void)
             h->obj = D(1);
             h->hive = U(2);
             h->text = strdup(unescape(w[3]));
+        } else if (!strcmp(w[0], "element")) {   /* element <device id> <element id> <media id or -> <m|-> */
+            split(w[1], w + 1, 4);
+            tw_dev_element(D(1), D(2), *w[3] == '-' ? 0 : D(3), *w[4] == 'm');
         }
     }
     fclose(f);

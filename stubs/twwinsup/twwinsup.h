@@ -147,5 +147,16 @@ void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and l
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
 
+/* devices and loaders (device.c) */
+#define E_NO_MEDIA        1801       /* the drive or slot holds no media */
+#define E_ELEMENT_FULL    1802       /* the slot or drive already holds a media */
+#define E_NOT_LOADER      1803
+#define E_NO_MAGAZINE     1804
+#define E_NOT_DEVICE      1805
+#define PID_LOADER_STATUS 0x11000036u
+void tw_dev_element(uint32_t dev, uint32_t elem, uint32_t media, int inMag);
+uint32_t tw_ldr_get_status(Obj *o, void *property, uint32_t size);
+uint32_t tw_ldr_put_status(Obj *o, const void *property, uint32_t size);
+
 #pragma GCC visibility pop
 #endif
