@@ -106,7 +106,8 @@ namespace Backup.Tests
                 string name = Attr(m.Value, "name"), type = Attr(m.Value, "type").ToLower();
                 if (name == "" || type == "submit" || type == "button" || type == "image") continue;
                 if ((type == "checkbox" || type == "radio") && !m.Value.Contains("checked")) continue;
-                form[name] = Attr(m.Value, "value");
+                // A checked box without a value is sent as "on", as browsers do.
+                form[name] = (type == "checkbox" || type == "radio") && Attr(m.Value, "value") == "" ? "on" : Attr(m.Value, "value");
             }
             foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline))
             {

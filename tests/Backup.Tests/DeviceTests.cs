@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Backup.Tests
+{
+    // Jobs 23 and 24: device and media operations (Page_Device) and loader operations (the
+    // Status and Loader Test pages, Page_Move, Page_ChangeStatus). Each test works on its own
+    // drive, media or slots of seed.txt, so the order of the tests does not matter.
+    [Collection("site")]
+    public class DeviceTests
+    {
+        readonly SiteFixture site;
+        public DeviceTests(SiteFixture site) { this.site = site; }
+
+        // The status box of Page_Device, Page_Move or the Loader Test page.
+        static string Status(Browser b)
+        {
+            string box = Regex.Match(b.Html, "<input[^>]*name=\"[^\"]*(?:xtfStatusText|xtbStatus)\"[^>]*>").Value;
+            return WebUtility.HtmlDecode(Regex.Match(box, "value=\"([^\"]*)\"").Groups[1].Value);
+        }
+
+        // The check box of the loader list row that shows this element.
+        static string Row(Browser b, string element)
+        {
+            foreach (Match row in Regex.Matches(b.Html, "<tr.*?</tr>", RegexOptions.Singleline))
+                if (Regex.IsMatch(Regex.Replace(row.Value, "<[^>]*>", " "), "\\s" + element + "\\s"))
+                    return Regex.Match(row.Value, "name=\"([^\"]*ckSelected)\"").Groups[1].Value;
+            return null;
+        }
+
+        static Dictionary<string, string> Check(Browser b, string element, string name = null, string value = null)
+        {
+            var values = new Dictionary<string, string> { { Row(b, element), "on" } };
+            if (name != null) values[name] = value;
+            return values;
+        }
+
+        static Browser LoaderStatus(SiteFixture site)
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Properties.aspx?view=DEVICE&objectId=62");
+            b.PostBack("TabStrip", "tab:1");
+            return b;
+        }
+
+        static void MediaTabShows(SiteFixture site, string name)
+        {
+            var console = Browser.AtConsole(site);
+            console.PostBack("TabStrip", "tab:4");
+            Assert.Contains(name, console.Text());
+        }
+
+        [Fact]
+        public void AFormattedMediaIsShownWithItsNewName()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=61&action=Format");
+            Assert.Contains("Insert Media", b.Text());
+            b.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "MONDAY-NEW" } });
+            Assert.Equal("The operation is complete.", Status(b));
+            MediaTabShows(site, "MONDAY-NEW");
+        }
+
+        [Fact]
+        public void FormattingWithoutAMediaNameIsRefused()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=61&action=Format");
+            b.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "" } });
+            Assert.StartsWith("Page_Error.aspx?errorCode=1504", b.Popups()[0]);
+        }
+
+        [Fact]
+        public void IdentifyOpensTheMediaInTheDrive()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=101&action=Identify");
+            Assert.Equal("Page_Properties.aspx?view=MEDIA&objectId=111", b.Popups()[0]);
+            b.Get(b.Popups()[0]);
+            Assert.Contains("Properties - TAPE-1", b.Text());
+        }
+
+        [Fact]
+        public void AnEjectedDriveIsEmpty()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=103&action=Eject Media");
+            Thread.Sleep(500);
+            b.PostBack("xbnRefresh");
+            Assert.Equal("The operation is complete.", Status(b));
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=103&action=Rewind");
+            Assert.StartsWith("Page_Error.aspx?errorCode=1801&errorTitle=There is no media", b.Popups()[0]);
+        }
+
+        [Fact]
+        public void EjectingFromAnEmptyDriveIsRefused()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=102&action=Eject Media");
+            Thread.Sleep(500);
+            b.PostBack("xbnRefresh");
+            Assert.Equal("There is no media in the drive or slot.", Status(b));
+        }
+
+        [Fact]
+        public void ARenamedMediaIsShownWithItsNewName()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=MEDIA&objectId=115&action=Rename");
+            b.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "LDR-THREE" } });
+            Assert.EndsWith("default.aspx", b.Url);
+            MediaTabShows(site, "LDR-THREE");
+        }
+
+        [Fact]
+        public void AMovedMediaIsShownInItsNewSlot()
+        {
+            var b = LoaderStatus(site);
+            Assert.Contains("Slot 1 Loaded LDR-01", b.Text());
+            b.PostBack("Property_Status$loaderToolbar$ToolbarControl", "btn:9", Check(b, "Slot 1"));
+            b.Get(b.Popups()[0]);
+            b.PostBack("xbnActionButton", "", Check(b, "Slot 1"));
+            b.Get(b.Popups()[0]);
+            b.PostBack("btnOk", "", Check(b, "Slot 3"));
+            Assert.Equal("The move is complete.", Status(b));
+            b = LoaderStatus(site);
+            Assert.Contains("Slot 1 Empty No media", b.Text());
+            Assert.Contains("Slot 3 Loaded LDR-01", b.Text());
+        }
+
+        [Fact]
+        public void MovingIntoAFullSlotIsRefused()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Move");
+            b.PostBack("xbnActionButton", "", Check(b, "Slot 2"));
+            b.Get(b.Popups()[0]);
+            b.PostBack("btnOk", "", Check(b, "Slot 4"));
+            Assert.Contains("Slot 4 Loaded The slot or drive already holds a media.", b.Text());
+            Assert.Contains("Slot 2 Loaded LDR-02", LoaderStatus(site).Text());
+        }
+
+        [Fact]
+        public void AnInsertedMediaFillsTheEmptySlot()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Insert Media");
+            b.PostBack("xbnActionButton", "", Check(b, "Slot 5"));
+            Assert.Matches("Slot 5 Loaded NEW-\\d+", LoaderStatus(site).Text());
+        }
+
+        [Fact]
+        public void AChangedElementStatusIsShownByTheLoaderStatus()
+        {
+            var b = LoaderStatus(site);
+            b.PostBack("Property_Status$loaderToolbar$ToolbarControl", "btn:14", Check(b, "Slot 6"));
+            b.Get(b.Popups()[0]);
+            b.PostBack("xbnOk", "", new Dictionary<string, string> { { "xddlStatus", "Quarantined" } });
+            Assert.Contains("Slot 6 Loaded, quarantined LDR-04", LoaderStatus(site).Text());
+        }
+
+        [Fact]
+        public void TheLoaderTestReportsItsMoves()
+        {
+            var b = LoaderStatus(site);
+            b.PostBack("TabStrip", "tab:2");
+            b.PostBack("Property_LoaderTest$xbnStart");
+            b.PostBack("Property_LoaderTest$xbnRefresh");
+            Assert.Equal("All loader operations succeeded.", Status(b));
+            Assert.Matches("value=\"[1-9]\\d*\" name=\"Property_LoaderTest\\$xtbTotalMoves\"", b.Html);
+        }
+    }
+}
