@@ -1,7 +1,8 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
    project's code run. Devices and loaders: the media in each drive and slot (seed.txt "element"
-   lines), device handles, the operations behind DcsAsyncOperation (run at once, reported through
-   the caller's callback: BEGIN, CHECK_CANCEL, UPDATE_STATUS, END), ejecting media and magazines,
+   lines), device handles, the operations behind DcsAsyncOperation (run on the in-memory state on a
+   thread of their own, reported through the caller's callback: BEGIN, CHECK_CANCEL,
+   UPDATE_STATUS, END), ejecting media and magazines,
    the loader's element list and status property, renaming objects. No real device is touched.
 
    Elements: ids 0..15 are a loader's drives (a standalone drive is element 0 of itself), ids 16
@@ -12,6 +13,7 @@
 #include <string.h>
 #include <strings.h>
 #include <time.h>
+#include <unistd.h>
 
 #define MAX_ELEMS   666
 #define SLOT_MIN    16                /* element ids below this are drives */
@@ -58,12 +60,10 @@ typedef struct {
 } Elem;
 typedef struct { uint32_t dev; int magOut, magChanged; uint32_t cleanings, restored; } Dev;
 typedef struct { int used; uint32_t dev; } Hdl;
-typedef struct { uint32_t media; char password[48]; } MediaPw;
 
 static Elem *g_el; static int n_g_el;
 static Dev *g_dv; static int n_g_dv;
 static Hdl *g_hd; static int n_g_hd;
-static MediaPw *g_pw; static int n_g_pw;
 
 static Dev *dev_of(uint32_t id)
 {
@@ -116,16 +116,15 @@ static Obj *media_root(void)
     return NULL;
 }
 
+/* a media's password is kept where DtbChangePassword keeps passwords */
 static void set_password(uint32_t media, const char *pw)
 {
-    MediaPw *p = NULL;
-    for (int i = 0; i < n_g_pw && !p; i++)
-        if (g_pw[i].media == media)
-            p = &g_pw[i];
-    if (!p)
-        p = ADD(g_pw);
-    p->media = media;
-    tw_copy(p->password, pw, sizeof p->password);
+    User *u = tw_user(media);
+    if (!u) {
+        u = ADD(g_user);
+        u->obj = media;
+    }
+    tw_copy(u->password, pw, sizeof u->password);
 }
 
 const char *SvcGetErrorMessagePtr(uint32_t errorCode);
@@ -317,36 +316,60 @@ static void run(OpHdr *op, Obj *d, uint32_t drive)
     }
 }
 
-/* Runs the operation at once: BEGIN, CHECK_CANCEL (a non-zero answer stops it before it changes
-   anything), UPDATE_STATUS, END. The caller frees the op block at END. */
-uint32_t DcsAsyncOperation(uint32_t hContext, uint32_t objectId, OpHdr *op, OpCb cb)
+typedef struct { OpHdr *op; OpCb cb; Obj *d; uint32_t drive; } Job;
+
+/* BEGIN, CHECK_CANCEL (a non-zero answer stops it before it changes anything), UPDATE_STATUS,
+   END; the caller frees the op block at END */
+static void *perform(void *arg)
 {
+    Job j = *(Job *)arg;
     uint8_t params[48] = { 0 };       /* three variants; params[0].data: the op block */
-    uint32_t drive;
-    Obj *d;
-    {
-        LOCKED;
-        if (!tw_ctx(hContext))
-            return E_INVALID_CONTEXT;
-        if (!(d = device(objectId, &drive)))
-            return E_NOT_DEVICE;
-    }
-    memcpy(params + 8, &op, sizeof op);
+    free(arg);
+    if (j.op->opType != OP_LOADER_TEST)
+        usleep(300000);               /* the device starts after the call has returned */
+    memcpy(params + 8, &j.op, sizeof j.op);
     params[0] = 5;
-    cb(CB_BEGIN, params);
-    if (cb(CB_CHECK_CANCEL, params)) {
-        for (uint32_t i = 0; i < op->elementCount && i < MAX_ELEMS; i++)
-            if (op->elements[i] < MAX_ELEMS)
-                op->elementOpStatus[op->elements[i]] = ES_CANCELLED;
-        cb(CB_ERROR, params);
+    j.cb(CB_BEGIN, params);
+    if (j.cb(CB_CHECK_CANCEL, params)) {
+        for (uint32_t i = 0; i < j.op->elementCount && i < MAX_ELEMS; i++)
+            if (j.op->elements[i] < MAX_ELEMS)
+                j.op->elementOpStatus[j.op->elements[i]] = ES_CANCELLED;
+        j.cb(CB_ERROR, params);
     } else {
         {
             LOCKED;
-            run(op, d, drive);
+            run(j.op, j.d, j.drive);
         }
-        cb(CB_UPDATE_STATUS, params);
+        j.cb(CB_UPDATE_STATUS, params);
     }
-    cb(CB_END, params);
+    j.cb(CB_END, params);
+    return NULL;
+}
+
+/* Starts the operation on a thread of its own and returns; the loader test runs at once, before
+   the call returns. */
+uint32_t DcsAsyncOperation(uint32_t hContext, uint32_t objectId, OpHdr *op, OpCb cb)
+{
+    Job *j = malloc(sizeof *j);
+    pthread_t t;
+    {
+        LOCKED;
+        if (!tw_ctx(hContext) || !(j->d = device(objectId, &j->drive))) {
+            free(j);
+            return tw_ctx(hContext) ? E_NOT_DEVICE : E_INVALID_CONTEXT;
+        }
+    }
+    j->op = op;
+    j->cb = cb;
+    if (op->opType == OP_LOADER_TEST) {
+        perform(j);
+        return E_OK;
+    }
+    if (pthread_create(&t, NULL, perform, j)) {
+        free(j);
+        return E_INVALID_COMMAND;
+    }
+    pthread_detach(t);
     return E_OK;
 }
 

@@ -22,6 +22,13 @@ namespace Backup.Tests
             return WebUtility.HtmlDecode(Regex.Match(box, "value=\"([^\"]*)\"").Groups[1].Value);
         }
 
+        // The operations run on after the page has answered: wait, then refresh as the page does.
+        static void Refresh(Browser b)
+        {
+            Thread.Sleep(1000);
+            b.PostBack("xbnRefresh");
+        }
+
         // The check box of the loader list row that shows this element.
         static string Row(Browser b, string element)
         {
@@ -60,6 +67,7 @@ namespace Backup.Tests
             b.Get("Page_Device.aspx?view=DEVICE&objectId=61&action=Format");
             Assert.Contains("Insert Media", b.Text());
             b.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "MONDAY-NEW" } });
+            Refresh(b);
             Assert.Equal("The operation is complete.", Status(b));
             MediaTabShows(site, "MONDAY-NEW");
         }
@@ -78,6 +86,7 @@ namespace Backup.Tests
         {
             var b = Browser.AtConsole(site);
             b.Get("Page_Device.aspx?view=DEVICE&objectId=101&action=Identify");
+            Refresh(b);
             Assert.Equal("Page_Properties.aspx?view=MEDIA&objectId=111", b.Popups()[0]);
             b.Get(b.Popups()[0]);
             Assert.Contains("Properties - TAPE-1", b.Text());
@@ -88,10 +97,10 @@ namespace Backup.Tests
         {
             var b = Browser.AtConsole(site);
             b.Get("Page_Device.aspx?view=DEVICE&objectId=103&action=Eject Media");
-            Thread.Sleep(500);
-            b.PostBack("xbnRefresh");
+            Refresh(b);
             Assert.Equal("The operation is complete.", Status(b));
             b.Get("Page_Device.aspx?view=DEVICE&objectId=103&action=Rewind");
+            Refresh(b);
             Assert.StartsWith("Page_Error.aspx?errorCode=1801&errorTitle=There is no media", b.Popups()[0]);
         }
 
@@ -100,8 +109,7 @@ namespace Backup.Tests
         {
             var b = Browser.AtConsole(site);
             b.Get("Page_Device.aspx?view=DEVICE&objectId=102&action=Eject Media");
-            Thread.Sleep(500);
-            b.PostBack("xbnRefresh");
+            Refresh(b);
             Assert.Equal("There is no media in the drive or slot.", Status(b));
         }
 
@@ -125,6 +133,7 @@ namespace Backup.Tests
             b.PostBack("xbnActionButton", "", Check(b, "Slot 1"));
             b.Get(b.Popups()[0]);
             b.PostBack("btnOk", "", Check(b, "Slot 3"));
+            Refresh(b);
             Assert.Equal("The move is complete.", Status(b));
             b = LoaderStatus(site);
             Assert.Contains("Slot 1 Empty No media", b.Text());
@@ -139,6 +148,7 @@ namespace Backup.Tests
             b.PostBack("xbnActionButton", "", Check(b, "Slot 2"));
             b.Get(b.Popups()[0]);
             b.PostBack("btnOk", "", Check(b, "Slot 4"));
+            Refresh(b);
             Assert.Contains("Slot 4 Loaded The slot or drive already holds a media.", b.Text());
             Assert.Contains("Slot 2 Loaded LDR-02", LoaderStatus(site).Text());
         }
@@ -149,6 +159,7 @@ namespace Backup.Tests
             var b = Browser.AtConsole(site);
             b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Insert Media");
             b.PostBack("xbnActionButton", "", Check(b, "Slot 5"));
+            Refresh(b);
             Assert.Matches("Slot 5 Loaded NEW-\\d+", LoaderStatus(site).Text());
         }
 
