@@ -277,6 +277,12 @@ uint32_t tw_init(void)
         } else if (!strcmp(w[0], "element")) {   /* element <device id> <element id> <media id or -> <m|-> */
             split(w[1], w + 1, 4);
             tw_dev_element(D(1), D(2), *w[3] == '-' ? 0 : D(3), *w[4] == 'm');
+        } else if (!strcmp(w[0], "set")) {       /* set <object id> <pid> <id>[:<other info>]... */
+            tw_sec_seed(w[1]);
+        } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
+            tw_seed_jobsel(w[0], w[1]);
+        } else if (!strcmp(w[0], "jobrate")) {   /* run.c */
+            tw_run_seed(w[0], w[1]);
         }
     }
     fclose(f);

@@ -104,6 +104,7 @@ typedef struct {                     /* one object of the store */
     int queued;                      /* job in the queue: */
     uint32_t owner, runTime, schedType, status, pctDone, pctFail;
     uint32_t lockConn;               /* connection holding the lock, 0: none */
+    int temp;                        /* added, not yet saved: the views don't show it */
 } Obj;
 
 typedef struct { uint32_t cls; int container; char name[33]; uint32_t pages[16]; int npages; } Cls;
@@ -114,7 +115,8 @@ typedef struct { char *section, *key, *value; } ProfVal;
 typedef struct { char name[64]; uint32_t wizardMask; } Server;
 typedef struct { uint32_t home; uint32_t hide[8]; int nhide; } View;
 typedef struct { int used; int server; uint32_t user; } Conn;      /* user 0: not logged in */
-typedef struct { int used; uint32_t conn, viewType; } Ctx;
+typedef struct { int used; uint32_t conn, viewType;
+                 uint32_t job, *sel; int nsel; } Ctx;  /* job: an open job (jobsel.c), sel: nsel entries */
 typedef struct { uint32_t id; const char *text; } Msg;
 typedef struct { Msg *m; int n, cap; } Tab;
 
@@ -146,6 +148,64 @@ Conn *tw_conn(uint32_t h);
 void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */
 Ctx *tw_ctx(uint32_t h);             /* a context whose connection is logged in, or NULL */
 uint32_t tw_licence_expiry(void);
+
+/* security.c: users and groups, rights, passwords, set and logon control properties */
+#define PID_TRUSTEE 0x41000007u      /* cPID_TRUSTEE, cPID_RIGHTS, cPID_GROUPS, cPID_MEMBERS, cPID_EQUIV */
+#define PID_RIGHTS  0x41000008u
+#define PID_GROUPS  0x41000009u
+#define PID_MEMBERS 0x4100000Au
+#define PID_EQUIV   0x4100000Bu
+#define PID_MEMBERS_OF 0x41000041u   /* DTB_PROP_MEMBERS_OF of the wrapper */
+#define SET_SLOTS 125
+typedef struct { uint32_t objectId[SET_SLOTS], otherInfo[SET_SLOTS]; } SetProp;  /* cDTB_PRPSET */
+void tw_sec_default(Obj *o, uint32_t pid, uint32_t size, void *property);  /* a property never put */
+void tw_sec_put(Obj *o, uint32_t pid);          /* after a put: the other side of a membership */
+uint32_t tw_sec_login(uint32_t user);           /* at login: logon control, then the user's rights */
+void tw_sec_gone(uint32_t id);                  /* an object removed: out of every set */
+void tw_sec_seed(char *spec);        /* seed: "<object id> <pid> <id>[:<other info>]..." */
+
+/* what a job backs up, restores or verifies, and its options (jobsel.c) */
+#define PID_SELECTION       0x41000012u  /* a job's saved selection: SelEntry records */
+#define PID_BKP_JOB_OPTIONS 0x01000015u  /* one cDTB_PRPJOBOPTIONS per job, read and written */
+#define PID_VER_JOB_OPTIONS 0x01000016u  /* under any of the three ids */
+#define PID_RST_JOB_OPTIONS 0x01000017u
+#define JOB_OPTIONS_PID(pid) ((pid) == PID_VER_JOB_OPTIONS || (pid) == PID_RST_JOB_OPTIONS ? PID_BKP_JOB_OPTIONS : (pid))
+#define VT_SELECT_BACKUP 6           /* the selection views; a job's selection is rooted at their home */
+#define VT_SELECT_DEVICE 9
+
+#pragma pack(push, 1)
+typedef struct {
+    uint32_t numberPasses, passDelay, openMode, jobOptions;
+    uint32_t mediaObjectId[16], deviceObjectId[16];
+    uint32_t minimumInstances, daysSinceLastAccess, autoFormatParentFolder;
+    char autoFormatName[256], autoFormatPassword[48];
+    uint32_t compType, encrType;
+} cDTB_PRPJOBOPTIONS;                /* 468 */
+#pragma pack(pop)
+
+typedef struct { uint32_t obj, on, date; } SelEntry;   /* an object marked (on) or unmarked in a job */
+
+uint32_t tw_sel_flags(Ctx *x, Obj *o); /* cEF_OBJECT_SELECTED / cEF_CHILDREN_SELECTED of o in x's job */
+int tw_sel_hidden(Ctx *x, Obj *o);       /* a restore or verify selection shows only what was backed up */
+void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p);  /* the options of a job that has none stored */
+int tw_job_selects(uint32_t job, Obj *o);           /* o is marked in the job's saved selection */
+void tw_seed_jobsel(const char *kind, char *rest);   /* seed.txt "jobopt", "select" and "backedup" lines */
+/* run.c: running jobs (run, stop, pause, continue), their status, the end of a run */
+#define E_JOB_RUNNING     230
+#define E_JOB_NOT_RUNNING 231
+#define E_JOB_NOT_PAUSED  232
+#define E_JOB_PAUSED      233
+typedef struct {                     /* a job's latest run */
+    uint32_t job, state;             /* job object id, cJS_* state */
+    double start, pausedAt, pausedFor, end;   /* seconds of the clock */
+    uint32_t device, media, wasQueued;        /* wasQueued: in the queue before it was run */
+    uint32_t *files, nfiles, done, current;   /* the files it works on, how many done, the current one */
+    uint64_t total, doneBytes;
+} Run;
+void tw_run_seed(const char *kind, const char *rest);   /* seed.txt jobrate */
+Run *tw_run(uint32_t job);           /* the job's latest run, or NULL */
+void tw_jobs_tick(void);             /* running jobs advance to the clock; ended ones finish */
+void tw_job_ended(Obj *job);         /* called once when a run ends: writes what the end leaves */
 
 /* devices and loaders (device.c) */
 #define E_NO_MEDIA        1801       /* the drive or slot holds no media */
