@@ -1,9 +1,9 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
    project's code run. Devices and loaders: the media in each drive and slot (seed.txt "element"
-   lines), device handles, the operations behind DcsAsyncOperation (run on the in-memory state on a
-   thread of their own, reported through the caller's callback: BEGIN, CHECK_CANCEL,
-   UPDATE_STATUS, END), ejecting media and magazines,
-   the loader's element list and status property, renaming objects. No real device is touched.
+   lines), device handles, the operations behind DcsAsyncOperation (run on the in-memory state on
+   a thread of their own, reported through the caller's callback: BEGIN, CHECK_CANCEL,
+   UPDATE_STATUS, END), ejecting media and magazines, the loader's element list and status
+   property, renaming objects. No real device is touched. Errors are reported per element.
 
    Elements: ids 0..15 are a loader's drives (a standalone drive is element 0 of itself), ids 16
    and up its slots. */
@@ -142,8 +142,6 @@ static void fail(OpHdr *op, uint32_t elem, uint32_t code)
 {
     op->elementOpStatus[elem] = ES_ERROR;
     op->elementErrorCode[elem] = code;
-    if (!op->elementErrorCode[0])
-        op->elementErrorCode[0] = code;   /* the operation's result is reported on element 0 */
 }
 
 /* one element of an operation that works on a media */

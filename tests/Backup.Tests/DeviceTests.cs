@@ -124,6 +124,25 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void AMediaPasswordIsAskedForBeforeItChanges()
+        {
+            var admin = Browser.AtConsole(site);
+            admin.Get("Page_Device.aspx?view=MEDIA&objectId=116&action=Change Password");
+            admin.PostBack("xbnTogglePassword");
+            admin.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "" }, { "xtfPassword", "secret" } });
+            Assert.Contains("window.close()", admin.Html);
+
+            var op = new Browser(site.BaseUrl).LogIn("operator", "operator");
+            op.PostBack("btnContinue");
+            op.Get("Page_Device.aspx?view=MEDIA&objectId=116&action=Change Password");
+            op.PostBack("xbnTogglePassword");
+            op.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "wrong" }, { "xtfPassword", "other" } });
+            Assert.StartsWith("Page_Error.aspx?errorCode=250", op.Popups()[0]);
+            op.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "secret" }, { "xtfPassword", "other" } });
+            Assert.Contains("window.close()", op.Html);
+        }
+
+        [Fact]
         public void AMovedMediaIsShownInItsNewSlot()
         {
             var b = LoaderStatus(site);

@@ -387,7 +387,7 @@ namespace Backup.Components {
 			//
 			bool[] tHoldArray = new bool[xdgLoader.Items.Count];
 			//---check there is information in the statistics table
-			if (m_loaderStatTable.Rows.Count == 0)
+			if (m_loaderStatTable == null || m_loaderStatTable.Rows.Count == 0)
 				return;
 			//---bind the data
 			m_loaderDataView = new DataView(m_loaderStatTable);
