@@ -534,9 +534,11 @@ uint32_t DcsReleaseDevice(uint32_t hDevice)
     return E_OK;
 }
 
-/* the drive gives up its media: a loader puts it back in the first empty slot */
+/* the drive gives up its media: a loader puts it back in the first empty slot. Like a drive, it
+   takes a moment. */
 uint32_t DcsEject(uint32_t hDevice)
 {
+    usleep(300000);
     LOCKED;
     Elem *dr;
     Obj *d = handle(hDevice, &dr);
@@ -555,6 +557,7 @@ uint32_t DcsEject(uint32_t hDevice)
 
 uint32_t DcsEjectMagazine(uint32_t hDevice)
 {
+    usleep(300000);
     LOCKED;
     Elem *dr;
     Obj *d = handle(hDevice, &dr);
