@@ -280,8 +280,13 @@ static void run(OpHdr *op, Obj *d, uint32_t drive)
             if (ids[i])
                 ids[full++] = ids[i];
         qsort(ids, full, sizeof ids[0], by_name);
+        for (uint32_t i = full; mode == 3 && i > 1; i--) {   /* cDCSSRT_OPT_RANDOM: shuffled */
+            uint32_t r = (uint32_t)rand() % i, t = ids[i - 1];
+            ids[i - 1] = ids[r];
+            ids[r] = t;
+        }
         for (uint32_t i = 0; i < k; i++) {
-            uint32_t j = mode == 2 ? full - 1 - i : mode == 3 ? (i + 1) % (full ? full : 1) : i;
+            uint32_t j = mode == 2 ? full - 1 - i : i;        /* 1 ascending, 2 descending names */
             slots[i]->media = i < full ? ids[j] : 0;
             op->elementOpStatus[slots[i]->elem] = ES_COMPLETE;
             op->moves++;
