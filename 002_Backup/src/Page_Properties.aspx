@@ -3,6 +3,7 @@
 <%@ Register TagPrefix="pp" TagName="Property_Generic" Src="~/PropertyPages/Property_Generic.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Status" Src="~/PropertyPages/Property_Status.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_LoaderTest" Src="~/PropertyPages/Property_LoaderTest.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Members" Src="~/PropertyPages/Property_Members.ascx" %>
@@ -21,6 +22,7 @@
 <pp:Property_Generic id="Property_Generic" runat="server" />
 <pp:Property_Status id="Property_Status" runat="server" />
 <pp:Property_LoaderTest id="Property_LoaderTest" runat="server" />
+<pp:Property_Log id="Property_Log" runat="server" />
 <pp:Property_Permissions id="Property_Permissions" runat="server" />
 <pp:Property_Groups id="Property_Groups" runat="server" />
 <pp:Property_Members id="Property_Members" runat="server" />

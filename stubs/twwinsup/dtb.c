@@ -65,7 +65,7 @@ static int visible(Ctx *x, Obj *o)
     for (int i = 0; i < v->nhide; i++)
         if (o->cls == v->hide[i])
             return 0;
-    return !tw_sel_hidden(x, o);
+    return !tw_sel_hidden(x, o) && tw_query_shows(x, o);
 }
 
 /* the first child of parent that the view shows, after sibling "after" (NULL: from the start) */
@@ -163,6 +163,7 @@ uint32_t DtbAllocateContext(uint32_t hConn, int32_t viewType, uint32_t options, 
     if (i == n_g_ctx)
         ADD(g_ctx);
     free(g_ctx[i].sel);              /* a slot an open job left */
+    free(g_ctx[i].query);
     memset(&g_ctx[i], 0, sizeof g_ctx[i]);
     g_ctx[i].used = 1;
     g_ctx[i].conn = hConn;
@@ -343,6 +344,8 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
 {
     Prop *p;
     VIEW_OBJ(hContext, objectId);
+    if (propertyId == PID_LOGS)
+        tw_jobs_tick();              /* a run ended by now has written its log */
     if (propertyId == PID_LOGIN_CONTROL && size > 648)
         size = 648;                  /* the wrapper passes 936 for a 648-byte record */
     propertyId = JOB_OPTIONS_PID(propertyId);
@@ -417,7 +420,10 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     p->data = realloc(p->data, size ? size : 1);
     memcpy(p->data, property, size);
     p->size = size;
+    tw_schedule_put(x, o, propertyId, property, size);
     tw_sec_put(o, propertyId);
+    if (propertyId == PID_LOGS)
+        tw_logs_kept(o->id);         /* the logs of the slots emptied are deleted */
     return E_OK;
 }
 
@@ -565,7 +571,7 @@ uint32_t DtbAddSimpleObject(uint32_t hContext, uint32_t parentObjectId, uint32_t
         return E_ACCESS_DENIED;
     if (name && *name && name_used(o->id, name))
         return E_DUPLICATE;
-    o = tw_add_obj(0, o->id, classId, 0, name);
+    o = tw_add_obj(0, tw_job_folder(o, classId), classId, 0, name);
     o->temp = 1;
     *objectId = o->id;
     return E_OK;
@@ -645,7 +651,7 @@ uint32_t DtbMoveObject(uint32_t hContext, uint32_t parentObjectId, uint32_t obje
     return E_OK;
 }
 
-/* a copy of the object, its properties and (for a folder) what it holds */
+/* a copy of the object, its properties and hives and (for a folder) what it holds */
 static Obj *copy_tree(Obj *o, uint32_t parent)
 {
     Obj src = *o, *c = tw_add_obj(0, parent, src.cls, src.flags & ~EF_SYSTEM, src.name);
@@ -659,6 +665,13 @@ static Obj *copy_tree(Obj *o, uint32_t parent)
             p->obj = id;
             p->data = malloc(p->size ? p->size : 1);
             memcpy(p->data, g_prop[i].data, p->size);
+        }
+    for (int i = 0, n = n_g_hive; i < n; i++)
+        if (g_hive[i].obj == src.id) {
+            Hive *h = ADD(g_hive);
+            *h = g_hive[i];
+            h->obj = id;
+            h->text = strdup(g_hive[i].text);
         }
     for (int i = 0, n = n_g_obj; i < n; i++)
         if (g_obj[i].parent == src.id)

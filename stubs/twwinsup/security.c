@@ -1,6 +1,7 @@
 /* Stand-in for the backup engine's native library: a plain in-memory stand-in that lets the
    project's code run. Security: users and groups, their rights (trustee sets), passwords, the
-   group, member and equivalence sets, logon control; and the date texts of logon control.
+   group, member and equivalence sets, logon control; and the date texts of logon control (their
+   parsing is wizard.c's SvcParseDateTimeString).
 
    Rights: each object has a trustee set (cPID_TRUSTEE: trustee id, rights). A user's or group's
    own entry in its own set is its rights; a user's rights are its own, those of its groups and
@@ -327,43 +328,5 @@ uint32_t SvcFormatDateTimeString(uint32_t timeValue, const char *fmt, char *stri
             w += sprintf(w, "%d", v);
     }
     *w = 0;
-    return E_OK;
-}
-
-/* a date as the browser side writes it, month/day/year (or year-month-day), and an optional
-   time hh:mm[:ss]; an empty date keeps the date of current */
-uint32_t SvcParseDateTimeString(uint32_t current, const char *dateString, const char *timeString,
-                                uint32_t *timeValue)
-{
-    time_t c = current;
-    struct tm tm;
-    int n[3] = { 0 }, k = 0, h = 0, m = 0, s = 0;
-    localtime_r(&c, &tm);
-    for (const char *p = dateString ? dateString : ""; *p && k < 3;) {
-        char *e;
-        long v = strtol(p, &e, 10);
-        if (e == p) {
-            p++;
-            continue;
-        }
-        n[k++] = (int)v;
-        p = e;
-    }
-    if (k == 3) {
-        int ymd = n[0] > 31;
-        tm.tm_year = (ymd ? n[0] : n[2]) - 1900;
-        tm.tm_mon = (ymd ? n[1] : n[0]) - 1;
-        tm.tm_mday = ymd ? n[2] : n[1];
-        if (tm.tm_mon < 0 || tm.tm_mon > 11 || tm.tm_mday < 1 || tm.tm_mday > 31)
-            return E_INVALID_COMMAND;
-    } else if (k)
-        return E_INVALID_COMMAND;
-    if (timeString && *timeString && sscanf(timeString, "%d:%d:%d", &h, &m, &s) < 2)
-        return E_INVALID_COMMAND;
-    tm.tm_hour = h;
-    tm.tm_min = m;
-    tm.tm_sec = s;
-    tm.tm_isdst = -1;
-    *timeValue = (uint32_t)mktime(&tm);
     return E_OK;
 }

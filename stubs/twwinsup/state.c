@@ -277,6 +277,11 @@ uint32_t tw_init(void)
         } else if (!strcmp(w[0], "element")) {   /* element <device id> <element id> <media id or -> <m|-> */
             split(w[1], w + 1, 4);
             tw_dev_element(D(1), D(2), *w[3] == '-' ? 0 : D(3), *w[4] == 'm');
+        } else if (!strcmp(w[0], "log")) {       /* log <job id> <slot> <hours ago> <text> */
+            split(w[1], w + 1, 4);
+            tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));
+        } else if (!strcmp(w[0], "role") || !strcmp(w[0], "written")) {   /* wizard.c */
+            tw_seed_wizard(w[0], w[1]);
         } else if (!strcmp(w[0], "set")) {       /* set <object id> <pid> <id>[:<other info>]... */
             tw_sec_seed(w[1]);
         } else if (!strcmp(w[0], "jobopt") || !strcmp(w[0], "select") || !strcmp(w[0], "backedup")) {
