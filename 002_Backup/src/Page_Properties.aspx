@@ -11,6 +11,8 @@
 <%@ Register TagPrefix="pp" TagName="Property_CommTest" Src="~/PropertyPages/Property_CommTest.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Connections" Src="~/PropertyPages/Property_Connections.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Diagnostics" Src="~/PropertyPages/Property_Diagnostics.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_Status" Src="~/PropertyPages/Property_Status.ascx" %>
+<%@ Register TagPrefix="pp" TagName="Property_LoaderTest" Src="~/PropertyPages/Property_LoaderTest.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Log" Src="~/PropertyPages/property_Log.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Permissions" Src="~/PropertyPages/Property_Permissions.ascx" %>
 <%@ Register TagPrefix="pp" TagName="Property_Groups" Src="~/PropertyPages/Property_Groups.ascx" %>
@@ -38,6 +40,8 @@
 <pp:Property_CommTest id="Property_CommTest" runat="server" />
 <pp:Property_Connections id="Property_Connections" runat="server" />
 <pp:Property_Diagnostics id="Property_Diagnostics" runat="server" />
+<pp:Property_Status id="Property_Status" runat="server" />
+<pp:Property_LoaderTest id="Property_LoaderTest" runat="server" />
 <pp:Property_Log id="Property_Log" runat="server" />
 <pp:Property_Permissions id="Property_Permissions" runat="server" />
 <pp:Property_Groups id="Property_Groups" runat="server" />

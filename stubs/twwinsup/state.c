@@ -278,6 +278,9 @@ uint32_t tw_init(void)
             split(w[1], w + 1, 7);
             tw_raise_alert(D(4), U(5), D(1), *w[2] == '-' ? 0 : D(2), *w[3] == '-' ? 0 : D(3), w[7]);
             g_alert[n_g_alert - 1].a.alertTime = g_start - D(6) * 60u;
+        } else if (!strcmp(w[0], "element")) {   /* element <device id> <element id> <media id or -> <m|-> */
+            split(w[1], w + 1, 4);
+            tw_dev_element(D(1), D(2), *w[3] == '-' ? 0 : D(3), *w[4] == 'm');
         } else if (!strcmp(w[0], "log")) {       /* log <job id> <slot> <hours ago> <text> */
             split(w[1], w + 1, 4);
             tw_log_add(D(1), (int)D(2), g_start - D(3) * 3600u, unescape(w[4]));

@@ -36,14 +36,14 @@ namespace Backup.Tests
         public void ADevicesCommandsAreSavedAndReadBack()
         {
             var browser = Properties(site, 5, "Tab_Device", "0.0.0");
-            Assert.Contains("Tape Drive 0 General Address Commands", browser.Text());
-            browser.PostBack("TabStrip", "tab:1");
+            Assert.Contains("Tape Drive 0 General Status Address Commands", browser.Text());
+            browser.PostBack("TabStrip", "tab:2");
             Assert.Contains("Protocol: SCSI Network address: Adapter 0, bus 0, target 4, LUN 0", browser.Text());
-            Assert.Equal("/usr/local/bin/drive-check", Values(browser, "2")["Property_Command$xtbCommandBefore"]);
+            Assert.Equal("/usr/local/bin/drive-check", Values(browser, "3")["Property_Command$xtbCommandBefore"]);
 
             browser.PostBack("XbtOK", "", new Dictionary<string, string> { { "Property_Command$xtbCommandFailed", "eject-all" } });
             browser.Get(browser.Url);
-            var values = Values(browser, "2");
+            var values = Values(browser, "3");
             Assert.Equal("/usr/local/bin/drive-check", values["Property_Command$xtbCommandBefore"]);
             Assert.Equal("eject-all", values["Property_Command$xtbCommandFailed"]);
         }
@@ -71,7 +71,7 @@ namespace Backup.Tests
             browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0");
             Assert.Contains("- backupsrv + Clients + Media Agents", browser.Text());
             browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0.5");
-            Assert.Contains("- Drives + Tape Drive 0 + Media", browser.Text());
+            Assert.Contains("- Drives + Tape Drive 0 + Tape Drive 1", browser.Text());
 
             browser = Properties(site, 4, "Tab_Media", "0.0.0");
             browser.PostBack("TabStrip", "tab:1");
