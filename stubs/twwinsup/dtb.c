@@ -23,14 +23,6 @@ static uint32_t rights_of(Ctx *x)
     return u ? u->rights : 0;
 }
 
-static Obj *first_of_class(uint32_t cls)
-{
-    for (int i = 0; i < n_g_obj; i++)
-        if (g_obj[i].cls == cls)
-            return &g_obj[i];
-    return NULL;
-}
-
 /* the object an id names in a view: the cOBJID_* ids stand for the view's own containers */
 static Obj *resolve(Ctx *x, uint32_t id)
 {
@@ -48,9 +40,9 @@ static Obj *resolve(Ctx *x, uint32_t id)
     case OBJID_LOGGED_HOME:
         return tw_obj(g_view[x->viewType].home);
     case OBJID_SECURITY:
-        return first_of_class(OC_SECURITY_CONTAINER);
+        return tw_first(OC_SECURITY_CONTAINER);
     case OBJID_NETWORK:
-        return first_of_class(OC_NETWORK_CONTAINER);
+        return tw_first(OC_NETWORK_CONTAINER);
     case OBJID_LOGGED_USER:
         return tw_obj(user_of(x));
     }

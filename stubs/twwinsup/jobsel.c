@@ -19,14 +19,6 @@ static Ctx *job_ctx(uint32_t h)
     return x && x->job ? x : NULL;
 }
 
-static int is_below(uint32_t id, uint32_t ancestor)
-{
-    for (Obj *o = tw_obj(id); o && o->parent != NULLID; o = tw_obj(o->parent))
-        if (o->parent == ancestor)
-            return 1;
-    return 0;
-}
-
 static SelEntry *entries(Ctx *x)
 {
     return (SelEntry *)x->sel;
@@ -55,7 +47,7 @@ static void mark(Ctx *x, Obj *o, uint32_t on, uint32_t date)
     SelEntry *e;
     int n = 0;
     for (int i = 0; i < x->nsel; i++)
-        if (entries(x)[i].obj != o->id && !is_below(entries(x)[i].obj, o->id))
+        if (entries(x)[i].obj != o->id && !tw_below(entries(x)[i].obj, o->id))
             entries(x)[n++] = entries(x)[i];
     x->nsel = n;
     e = o->parent == NULLID ? NULL : deciding(x, tw_obj(o->parent));
@@ -81,7 +73,7 @@ uint32_t tw_sel_flags(Ctx *x, Obj *o)
                 f |= EF_CHILDREN_SELECTED;
     }
     for (int i = 0; i < x->nsel; i++)
-        if (entries(x)[i].on && is_below(entries(x)[i].obj, o->id))
+        if (entries(x)[i].on && tw_below(entries(x)[i].obj, o->id))
             f |= EF_CHILDREN_SELECTED;
     return f;
 }
@@ -93,7 +85,7 @@ int tw_sel_hidden(Ctx *x, Obj *o)
     if (o->btime)
         return 0;
     for (int i = 0; i < n_g_obj; i++)
-        if (g_obj[i].btime && is_below(g_obj[i].id, o->id))
+        if (g_obj[i].btime && tw_below(g_obj[i].id, o->id))
             return 0;
     return 1;
 }
@@ -256,9 +248,7 @@ void tw_job_options(Obj *o, cDTB_PRPJOBOPTIONS *p)
     p->numberPasses = 1;
     memset(p->mediaObjectId, 0xFF, sizeof p->mediaObjectId);
     memset(p->deviceObjectId, 0xFF, sizeof p->deviceObjectId);
-    for (int i = 0; i < n_g_obj && !p->autoFormatParentFolder; i++)
-        if (g_obj[i].cls == OC_MEDIA_CONTAINER)
-            p->autoFormatParentFolder = g_obj[i].id;
+    p->autoFormatParentFolder = tw_first(OC_MEDIA_CONTAINER) ? tw_first(OC_MEDIA_CONTAINER)->id : 0;
     snprintf(p->autoFormatName, sizeof p->autoFormatName, "%.200s", o->name);
 }
 

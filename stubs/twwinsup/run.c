@@ -91,14 +91,6 @@ static uint32_t pass_of(uint32_t cls)
     return cls == OC_JOB_BACKUP ? 1 : cls == OC_JOB_VERIFY ? 3 : cls == OC_JOB_RESTORE ? 4 : 0;   /* cJSP_* */
 }
 
-static Obj *first_of(uint32_t cls)
-{
-    for (int i = 0; i < n_g_obj; i++)
-        if (g_obj[i].cls == cls)
-            return &g_obj[i];
-    return NULL;
-}
-
 /* the files the job's saved selection marks, in store order */
 static void add_files(Run *r, uint32_t job)
 {
@@ -114,7 +106,7 @@ static void add_files(Run *r, uint32_t job)
 static uint32_t first_chosen(const uint32_t *ids, uint32_t cls)
 {
     Obj *o = ids[0] && ids[0] != NULLID ? tw_obj(ids[0]) : NULL;
-    return o ? o->id : first_of(cls) ? first_of(cls)->id : 0;
+    return o ? o->id : tw_first(cls) ? tw_first(cls)->id : 0;
 }
 
 /* seconds a file takes: one, and its bytes at the job rate */

@@ -119,6 +119,24 @@ User *tw_user(uint32_t obj)
     return NULL;
 }
 
+/* the first object of the class, in store order */
+Obj *tw_first(uint32_t cls)
+{
+    for (int i = 0; i < n_g_obj; i++)
+        if (g_obj[i].cls == cls)
+            return &g_obj[i];
+    return NULL;
+}
+
+/* id lies somewhere below ancestor */
+int tw_below(uint32_t id, uint32_t ancestor)
+{
+    for (Obj *o = tw_obj(id); o && o->parent != NULLID; o = tw_obj(o->parent))
+        if (o->parent == ancestor)
+            return 1;
+    return 0;
+}
+
 Prop *tw_prop(uint32_t obj, uint32_t pid)
 {
     for (int i = 0; i < n_g_prop; i++)

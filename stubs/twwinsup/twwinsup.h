@@ -145,6 +145,8 @@ Obj *tw_obj(uint32_t id);
 Cls *tw_cls(uint32_t cls);
 User *tw_user(uint32_t obj);
 Prop *tw_prop(uint32_t obj, uint32_t pid);
+Obj *tw_first(uint32_t cls);          /* the first object of the class */
+int tw_below(uint32_t id, uint32_t ancestor);   /* id lies somewhere below ancestor */
 Obj *tw_add_obj(uint32_t id, uint32_t parent, uint32_t cls, uint32_t flags, const char *name);
 Conn *tw_conn(uint32_t h);
 void tw_drop_views(uint32_t hConn);  /* releases the connection's contexts and locks */

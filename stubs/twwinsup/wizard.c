@@ -147,14 +147,6 @@ uint32_t DtbSetViewQuery(uint32_t hContext, const cDTB_FILTER *filter, ViewQuery
     return cb ? cb(parents, other) : E_OK;
 }
 
-static int under(uint32_t id, uint32_t ancestor)
-{
-    for (Obj *o = tw_obj(id); o && o->parent != NULLID; o = tw_obj(o->parent))
-        if (o->parent == ancestor)
-            return 1;
-    return 0;
-}
-
 /* an object of the class below parent whose name starts with searchName, in any case */
 uint32_t DtbFindObject(uint32_t hContext, uint32_t parentObjectId, uint32_t classId, const char *searchName,
                        uint32_t options, uint32_t *objectId)
@@ -167,7 +159,7 @@ uint32_t DtbFindObject(uint32_t hContext, uint32_t parentObjectId, uint32_t clas
     if (!tw_obj(parentObjectId))
         return E_INVALID_OBJECT;
     for (int i = 0; i < n_g_obj; i++)
-        if ((classId == NULLID || g_obj[i].cls == classId) && under(g_obj[i].id, parentObjectId)
+        if ((classId == NULLID || g_obj[i].cls == classId) && tw_below(g_obj[i].id, parentObjectId)
             && !strncasecmp(g_obj[i].name, searchName ? searchName : "", n)) {
             *objectId = g_obj[i].id;
             return E_OK;
