@@ -234,18 +234,25 @@ uint32_t DtbRunObject(uint32_t hContext, uint32_t objectId, uint32_t options)
     return E_OK;
 }
 
+/* the job's run, brought up to the clock, if it is running or paused */
+static uint32_t active_run(uint32_t hContext, uint32_t objectId, Obj **o, Run **r)
+{
+    uint32_t rc = job_of(hContext, objectId, o);
+    if (rc)
+        return rc;
+    tw_jobs_tick();
+    return (*r = tw_run(objectId)) && active(*r) ? E_OK : E_JOB_NOT_RUNNING;
+}
+
 uint32_t DtbStopObject(uint32_t hContext, uint32_t objectId, uint32_t options)
 {
     LOCKED;
     Obj *o;
     Run *r;
-    uint32_t rc = job_of(hContext, objectId, &o);
+    uint32_t rc = active_run(hContext, objectId, &o, &r);
     (void)options;
     if (rc)
         return rc;
-    tw_jobs_tick();
-    if (!(r = tw_run(objectId)) || !active(r))
-        return E_JOB_NOT_RUNNING;
     finish(r, JS_TERMINATED, r->state == JS_PAUSED ? r->pausedAt : now_s());
     return E_OK;
 }
@@ -255,12 +262,9 @@ uint32_t DtbPauseObject(uint32_t hContext, uint32_t objectId)
     LOCKED;
     Obj *o;
     Run *r;
-    uint32_t rc = job_of(hContext, objectId, &o);
+    uint32_t rc = active_run(hContext, objectId, &o, &r);
     if (rc)
         return rc;
-    tw_jobs_tick();
-    if (!(r = tw_run(objectId)) || !active(r))
-        return E_JOB_NOT_RUNNING;
     if (r->state == JS_PAUSED)
         return E_JOB_PAUSED;
     r->state = JS_PAUSED;
@@ -274,12 +278,9 @@ uint32_t DtbContinueObject(uint32_t hContext, uint32_t objectId)
     LOCKED;
     Obj *o;
     Run *r;
-    uint32_t rc = job_of(hContext, objectId, &o);
+    uint32_t rc = active_run(hContext, objectId, &o, &r);
     if (rc)
         return rc;
-    tw_jobs_tick();
-    if (!(r = tw_run(objectId)) || !active(r))
-        return E_JOB_NOT_RUNNING;
     if (r->state != JS_PAUSED)
         return E_JOB_NOT_PAUSED;
     r->pausedFor += now_s() - r->pausedAt;
