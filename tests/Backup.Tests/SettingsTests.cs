@@ -41,11 +41,11 @@ namespace Backup.Tests
             Assert.Contains("Protocol: SCSI Network address: Adapter 0, bus 0, target 4, LUN 0", browser.Text());
             Assert.Equal("/usr/local/bin/drive-check", Values(browser, "3")["Property_Command$xtbCommandBefore"]);
 
-            browser.PostBack("XbtOK", "", new Dictionary<string, string> { { "Property_Command$xtbCommandFailed", "eject-all" } });
+            browser.PostBack("XbtOK", "", new Dictionary<string, string> { { "Property_Command$xtbCommandFailed", "wall <drive3.msg" } });
             browser.Get(browser.Url);
             var values = Values(browser, "3");
             Assert.Equal("/usr/local/bin/drive-check", values["Property_Command$xtbCommandBefore"]);
-            Assert.Equal("eject-all", values["Property_Command$xtbCommandFailed"]);
+            Assert.Equal("wall <drive3.msg", values["Property_Command$xtbCommandFailed"]);
         }
 
         [Fact]
@@ -71,7 +71,7 @@ namespace Backup.Tests
             browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0");
             Assert.Contains("- backupsrv + Clients + Media Agents", browser.Text());
             browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0.5");
-            Assert.Contains("- Drives + Tape Drive 0 + Tape Drive 1", browser.Text());
+            Assert.Contains("- Drives + Tape Drive 0 + Tape Drive 1 + Tape Drive 2 + Tape Drive 3", browser.Text());
 
             browser = Properties(site, 4, "Tab_Media", "0.0.0");
             browser.PostBack("TabStrip", "tab:1");

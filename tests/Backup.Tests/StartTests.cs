@@ -68,8 +68,9 @@ namespace Backup.Tests
         public void ErrorPageShowsTheTextOfItsStatus()
         {
             var browser = new Browser(site.BaseUrl);
-            browser.Get("err.aspx?status=404");
-            Assert.Contains("File not found.", browser.Text());
+            // A page that does not exist is sent to err.aspx with its status.
+            browser.Get("Page_Nothing.aspx");
+            Assert.Contains("Error:404 File not found.", browser.Text());
             browser.Get("err.aspx?status=498");
             Assert.Contains("Help files are not installed.", browser.Text());
         }

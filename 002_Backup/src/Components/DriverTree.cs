@@ -158,9 +158,9 @@ namespace Backup.Components
 			}
 			else
 			{
-				// Walks the children of the first child of the root and stops when nextObjectId is
-				// uint.MaxValue; the result codes are not checked, so a failed lookup would repeat
-				// the same object.
+				// Walks the children of the first child of the root and stops after the one whose
+				// nextObjectId is uint.MaxValue; the result codes are not checked, so a failed lookup
+				// would repeat the same object.
 				ResultCode	= Dtb.DtbGetObject( hContext, viewRootObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
 
 				ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.childObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
@@ -173,10 +173,10 @@ namespace Backup.Components
 					if( BeTreeItem( selectedTreeNode, firstChildObject ) )
 						AddNode( parentNode, childIndex++, firstChildObject );
 
-					ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.nextObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
-
 					if( firstChildObject.nextObjectId == uint.MaxValue )
 						mBreakFlag	= true;
+					else
+						ResultCode	= Dtb.DtbGetObject( hContext, firstChildObject.nextObjectId, (uint)Dtb.cDTB_GETOPTION_NONE, firstChildObject );
 				}
 			}
 			
