@@ -964,6 +964,8 @@ namespace Backup
             errStatus = DtbLoader2.CallDcsAsyncClean(hContext, objectId, cln_info, statusCallback);
             if (errStatus != 0)
                 App.Check(errStatus);
+            else
+                SetBeginOperationFlags("images/clean.gif", hContext, objectId);
         }
 
         private void BeginRestoreDB(uint hContext, uint objectId)

@@ -170,6 +170,12 @@ namespace Backup
                         + "','Format','scrollbars=true,alwaysRaised=yes,height=500,width=550,resizable=yes'";
 					WebUtil.PopupWindow( this.Page, additionalPropWindow, true);
 					break;
+				case UI.cMSGID.cIDR_WIN_CONFIRM_RESTORE_DATABASE:	// Prompt for Restore Database (Device menu)
+                    additionalPropWindow = "'Page_Device.aspx?view=" + m_viewName + "&objectId=" 
+                        + m_objectId.ToString() + "&action=" + UI.Message(UI.cMSGID.MediaDefault_Button_Restore) 
+                        + "','RestoreDB','scrollbars=true,alwaysRaised=yes,height=500,width=550,resizable=yes'";
+					WebUtil.PopupWindow( this.Page, additionalPropWindow, true);
+					break;
                 case UI.cMSGID.SeditRevert:
                 case UI.cMSGID.SeditRevertVM:
                 case UI.cMSGID.SeditRevertCDP:

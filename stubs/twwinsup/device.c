@@ -213,6 +213,8 @@ static void run(OpHdr *op, Obj *d, uint32_t drive)
         op->elements[0] = drive;
         op->elementCount = n = 1;
     }
+    if (op->opType == OP_IDENTIFY)                        /* inventoried, the magazine is in */
+        dev_of(d->id)->magOut = 0;
     switch (op->opType) {
     case OP_CLEAN:
         for (uint32_t i = 0; i < n; i++)
@@ -321,36 +323,42 @@ static void run(OpHdr *op, Obj *d, uint32_t drive)
 
 typedef struct { OpHdr *op; OpCb cb; Obj *d; uint32_t drive; } Job;
 
-/* BEGIN, CHECK_CANCEL (a non-zero answer stops it before it changes anything), UPDATE_STATUS,
-   END; the caller frees the op block at END */
+/* the callback with the op block in params[0].data (three variants) */
+static uint32_t report(Job *j, uint32_t status)
+{
+    uint8_t params[48] = { 0 };
+    memcpy(params + 8, &j->op, sizeof j->op);
+    params[0] = 5;
+    return j->cb(status, params);
+}
+
+/* BEGIN (the loader test's before the call returns), CHECK_CANCEL (a non-zero answer stops it
+   before it changes anything), UPDATE_STATUS, END; the caller frees the op block at END */
 static void *perform(void *arg)
 {
     Job j = *(Job *)arg;
-    uint8_t params[48] = { 0 };       /* three variants; params[0].data: the op block */
     free(arg);
+    usleep(300000);                   /* the device starts after the call has returned */
     if (j.op->opType != OP_LOADER_TEST)
-        usleep(300000);               /* the device starts after the call has returned */
-    memcpy(params + 8, &j.op, sizeof j.op);
-    params[0] = 5;
-    j.cb(CB_BEGIN, params);
-    if (j.cb(CB_CHECK_CANCEL, params)) {
+        report(&j, CB_BEGIN);
+    if (report(&j, CB_CHECK_CANCEL)) {
         for (uint32_t i = 0; i < j.op->elementCount && i < MAX_ELEMS; i++)
             if (j.op->elements[i] < MAX_ELEMS)
                 j.op->elementOpStatus[j.op->elements[i]] = ES_CANCELLED;
-        j.cb(CB_ERROR, params);
+        report(&j, CB_ERROR);
     } else {
         {
             LOCKED;
             run(j.op, j.d, j.drive);
         }
-        j.cb(CB_UPDATE_STATUS, params);
+        report(&j, CB_UPDATE_STATUS);
     }
-    j.cb(CB_END, params);
+    report(&j, CB_END);
     return NULL;
 }
 
-/* Starts the operation on a thread of its own and returns; the loader test runs at once, before
-   the call returns. */
+/* Starts the operation on a thread of its own and returns; the loader test returns once it has
+   started. */
 uint32_t DcsAsyncOperation(uint32_t hContext, uint32_t objectId, OpHdr *op, OpCb cb)
 {
     Job *j = malloc(sizeof *j);
@@ -364,10 +372,8 @@ uint32_t DcsAsyncOperation(uint32_t hContext, uint32_t objectId, OpHdr *op, OpCb
     }
     j->op = op;
     j->cb = cb;
-    if (op->opType == OP_LOADER_TEST) {
-        perform(j);
-        return E_OK;
-    }
+    if (op->opType == OP_LOADER_TEST)
+        report(j, CB_BEGIN);
     if (pthread_create(&t, NULL, perform, j)) {
         free(j);
         return E_INVALID_COMMAND;

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -23,10 +24,10 @@ namespace Backup.Tests
         }
 
         // The operations run on after the page has answered: wait, then refresh as the page does.
-        static void Refresh(Browser b)
+        static void Refresh(Browser b, string button = "xbnRefresh")
         {
             Thread.Sleep(1000);
-            b.PostBack("xbnRefresh");
+            b.PostBack(button);
         }
 
         // The check box of the loader list row that shows this element.
@@ -50,6 +51,18 @@ namespace Backup.Tests
             var b = Browser.AtConsole(site);
             b.Get("Page_Properties.aspx?view=DEVICE&objectId=62");
             b.PostBack("TabStrip", "tab:1");
+            return b;
+        }
+
+        // Moves the media of one element of Autoloader 0 to another, through Page_Device and Page_Move.
+        static Browser Move(SiteFixture site, string from, string to)
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Move");
+            b.PostBack("xbnActionButton", "", Check(b, from));
+            b.Get(b.Popups()[0]);
+            b.PostBack("btnOk", "", Check(b, to));
+            Refresh(b);
             return b;
         }
 
@@ -162,12 +175,7 @@ namespace Backup.Tests
         [Fact]
         public void MovingIntoAFullSlotIsRefused()
         {
-            var b = Browser.AtConsole(site);
-            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Move");
-            b.PostBack("xbnActionButton", "", Check(b, "Slot 2"));
-            b.Get(b.Popups()[0]);
-            b.PostBack("btnOk", "", Check(b, "Slot 4"));
-            Refresh(b);
+            var b = Move(site, "Slot 2", "Slot 4");
             Assert.Contains("Slot 4 Loaded The slot or drive already holds a media.", b.Text());
             Assert.Contains("Slot 2 Loaded LDR-02", LoaderStatus(site).Text());
         }
@@ -198,9 +206,52 @@ namespace Backup.Tests
             var b = LoaderStatus(site);
             b.PostBack("TabStrip", "tab:2");
             b.PostBack("Property_LoaderTest$xbnStart");
-            b.PostBack("Property_LoaderTest$xbnRefresh");
+            Assert.Equal("The loader test is running.", Status(b));
+            Refresh(b, "Property_LoaderTest$xbnRefresh");
             Assert.Equal("All loader operations succeeded.", Status(b));
             Assert.Matches("value=\"[1-9]\\d*\" name=\"Property_LoaderTest\\$xtbTotalMoves\"", b.Html);
+        }
+
+        [Fact]
+        public void TheLoaderTestReportsADriveLeftFull()
+        {
+            Move(site, "Slot 2", "Drive 1");
+            var b = LoaderStatus(site);
+            b.PostBack("TabStrip", "tab:2");
+            b.PostBack("Property_LoaderTest$xbnStart");
+            Refresh(b, "Property_LoaderTest$xbnRefresh");
+            Assert.Equal("Error: The slot or drive already holds a media.", Status(b));
+            Move(site, "Drive 1", "Slot 2");
+        }
+
+        [Fact]
+        public void RebuildLibraryFindsTheSlotsOfAnEjectedMagazineAgain()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Eject Magazine");
+            b.PostBack("xbnActionButton");
+            Refresh(b);
+            Assert.DoesNotContain("Slot 2", LoaderStatus(site).Text());
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=62&action=Rebuild Library");
+            b.PostBack("xbnActionButton");
+            Refresh(b);
+            Assert.Contains("Slot 2 Loaded LDR-02", LoaderStatus(site).Text());
+        }
+
+        [Fact]
+        public void RestoreDatabaseFromTheDeviceMenuRunsOnTheDrive()
+        {
+            var b = Browser.AtConsole(site);
+            b.PostBack("TabStrip", "tab:5");
+            b.PostBack("Tab_Device$ComboView$TreeView$TreeControl", "sel:0.0.0");
+            b.Get(b.Popups().Single(u => u.StartsWith("Page_YesNo.aspx") && u.EndsWith("messageId=460252")));
+            Assert.Contains("Restore the database from the media?", b.Text());
+            b.PostBack("xbnYes");
+            b.Get(b.Popups()[0]);
+            Assert.EndsWith("action=Restore Database", b.Url);
+            b.PostBack("xbnActionButton");
+            Refresh(b);
+            Assert.Equal("The operation is complete.", Status(b));
         }
     }
 }
