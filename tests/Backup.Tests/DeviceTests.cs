@@ -54,7 +54,8 @@ namespace Backup.Tests
             return b;
         }
 
-        // Moves the media of one element of Autoloader 0 to another, through Page_Device and Page_Move.
+        // Moves the media of one element of Autoloader 0 to another, through Page_Device and
+        // Page_Move.
         static Browser Move(SiteFixture site, string from, string to)
         {
             var b = Browser.AtConsole(site);
@@ -249,7 +250,6 @@ namespace Backup.Tests
             b.PostBack("xbnYes");
             b.Get(b.Popups()[0]);
             Assert.EndsWith("action=Restore Database", b.Url);
-            b.PostBack("xbnActionButton");
             Refresh(b);
             Assert.Equal("The operation is complete.", Status(b));
         }
