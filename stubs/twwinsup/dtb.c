@@ -342,8 +342,6 @@ uint32_t DtbGetProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
     VIEW_OBJ(hContext, objectId);
     if (propertyId == PID_LOGS)
         tw_jobs_tick();              /* a run ended by now has written its log */
-    if (propertyId == PID_LOGIN_CONTROL && size > 648)
-        size = 648;                  /* the wrapper passes 936 for a 648-byte record */
     propertyId = JOB_OPTIONS_PID(propertyId);
     memset(property, 0, size);
     if (propertyId == PID_GENERIC) {
@@ -390,8 +388,6 @@ uint32_t DtbPutProperty(uint32_t hContext, uint32_t objectId, uint32_t propertyI
 {
     Prop *p;
     VIEW_OBJ(hContext, objectId);
-    if (propertyId == PID_LOGIN_CONTROL && size > 648)
-        size = 648;
     propertyId = JOB_OPTIONS_PID(propertyId);
     if (propertyId == PID_GENERIC) {
         const cDTB_PRPGENERIC *g = property;

@@ -1727,11 +1727,10 @@ namespace Backup
         public static uint DtbGetProperty(uint hContext, uint objectId, uint propertyId,
                     cDTB_PRPLOGONCONTROL property)
         {
-            // The size is sent as the literal 936 instead of Marshal.SizeOf. It therefore stays
-            // fixed even if the fields of cDTB_PRPLOGONCONTROL are changed, so the two must be
-            // kept in step by hand.
+            // The size is taken from the marshalled layout of cDTB_PRPLOGONCONTROL, so it always
+            // matches the buffer the marshaller hands to native code.
             return DtbGetProperty(hContext, objectId, propertyId,
-                936u, property);
+                (uint)Marshal.SizeOf(typeof(cDTB_PRPLOGONCONTROL)), property);
         }
 
         public static uint DtbGetProperty(uint hContext, uint objectId, uint propertyId, cDTB_PRPSET property)
@@ -1808,10 +1807,10 @@ namespace Backup
         public static uint DtbPutProperty(uint hContext, uint objectId, uint propertyId,
                     cDTB_PRPLOGONCONTROL property)
         {
-            // Same fixed 936-byte size as the matching DtbGetProperty wrapper. A put and a get of
+            // Same marshalled-layout size as the matching DtbGetProperty wrapper. A put and a get of
             // this property therefore always send the same length.
             return DtbPutProperty(hContext, objectId, propertyId,
-                936u, property);
+                (uint)Marshal.SizeOf(typeof(cDTB_PRPLOGONCONTROL)), property);
         }
 
         public static uint DtbPutProperty(uint hContext, uint objectId, uint propertyId, cDTB_PRPSET property)
