@@ -127,7 +127,7 @@ namespace Backup.Components
 
 		/// <summary>
 		/// Writes the left list back as a fresh 125-slot set: unused slots become uint.MaxValue and
-		/// otherInfo is zeroed; a left list longer than 125 items overflows the array.
+		/// otherInfo is zeroed; items of the left list beyond the first 125 are not written.
 		/// </summary>
 		public void PutProperty( Global app, uint hContext, uint objectId, Dtb.cDTB_PID propertyId )
 		{
@@ -146,13 +146,14 @@ namespace Backup.Components
 
 			// Items are stored as uint but may come back from ViewState boxed, so they are parsed
 			// through ToString.
-			for ( i = 0; i < leftArray.Count; i++ )
+			for ( i = 0; i < leftArray.Count && i < 125; i++ )
 				pProperty.objectId[i]	= uint.Parse(leftArray[i].ToString());
 
 			uRet	= Dtb.DtbPutProperty( hContext, objectId, (uint)propertyId, pProperty );
 
 			if ( uRet != (uint)Dtb.cDTB_ERROR.DTB_ERROR_NONE ) 
 			{
+				app.Check( uRet );
 			}
 		}
 
