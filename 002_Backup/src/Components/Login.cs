@@ -86,10 +86,11 @@ namespace Backup.Components {
 				ret = Svc.SvcOpenProfile(null, "", ref hProfile);
 				if (ret == (uint)Svc.cSVCERROR.SUCCESS) {
 					StringBuilder zValues = new StringBuilder(256);
-					// The profile value is read but never put into the user name box; the default
-					// Admin is set only when the profile cannot be opened.
+					// The profile value is put into the user name box; Admin is its default
+					// and is also set when the profile cannot be opened.
 					Svc.SvcGetProfileString(hProfile, "configuration", "profile",
 						"Admin", (UInt32)zValues.MaxCapacity, zValues);
+					UserName.Text = zValues.ToString();
 					Svc.SvcCloseProfile(hProfile);
 
 					if ( Request.Browser.Browser != "IE") {
