@@ -582,7 +582,7 @@ namespace Backup.Components
 				// queryMode marks the Filters page as opened for a query and not as a filter. The
 				// other keys match the ones TB_FILTER sets.
 				Session["queryMode"] = true;
-				Session["objectId"]  = m_objectId;
+				Session["objectId"]  = objectId;
 				Session["hContext"]  = hContext;
 				Session["view"]      = ViewName;
 				popupWindow = "'Page_Filters.aspx','FILTERS'," +
