@@ -147,7 +147,7 @@ using Backup.PropertyPages;
     void Page_Load(Object sender, EventArgs e)
     {
         // Nothing to do if hContext or root object Id are 0
-        if (m_hContext == 0 || m_objectId == 0)
+        if ((m_hContext == 0 || m_objectId == 0) && (!IsPostBack || ViewState["hContext"] == null))
             return;	// fatal error, control is not valid
 
         // The application instance is fetched on every load, postbacks included, because
@@ -343,7 +343,7 @@ using Backup.PropertyPages;
 
     /// <summary>
     /// Collects the element ids of the checked grid rows into the session and returns how many were
-    /// taken; when none are taken the session keeps its earlier values.
+    /// taken; when none are taken the session gets a count of zero.
     /// </summary>
     private int ExportElementArray(bool withDevice)
     {
@@ -378,11 +378,8 @@ using Backup.PropertyPages;
             }
         }
 
-        if (elemCount > 0)
-        {
-            Session["elemCount"] = elemCount;
-            Session["elemArray"] = elemArray;
-        }
+        Session["elemCount"] = elemCount;
+        Session["elemArray"] = elemArray;
 
         return (int)elemCount;
     }
