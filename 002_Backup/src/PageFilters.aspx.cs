@@ -501,6 +501,8 @@ namespace Backup
 				if (m_App.Check(status))
 					return;
 				status = Dtb.DtbSaveJob(m_hSelectContext);
+				if (m_App.Check(status))
+					return;
 			}
 			// Clean up session memory.
 			Session.Remove("filter");  // This is used by the other filter windows.
