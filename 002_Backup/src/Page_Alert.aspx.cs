@@ -22,6 +22,7 @@ namespace Backup {
         protected System.Web.UI.WebControls.DataGrid xdgAlert;
         protected System.Web.UI.WebControls.Button xbtClose;		
 		protected HtmlGenericControl PageTitle;
+        [ThreadStatic]
         private static DataTable table;
         private DataView dv;
         private string SortField;
@@ -29,6 +30,7 @@ namespace Backup {
         private Global App;
 
         private uint serverContext;
+        [ThreadStatic]
         private static uint hContext;
 
         //
