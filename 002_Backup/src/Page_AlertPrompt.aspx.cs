@@ -83,8 +83,7 @@ namespace Backup {
                 
             //format and the the alert string to page
             result  = Dtb.DtbFormatAlert(hContext, alert, msg);
-            msg.Replace("\n", "<br>");
-            xtdAlert.InnerHtml = msg.ToString();
+            xtdAlert.InnerHtml = HttpUtility.HtmlEncode(msg.ToString()).Replace("\n", "<br>");
             
             //if alert flags indicate that alert can be aborted, display the button
             if ( (alert.alertFlags & 4u) != 0)
