@@ -83,8 +83,8 @@ namespace Backup {
                     m_hContext = (uint)this.ViewState["hContext"];
                 if (this.ViewState["objectId"] != null)
                     m_objectId = (uint)this.ViewState["objectId"];
-                if (Session["propLoader"] != null)
-                    m_loaderStatus = (Dtb2.cDTB_PRP_LOADER_STATUS)Session["propLoader"];
+                if (Session["propLoader" + m_objectId] != null)
+                    m_loaderStatus = (Dtb2.cDTB_PRP_LOADER_STATUS)Session["propLoader" + m_objectId];
                 m_elemCount = (uint)this.ViewState["elemCount"];
                 m_elemArray = (uint [])this.ViewState["elemArray"];
             }
@@ -118,8 +118,8 @@ namespace Backup {
         {
             //close changestatus.aspx and remove any session state variables
 			WebUtil.CloseWindow(this.Page);
-			if(Session["propLoader"] != null)
-				Session.Remove("propLoader");                    
+			if(Session["propLoader" + m_objectId] != null)
+				Session.Remove("propLoader" + m_objectId);                    
         }
 
         private void OnSelectedStatusChanged(object sender, System.EventArgs e)
@@ -164,7 +164,10 @@ namespace Backup {
                     // limited mode
                     case 2: 
                         status = 1;
-                         m_loaderStatus.cValue[m_elemArray[i]] = uint.Parse(xtbCycles.Text);
+                        uint cycles;
+                        if (!uint.TryParse(xtbCycles.Text, out cycles))
+                            return;
+                         m_loaderStatus.cValue[m_elemArray[i]] = cycles;
                        break;
 
                     // quarantine mode
@@ -179,8 +182,8 @@ namespace Backup {
             result = Dtb2.DtbPutProperty(m_hContext, m_objectId, m_loaderStatus);
             m_App.Check(result);
 
-            if (Session["propLoader"] != null)
-                Session.Remove("propLoader");
+            if (Session["propLoader" + m_objectId] != null)
+                Session.Remove("propLoader" + m_objectId);
         
             //Refreses the window with properties tree and closes this one.
             RefreshParent(true);
@@ -194,6 +197,7 @@ namespace Backup {
         {
             m_loaderStatus = new Dtb2.cDTB_PRP_LOADER_STATUS();
             uint result =  Dtb2.DtbGetProperty(m_hContext, m_objectId, m_loaderStatus);
+            m_App.Check(result);
             
             // assume only single 'element' per 'loaderStatus', so m_elemArray[0]
             // must be something...
@@ -228,7 +232,7 @@ namespace Backup {
                     xddlStatus.SelectedIndex = 0;        
                     break;
             }
-            Session["propLoader"] = m_loaderStatus;
+            Session["propLoader" + m_objectId] = m_loaderStatus;
         }
         
         /// Helper function that refreshes the parent window without reloading
