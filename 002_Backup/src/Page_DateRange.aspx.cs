@@ -332,7 +332,7 @@ namespace Backup
 
       // Keeps the range ordered by pulling start down to end. Example: start 200 and end 100 both
       // become 100.
-      if(start>end)
+      if(start>end && (FILTERMODE)xddlRangeType.SelectedIndex != FILTERMODE.FM_GREATER_THAN)
         start = end;
       
       switch(rangeType)
