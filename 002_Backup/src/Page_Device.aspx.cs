@@ -1213,7 +1213,7 @@ namespace Backup
             Dtb.cDTB_OBJECT objectData = new Dtb.cDTB_OBJECT();
             StringBuilder sbRet = new StringBuilder(256);
 
-            objectId = uint.Parse(Request["objectId"]);
+            objectId = uint.Parse(DEVICEObjectId.Value);
             uint hContext = 0;
             hContext = App.GetView(ViewName);
             if (hContext == 0)

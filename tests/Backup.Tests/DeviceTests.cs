@@ -253,5 +253,17 @@ namespace Backup.Tests
             Refresh(b);
             Assert.Equal("The operation is complete.", Status(b));
         }
+
+        [Fact]
+        public void FormatRunsOnTheDrivePickedWithBrowse()
+        {
+            var b = Browser.AtConsole(site);
+            b.Get("Page_Device.aspx?view=DEVICE&objectId=102&action=Format");
+            // Browse's tree window writes the drive picked there, Tape Drive 0, into the page.
+            b.PostBack("xbnActionButton", "", new Dictionary<string, string> { { "xtfMediaName", "MONDAY-PICKED" }, { "DEVICEObjectId", "61" } });
+            Refresh(b);
+            Assert.Equal("The operation is complete.", Status(b));
+            MediaTabShows(site, "MONDAY-PICKED");
+        }
     }
 }
