@@ -156,8 +156,20 @@ namespace Backup
 
 		private void xbnOk_Click(object sender, System.EventArgs e)
 		{
-			m_filter.minInstances = UInt32.Parse(xtbMinInstances.Text);
-			m_filter.maxInstances = UInt32.Parse(xtbMaxInstances.Text);
+			try
+			{
+				m_filter.minInstances = UInt32.Parse(xtbMinInstances.Text);
+			}
+			catch(FormatException) {}
+			catch(OverflowException) {}
+			catch(ArgumentNullException) {}
+			try
+			{
+				m_filter.maxInstances = UInt32.Parse(xtbMaxInstances.Text);
+			}
+			catch(FormatException) {}
+			catch(OverflowException) {}
+			catch(ArgumentNullException) {}
 			m_filter.instanceMode = (uint)xddlRangeType.SelectedIndex;
 			if(m_filter.minInstances > m_filter.maxInstances)
 				m_filter.minInstances = m_filter.maxInstances;
