@@ -1002,7 +1002,8 @@ namespace Backup
             xddlDisplay.Items.Clear();
             uint retVal = Dtb2.CallDtbEnumJobStatusObjects(m_hStatus, callback);
             App.Check(retVal);
-            xddlDisplay.SelectedIndex = selIndex;
+            if (selIndex < xddlDisplay.Items.Count)
+                xddlDisplay.SelectedIndex = selIndex;
         }
 
 
