@@ -222,6 +222,9 @@ namespace Backup
 
 		private void OnOk(object sender, System.EventArgs e)
 		{
+			if (move == null)
+				return;
+
 			// The run state goes into session before the move starts, so the next render enables
 			// Stop even before the first callback arrives.
 			m_bIsRunning = true;
@@ -339,6 +342,12 @@ namespace Backup
 
 		private void OnRefresh(object sender, System.EventArgs e)
 		{
+		}
+
+		private void OnStop(object sender, System.EventArgs e)
+		{
+			m_bStop = true;
+			Session["m_bStop"] = m_bStop;
 		}
 		#endregion
 		#region Utility
@@ -466,6 +475,7 @@ namespace Backup
 		{    
 			this.btnOk.Click += new System.EventHandler(this.OnOk);
 			this.btnCancel.Click += new System.EventHandler(this.OnCancel);
+			this.xbnStopButton.Click += new System.EventHandler(this.OnStop);
 			this.Load += new System.EventHandler(this.Page_Load);
 			this.xddlRefreshInterval.SelectedIndexChanged += new System.EventHandler(this.xddlRefreshInterval_SelectedIndexChanged);
 			this.PreRender += new System.EventHandler(this.Page_PreRender);
