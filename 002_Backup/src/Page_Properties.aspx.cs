@@ -366,17 +366,20 @@ namespace Backup
 
 
 		/// <summary>
-		/// Starts at the slot equal to the selected tab index and moves forward past zero ids. Past
+		/// Starts at slot 0 and counts only non-zero ids until the selected tab index is reached. Past
 		/// slot 15 it stops with id 0, which ViewTab ignores.
 		/// </summary>
 		private void PropertyPage_ChangePage(object sender, System.EventArgs e)
 		{
-			int index=TabStrip.SelectedIndex;
+			int tabIndex=TabStrip.SelectedIndex;
+			int index=0;
 			Dtb.cDTB_PID pageId =(Dtb.cDTB_PID)ViewState["PropertyPageId" + index.ToString()];
 
-			// Get the next valid pageId (some propertys page are not available (permission...)).
-			while ((int)pageId == 0)
+			// Get the valid pageId of the selected tab (some propertys page are not available (permission...)).
+			while ((int)pageId == 0 || tabIndex > 0)
 			{    
+				if ((int)pageId != 0)
+					tabIndex--;
 				index++;
 				if (index > 15)
 				{
