@@ -186,8 +186,11 @@ namespace Backup
 		private void xbnOk_Click(object sender, System.EventArgs e)
 		{
 			// Initialize the input members where appropriate
-			m_filter.minSize = uint.Parse(xtbMinSize.Text);
-			m_filter.maxSize = uint.Parse(xtbMaxSize.Text);
+			uint size;
+			if (uint.TryParse(xtbMinSize.Text, out size))
+				m_filter.minSize = size;
+			if (uint.TryParse(xtbMaxSize.Text, out size))
+				m_filter.maxSize = size;
             m_filter.sizeMode = (uint) xddlRangeType.SelectedIndex;
 
 			// Ensure that min is not greater than max
