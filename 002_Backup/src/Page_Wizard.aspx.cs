@@ -726,6 +726,8 @@ namespace Backup
 					// or 31 for month 12.
 					if (during == 28)
 						Svc.SvcGetNumberOfDaysInMonth(y, m, ref numberOfDays);
+					else
+						numberOfDays = (uint)during + 1;
 
 					ScheduleUtil.DtbSetDayStatus(ref prop, y, m, numberOfDays, (uint)cDTB_SCHEDULE_STATUS.DTB_SCHEDULE_STATUS_START);
 				}
