@@ -100,12 +100,20 @@ namespace Backup.PropertyPages
 				if (ccode != 0) objectLocked = false; else objectLocked = true;
 				
 				ccode = Dtb.DtbGetProperty(hContext, objectId, objInfo);
-				if (ccode != 0) return;
+				if (ccode != 0)
+				{
+					if (objectLocked) Dtb.DtbUnlockObject(hContext, objectId);
+					return;
+				}
 
 				xltObjectName.InnerText = objInfo.name;
 
 				ccode = Dtb.DtbGetProperty(hContext, objectId, prpJobOptions);
-				if(ccode != 0) return;
+				if(ccode != 0)
+				{
+					if (objectLocked) Dtb.DtbUnlockObject(hContext, objectId);
+					return;
+				}
 			
 				if((prpJobOptions.openMode & DTB_OPENMODE_PROHIBIT_AUTO_EJECT) != 0)
 					xcbAutoEject.Checked  = true;
@@ -201,7 +209,11 @@ namespace Backup.PropertyPages
 			Dtb.cDTB_PRPJOBOPTIONS prpJobOptions = new Dtb.cDTB_PRPJOBOPTIONS();
 
 			ccode = Dtb.DtbGetProperty(hContext, objectId, prpJobOptions);
-			if (ccode != 0) return;
+			if (ccode != 0)
+			{
+				if (objectLocked) Dtb.DtbUnlockObject(hContext, objectId);
+				return;
+			}
 
 			prpJobOptions.openMode &=
 					~(DTB_OPENMODE_PROHIBIT_AUTO_EJECT |
@@ -247,6 +259,12 @@ namespace Backup.PropertyPages
 			}
 
 			if (objectLocked) Dtb.DtbUnlockObject(hContext, objectId);
+
+			if (ccode != 0)
+			{
+				App.Check(ccode);
+				return;
+			}
 
 			WebUtil.CloseWindow(this.Page);
 		}
