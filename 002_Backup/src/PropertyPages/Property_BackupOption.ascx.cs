@@ -565,9 +565,9 @@ namespace Backup.PropertyPages
                 break;
             }
             result = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.cPID_BKP_JOB_OPTIONS, prop);
-            // When other is nonzero, the session copy is kept, so further edits continue from the
-            // saved state.
-            if (other == 0) base.Session.Remove("Property_BackupOption_" + objectId.ToString());
+            // When other is nonzero, or the write fails (the error is shown), the session copy is
+            // kept, so further edits continue from the edited state.
+            if (!app.Check(result) && other == 0) base.Session.Remove("Property_BackupOption_" + objectId.ToString());
         }
 
         public void OnCancel(Global pApp, uint hContext, uint objectId)
