@@ -152,6 +152,8 @@ namespace Backup.PropertyPages
 
 			if(result != 0)
 			{
+				m_bRunning = false;
+				Session["m_bRunning"] = m_bRunning;
 				return;
 			}
 
@@ -196,7 +198,7 @@ namespace Backup.PropertyPages
 			Session["NumberOfNacks"] = nacksSent;
 			Session["NumberOfTimeouts"] = timeouts;
 
-			m_bStop = (bool)Session["m_bStop"];
+			m_bStop = Session["m_bStop"] == null || (bool)Session["m_bStop"];
 
 			// The stop flag is reset along with the running flag so the next Start begins clean.
 			if (m_bStop)	//  check the session variable and cancel if it is set
