@@ -190,7 +190,7 @@ namespace Backup.PropertyPages
 			// Firs select row 0
 			xdgConnections.SelectedIndex = 0;
 
-			ViewState["m_connIndex"] = m_connIndex;
+			ViewState["m_connIndex"] = (uint)xdgConnections.SelectedIndex;
 		}
 
 		private void MakeConnectionTable()
