@@ -27,6 +27,7 @@ namespace Backup.PropertyPages
 		protected Literal			xltRefreshInterval;
 
 		// store the diagnoistic string
+		[ThreadStatic]
 		private static string diagnosticText;
 
 		public void GetProperty(Global app, UInt32 hContext, UInt32 objectId, bool readonlyFlag)
