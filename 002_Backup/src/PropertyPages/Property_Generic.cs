@@ -73,7 +73,9 @@ namespace Backup.PropertyPages
 			if ((uint)(genericProperty.flags & (uint)cDTB_OBJECTFLAG.DTB_OBJECTFLAG_PROTECTED) != 0 )
 				readonlyFlag = true;
 
-			// Only one of the two name controls is made visible; PutProperty reads NameReadWrite.
+			// Only one of the two name controls is made visible; PutProperty reads NameReadWrite,
+			// which holds the name in both cases.
+			NameReadWrite.Text = genericProperty.name;
 			if (readonlyFlag == true)
 			{
 				NameReadOnly.Text = genericProperty.name;
@@ -81,7 +83,6 @@ namespace Backup.PropertyPages
 			}
 			else
 			{
-				NameReadWrite.Text = genericProperty.name;
 				NameReadWrite.Visible = true;
 			}
 			
