@@ -244,7 +244,11 @@ namespace Backup.PropertyPages
 			statusCode = DtbLoader2.CallDcsAsyncTestLoader(m_hContext, m_objectId, resultLoaderTest, updateDelegateFun);
 
 			if (statusCode != 0)
+			{
 				Session["lt_status"] = Svc.SvcGetErrorMessagePtr(statusCode);
+				m_bIsRunning = false;
+				Session["lt_bIsRunning"] = m_bIsRunning;
+			}
 			else
 			{
 				m_bStop = false;
