@@ -153,6 +153,32 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void RightsChangedBeforeATrusteeIsAddedAreTheOnesSaved()
+        {
+            var admin = AdminAtSecurity();
+            string id = NewUser(admin, "cid", null);
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:1");
+            admin.PostBack("Property_Permissions$xbtUncheckAll");
+            admin.PostBack("Property_Permissions$xbtAdd", "", Values("Property_Permissions$xcbRead", "on"));
+            string url = admin.Url, html = admin.Html;
+            admin.Get(admin.Popups().Last());
+            admin.PostBack("TreeControl$TreeControl", Node(admin, "operator"));
+            admin.PostBack("OKButton");
+            // The picker's OK posts the properties window back to show the new trustee.
+            admin.Url = url;
+            admin.Html = html;
+            admin.PostBack("xbnRefresh");
+            Assert.Contains("operator", admin.Text());
+            admin.PostBack("XbtOK");
+
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:1");
+            Assert.Contains("checked", Regex.Match(admin.Html, "<input[^>]*xcbRead[^>]*>").Value);
+            Assert.DoesNotContain("checked", Regex.Match(admin.Html, "<input[^>]*xcbCreate[^>]*>").Value);
+        }
+
+        [Fact]
         public void ADisabledAccountIsRefusedAtLogin()
         {
             var admin = AdminAtSecurity();

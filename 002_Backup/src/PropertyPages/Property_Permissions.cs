@@ -76,6 +76,7 @@ namespace Backup.PropertyPages
 					if (i == 125) {
 						for (i = 0; i < 125; i++) if (prop.objectId[i] == uint.MaxValue) { 
 							prop.objectId[i] = lObjectId;
+							ViewState.Remove("TrusteeOtherInfo_" + lObjectId.ToString());
 							memberListChange = true;
 							// A new trustee starts with every right except supervise.
 							prop.otherInfo[i] = (uint)(Dtb.cDTB_SECURITY_FLAG.cSS_GEN_WRITE 
@@ -134,7 +135,7 @@ namespace Backup.PropertyPages
 					if (trusteeObjectId[i] == uint.MaxValue) continue;
 					ViewState["TrusteeObjectId_" + j.ToString()] = trusteeObjectId[i];
 					j ++;
-					ViewState["TrusteeOtherInfo_" + trusteeObjectId[i].ToString()] = trusteeOtherInfo[i];
+					if (ViewState["TrusteeOtherInfo_" + trusteeObjectId[i].ToString()] == null) ViewState["TrusteeOtherInfo_" + trusteeObjectId[i].ToString()] = trusteeOtherInfo[i];
 				}
 				ViewState["ObjectCount"] = objectCount;
 				// Selecting the first node keeps the checkboxes showing a real trustee; with no
@@ -311,8 +312,12 @@ namespace Backup.PropertyPages
 					retCode = Dtb.DtbGetProperty(hContext, ObjectId, propertyId, prop);
 					if (retCode != 0) return;
 				} else prop = (Dtb.cDTB_PRPSET)Session["Property_Permissions_" + ObjectId.ToString()];
-				// Must run before reading the checkboxes so a trustee added or removed by a popup
-				// is reflected first.
+				if (xtvTrustee.Nodes.Count > 0 && ViewState["SelectedTruteeId"] != null) {
+					selectedTruteeId = (uint)ViewState["SelectedTruteeId"];
+					ViewState["TrusteeOtherInfo_" + selectedTruteeId.ToString()] = GetPermissions(selectedTruteeId);
+				}
+				// Must run before the selection handling below so a trustee added or removed by a
+				// popup is reflected first.
 				CheckSession(app, hContext, ObjectId);
 				if (xtvTrustee.Nodes.Count > 0) {
 					if (ViewState["SelectedTruteeId"] == null) return;
