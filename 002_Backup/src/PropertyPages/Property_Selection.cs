@@ -221,7 +221,8 @@ namespace Backup.PropertyPages
 			if ( jobIsOpen )
 			{	
                 result = Dtb.DtbSaveJob(m_hSelectContext);
-                app.Check(result, "Property_Selection:252");
+                if (app.Check(result, "Property_Selection:252"))
+                    return;
 
                 // only supported if we have a seperate page (e.g., job property page) 
                 // forgetting a select context.
