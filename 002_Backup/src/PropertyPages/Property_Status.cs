@@ -190,6 +190,8 @@ namespace Backup.PropertyPages
 		}
 		private void OnIdentify(Object sender, EventArgs e)
 		{
+			if (xdgLoaderList.xdgLoader.SelectedIndex < 0)
+				return;
 			//check to see if the thread should have died
 			if( Session["m_bLoaderIsBusy"] != null)
 			{
@@ -278,6 +280,8 @@ namespace Backup.PropertyPages
 		}
 		private void OnRebuild(Object sender, EventArgs e)
 		{	
+			if (xdgLoaderList.xdgLoader.SelectedIndex < 0)
+				return;
 			//check to see if the thread should have died
 			if( Session["m_bLoaderIsBusy"] != null)
 			{
@@ -355,6 +359,8 @@ namespace Backup.PropertyPages
 		}
 		private void OnClean(Object sender, EventArgs e)
 		{	
+			if (xdgLoaderList.xdgLoader.SelectedIndex < 0)
+				return;
 
 			//check to see if the thread should have died
 			if( Session["m_bLoaderIsBusy"] != null)
