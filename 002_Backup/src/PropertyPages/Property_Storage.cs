@@ -45,8 +45,10 @@ namespace Backup.PropertyPages
 				xdlStream.Style["width"] = "100%";
 			}
 
-			// If the read fails, both lists keep their default selection, which is the first item.
+			// If the read fails, the error is shown and both lists keep their default selection,
+			// which is the first item.
 			uint ret = Dtb2.DtbGetProperty( hContext, objectId, storageProperty );
+			app.Check( ret );
 			if ( ret == Svc.S_OK )
 			{
 				if ( storageProperty.auditEnable == Svc.cFALSE )
@@ -80,10 +82,11 @@ namespace Backup.PropertyPages
 			else
 				storageProperty.forkOnBackup = Svc.cTRUE;
 
-			// A failed write is not reported, so the page closes as if the save had worked.
+			// A failed write is shown in the error window.
 			uint ret = Dtb2.DtbPutProperty( hContext, objectId, storageProperty );
 			if ( ret != Svc.S_OK )
 			{
+				app.Check( ret );
 			} 
 		}
 		public void OnCancel(Global pApp, uint hContext, uint objectId)
