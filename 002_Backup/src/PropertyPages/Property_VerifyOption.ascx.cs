@@ -279,6 +279,8 @@ namespace Backup.PropertyPages
             //reload from session for edit
 
             Dtb.cDTB_PRPJOBOPTIONS temp_prop = new Dtb.cDTB_PRPJOBOPTIONS();
+            if (Session["Property_VerifyOption_" + objectId.ToString()] == null)
+                return;
             temp_prop = (Dtb.cDTB_PRPJOBOPTIONS)Session["Property_VerifyOption_" + objectId.ToString()];
 
             temp_prop.numberPasses = uint.Parse(XdlPasses.SelectedItem.Text);
