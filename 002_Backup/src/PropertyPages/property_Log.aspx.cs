@@ -137,7 +137,7 @@ namespace Backup.PropertyPages
 			}
 
 			// Set first time to load information from Notebook
-			this.Session["LogPropModified_"+ObjectId.ToString()] = true;
+			this.Session["LogPropModified_"+objectId.ToString()] = true;
             
 			LclPrep_log(hContext, objectId, ref this.prop);
 
