@@ -21,9 +21,10 @@ namespace Backup.Tabs
 		protected DataGrid xdgQueue;
 		protected ImageButton ximgProp;
 		/// <summary>
-		/// Static, so it is shared by every request in the process; the callback below writes into
-		/// whichever table Bind created last.
+		/// Thread-static, so each request thread has its own; the callback below writes into the
+		/// table Bind created on the same thread.
 		/// </summary>
+		[ThreadStatic]
 		private static DataTable table;
 		private DataView dv;
 		private uint hQueueView;
