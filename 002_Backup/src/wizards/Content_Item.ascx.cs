@@ -67,6 +67,7 @@ namespace Backup.wizards {
 
       // The tree is rebuilt only when the media picked in Media_Item differs from the one the
       // filter was last built for.
+      if (m_filter == null) return;
       if (m_filter.mediaObjectId[0] == media.GetOptions()) return;
       rootNode = contentList.TreeView.TreeControl.Nodes[0];
       rootNode.Nodes.Clear();
