@@ -20,9 +20,10 @@ namespace Backup.wizards {
 		protected System.Web.UI.WebControls.Button						XbtDelete;
 
 	  /// <summary>
-	  /// The table is static and shared by every request and user; the enumeration callback writes
-	  /// into whichever table was created last.
+	  /// Thread-static, so each request thread has its own; the enumeration callback writes into
+	  /// the table GenerateLogList created on the same thread.
 	  /// </summary>
+	  [ThreadStatic]
 	  private static DataTable			table;
 		private DataView							dv;
 		private string								SortField;
