@@ -432,9 +432,9 @@ namespace Backup.PropertyPages
 				prop.jobOptions &= ~(uint) Dtb.cDTB_JOBOPT_MEDIA.ALLOWRESTORE;			
 
 			apiRetval = Dtb.DtbPutProperty(hContext, objectId, (uint) Dtb.cDTB_PID.cPID_RST_JOB_OPTIONS, prop);
-			// When other is 0, the Session copy is discarded after saving. Otherwise it is kept so
-			// the page can go on editing.
-			if (other == 0)
+			// When other is 0, the Session copy is discarded after saving. Otherwise, or when the
+			// write fails (the error is shown), it is kept so the page can go on editing.
+			if (!app.Check(apiRetval) && other == 0)
 				Session.Remove("Property_RestoreOption_"+objectId.ToString());
 
 		}

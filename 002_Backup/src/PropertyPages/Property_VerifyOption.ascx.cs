@@ -318,8 +318,8 @@ namespace Backup.PropertyPages
 
             status = Dtb.DtbPutProperty(hContext, objectId, (uint)Dtb.cDTB_PID.cPID_VER_JOB_OPTIONS,temp_prop);
             // When other is nonzero, the page stays open, so the session copy is kept for further
-            // edits.
-            if (other == 0)//closing the dialog
+            // edits; so it is when the write fails (the error is shown).
+            if (!app.Check(status) && other == 0)//closing the dialog
             {
                 Session.Remove("Property_VerifyOption_" + objectId.ToString());
             }
