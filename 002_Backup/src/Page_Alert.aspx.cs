@@ -53,7 +53,7 @@ namespace Backup {
 			dr[0] = sbTime.ToString(); 
 			
 			if (result == Dtb.cERROR_SUCCESS)
-				dr[1] = obj.name;
+				dr[1] = HttpUtility.HtmlEncode(obj.name);
 			else //object no longer exists, set default value
 				dr[1] = "";
 			dr[2] = Svc.SvcGetErrorMessagePtr(alert.alertCode);
