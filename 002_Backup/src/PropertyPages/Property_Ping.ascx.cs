@@ -171,7 +171,11 @@ namespace Backup.PropertyPages
 
 			apiRetval = Dtb.DtbAllocateConnection(m_hContext, host, UI.Message(UI.cMSGID.IDS_PING_PING_TEST), 0, ref context);
 			if (m_App.Check(apiRetval, this.ToString()))
+			{
+				m_bRunning = false;
+				Session["m_bRunning"] = m_bRunning;
 				return;
+			}
 
 			m_bStop = false;
 			m_bRunning = true;
