@@ -46,6 +46,18 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void OKWhileAPingRunsEndsThePingAndTheSiteGoesOn()
+        {
+            var browser = Machine("0.0", "3");
+            browser.PostBack("Property_Ping$xbnStartStop");
+            Thread.Sleep(500);
+            browser.PostBack("XbtOK");
+            // The ping's next reply comes after the window's pages were saved.
+            Thread.Sleep(2500);
+            Assert.EndsWith("default.aspx", Browser.AtConsole(site).Url);
+        }
+
+        [Fact]
         public void AMachineThatDoesNotAnswerLeavesThePingUnansweredAndTheTransferTimedOut()
         {
             var browser = Machine("0.2", "3");

@@ -208,9 +208,8 @@ namespace Backup.PropertyPages
 		{
 			Session["PacketNo"] = packetNumber;
 			Session["TripTime"] = tripTime;
-			// This cast assumes the stop flag was already stored in Session, which both start
-			// paths do before the test begins.
-			m_bStop = (bool) Session["m_bStop"];
+			// A stop flag gone from Session (saving the window's pages removes it) stops the test.
+			m_bStop = Session["m_bStop"] == null || (bool) Session["m_bStop"];
 
 			if(m_bStop)
 			{
