@@ -22,6 +22,7 @@ namespace Backup {
         protected System.Web.UI.WebControls.DataGrid xdgAlert;
         protected System.Web.UI.WebControls.Button xbtClose;		
 		protected HtmlGenericControl PageTitle;
+        [ThreadStatic]
         private static DataTable table;
         private DataView dv;
         private string SortField;
@@ -29,6 +30,7 @@ namespace Backup {
         private Global App;
 
         private uint serverContext;
+        [ThreadStatic]
         private static uint hContext;
 
         //
@@ -51,7 +53,7 @@ namespace Backup {
 			dr[0] = sbTime.ToString(); 
 			
 			if (result == Dtb.cERROR_SUCCESS)
-				dr[1] = obj.name;
+				dr[1] = HttpUtility.HtmlEncode(obj.name);
 			else //object no longer exists, set default value
 				dr[1] = "";
 			dr[2] = Svc.SvcGetErrorMessagePtr(alert.alertCode);
