@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 16, 19 and 20: alerts are seen and answered, the server's trace messages read, reports
+    // Alerts are seen and answered, the server's trace messages read, reports
     // run and downloaded.
     [Collection("site")]
     public class AlertsTests

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Job 5: the console's tabs, trees, menu bar and toolbar.
+    // The console's tabs, trees, menu bar and toolbar.
     [Collection("site")]
     public class ConsoleTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 23 and 24: device and media operations (Page_Device) and loader operations (the
+    // Device and media operations (Page_Device) and loader operations (the
     // Status and Loader Test pages, Page_Move, Page_ChangeStatus). Each test works on its own
     // drive, media or slots of seed.txt, so the order of the tests does not matter.
     [Collection("site")]

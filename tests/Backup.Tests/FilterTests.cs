@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 21 and 22: filter a job's selection or query a view (Page_Filters and its range pages),
+    // Filter a job's selection or query a view (Page_Filters and its range pages),
     // and choose the backup instance a restore takes (Page_Instances).
     [Collection("site")]
     public class FilterTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Job 6 and the job pages of job 8: what a job backs up, restores or verifies (check boxes),
+    // What a job backs up, restores or verifies (check boxes),
     // and its backup, restore and verify options with their popups.
     [Collection("site")]
     public class JobSelectionTests

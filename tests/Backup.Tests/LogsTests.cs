@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 17 and 18: job logs (Page_Instruction_Logs' logs tab, the Logs property page,
+    // Job logs (Page_Instruction_Logs' logs tab, the Logs property page,
     // Page_ViewLog) and the media instructions.
     [Collection("site")]
     public class LogsTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 25 and 27: network diagnostics (ping, communication test, connections, diagnostics),
+    // Network diagnostics (ping, communication test, connections, diagnostics),
     // help and about.
     [Collection("site")]
     public class NetworkTests

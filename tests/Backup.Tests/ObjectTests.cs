@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 7, 8 and 9: new objects, the properties window, copy, move and delete.
+    // New objects, the properties window, copy, move and delete.
     [Collection("site")]
     public class ObjectTests
     {

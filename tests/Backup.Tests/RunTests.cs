@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 12-14: run, stop, pause and continue a job, watch its status, view the queue. Each test
+    // Run, stop, pause and continue a job, watch its status, view the queue. Each test
     // runs its own job and leaves it not running.
     [Collection("site")]
     public class RunTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Job 15: users and groups, their rights, groups and members, logon control, passwords.
+    // Users and groups, their rights, groups and members, logon control, passwords.
     [Collection("site")]
     public class SecurityTests
     {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Job 26: the settings pages of devices, media and the server (address, commands, drivers,
+    // The settings pages of devices, media and the server (address, commands, drivers,
     // storage, media control, audit).
     [Collection("site")]
     public class SettingsTests

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 1-4 and 28: the session starts, a user logs in, sees the licence warning, logs out,
+    // The session starts, a user logs in, sees the licence warning, logs out,
     // and errors are shown.
     [Collection("site")]
     public class StartTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Backup.Tests
 {
-    // Jobs 10 and 11: the wizards create backup, restore and verify jobs; the media contents wizard.
+    // The wizards create backup, restore and verify jobs; the media contents wizard.
     [Collection("site")]
     public class WizardTests
     {
