@@ -308,7 +308,7 @@ using Backup.PropertyPages;
             return;
 
         // Runs over all 15 TOOLBAR_ID values, 0 through TB_CHANGE_STATUS.
-        for (uint i=0; i<= 14; i++)
+        for (uint i=0; i<= (uint)TOOLBAR_ID.TB_CHANGE_STATUS; i++)
         {
 
             // Change status has no capability entry and is always enabled unless the property page
