@@ -1334,12 +1334,12 @@ namespace Backup.Components
 
 			// inJob, inDevice and inGlobal are derived from the class id of the selected object.
 			// Each menu enables its rows only for its own object classes.
-			inJob = (((uint)m_obj.classId == 1281) || 
-				((uint)m_obj.classId == 1282) || 
-				((uint)m_obj.classId == 1283 )) ? true : false;
-			inDevice = (((uint)m_obj.classId == 770) || 
-						((uint)m_obj.classId == 772)) ? true : false;
-			inGlobal = (((uint)m_obj.classId == 1280)) ? true : false;
+			inJob = ((m_obj.classId == Dtb.cDTB_CLASS.cOC_JOB_BACKUP) || 
+				(m_obj.classId == Dtb.cDTB_CLASS.cOC_JOB_RESTORE) || 
+				(m_obj.classId == Dtb.cDTB_CLASS.cOC_JOB_VERIFY )) ? true : false;
+			inDevice = ((m_obj.classId == Dtb.cDTB_CLASS.cOC_DRIVER_DEVICE) || 
+						(m_obj.classId == Dtb.cDTB_CLASS.cOC_DRIVER_AUTOLOADER)) ? true : false;
+			inGlobal = ((m_obj.classId == Dtb.cDTB_CLASS.cOC_MEDIA)) ? true : false;
 			switch(mn)
 			{
 				case MenuType.FileMenu:
@@ -1484,7 +1484,7 @@ namespace Backup.Components
 				}
 				case MenuType.SecurityMenu:
 				{
-					if((uint)m_obj.classId == 1027)
+					if(m_obj.classId == Dtb.cDTB_CLASS.cOC_USER)
 						securityMenu[0, 1] = 1; 
 
 					break;
@@ -1550,7 +1550,7 @@ namespace Backup.Components
 							deviceMenu[13, 1] = 1; 
 
 					}
-					if((uint)m_obj.classId == 1027)
+					if(m_obj.classId == Dtb.cDTB_CLASS.cOC_USER)
 						databaseMenu[7, 1] = 1;
 
 					break;
