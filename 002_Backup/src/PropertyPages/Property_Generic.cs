@@ -90,7 +90,7 @@ namespace Backup.PropertyPages
 			Type.Text = genericProperty.className;
 
 			// Media objects use their own size format.
-			if ((uint)genericProperty.classId ==(int)cDTB_CLASS.cOC_MEDIA)
+			if (genericProperty.classId == cDTB_CLASS.cOC_MEDIA)
 				Size.Text = app.FormatMediaSize(genericProperty.dataSize);
 			else
 				Size.Text = app.FormatSize(genericProperty.dataSize);

@@ -116,7 +116,7 @@ namespace Backup.PropertyPages
 					retCode = Dtb.DtbGetObject(hContext, trusteeObjectId[i], 0, trObj);
 					buffer = new StringBuilder();
 					// This tests obj, which is never filled in this method, not trObj.
-					if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) 
+					if (obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) 
 						retCode = Dtb.DtbGetDisplayPath(hContext, trusteeObjectId[i], uint.MaxValue, 0, buffer);
 					else buffer.Append (trObj.name);
 					TreeNode node = new TreeNode();
@@ -174,7 +174,7 @@ namespace Backup.PropertyPages
 			ViewState["hContext"] = hContext;
 			uint retCode = Dtb.DtbGetObject(hContext, objectId, 0, obj);
 			if (retCode != 0) return;
-			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
+			if (obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
 			ViewState["propertyId"] = propertyId;
 
 			// A set already in Session means edits are pending, so it is reused instead of
@@ -233,7 +233,7 @@ namespace Backup.PropertyPages
 			
 			uint retCode = Dtb.DtbGetObject(hContext, objectId, 0, obj);
 			if (retCode != 0) return;
-			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
+			if (obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION || obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_MEMBERS_OF; else propertyId = (uint)Dtb.cDTB_PID.DTB_PROP_PERMISSIONS;
 			objectCount = (uint)ViewState["ObjectCount"];
 			for (uint i = 0; i < objectCount; i++){
 				prop.objectId[i] = (uint)ViewState["TrusteeObjectId_" + i.ToString()];
@@ -401,8 +401,8 @@ namespace Backup.PropertyPages
 			uint rootObjectId;
 			// Groups pick members from the whole database (root 0); other objects pick from the
 			// local server.
-			if ((uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION 
-				|| (uint)obj.classId == (uint)Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) rootObjectId = 0;
+			if (obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_COLLECTION 
+				|| obj.classId == Dtb.cDTB_CLASS.DTB_CLASS_SYSGRP) rootObjectId = 0;
 			else rootObjectId = (uint)Dtb.cDTB_SERVER.DTB_SRVLOCAL;
 
 			string scriptString;
