@@ -108,15 +108,15 @@ namespace Backup
 			}
 			else if (size < 0x00100000)
 			{
-				message = UI.Message(UI.cMSGID.MSG_POPUP_UNITS_BYTES);
-				message = message.Replace("%d", "{0:F0}");
+				message = UI.Message(UI.cMSGID.MSG_POPUP_UNITS_KILOBYTES);
+				message = message.Replace("%.1f", "{0:F1}");
 				convValue = size/1024.0;
 				message = String.Format(message, convValue);
 				return message;
 			}
 			else
 			{
-				message = UI.Message(UI.cMSGID.MSG_POPUP_UNITS_KILOBYTES);
+				message = UI.Message(UI.cMSGID.MSG_POPUP_UNITS_MEGABYTES_MEDIA);
 				message = message.Replace("%.1f", "{0:F1}");
 				convValue = size/1048576.0;
 				message = String.Format(message, convValue);

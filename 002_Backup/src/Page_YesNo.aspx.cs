@@ -92,7 +92,9 @@ namespace Backup
                     RefreshParent();
                     break;
 				case UI.cMSGID.SeditCancelLogsChanges:		// Cancel Changes in Logs page
-					Session[m_other3] = m_other2;
+					// Only the delete keys that the property pages name in other3 are written.
+					if (m_other3.EndsWith("_Delete_" + m_objectId.ToString()))
+						Session[m_other3] = m_other2;
 					RefreshParent();
 					break;
 				case UI.cMSGID.SeditCloseLogs:				// Close target window

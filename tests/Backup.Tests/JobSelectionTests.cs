@@ -133,11 +133,13 @@ namespace Backup.Tests
             const string page = "Property_RestoreOption$";
             var browser = Properties("RESTORE", 30, "Restore Options");
             Assert.Equal("Log a summary only", Selected(browser, page + "XdlLogOptions"));
+            Assert.Equal("12", Selected(browser, page + "XdlDelay"));
             Assert.Contains("Devices: Network\\backupsrv\\Tape Drive 0", browser.Text());
             browser.PostBack("XbtOK", "", new Dictionary<string, string> { { page + "XdlLogOptions", "Log errors only" }, { page + "XcbRestore", "on" } });
 
             browser = Properties("RESTORE", 30, "Restore Options");
             Assert.Equal("Log errors only", Selected(browser, page + "XdlLogOptions"));
+            Assert.Equal("12", Selected(browser, page + "XdlDelay"));
             Assert.Contains(page + "XcbRestore", browser.Fields().Keys);
         }
 

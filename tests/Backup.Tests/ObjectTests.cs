@@ -66,6 +66,14 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void AFileShowsItsSizeInKilobytes()
+        {
+            var browser = Browser.AtConsole(site);
+            browser.Get("Page_Properties.aspx?view=DEVICE&objectId=68");
+            Assert.Contains("2.0 KB", browser.Text());
+        }
+
+        [Fact]
         public void CopyMoveAndDeleteChangeTheFolders()
         {
             var browser = Browser.AtConsole(site);

@@ -195,6 +195,24 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void LogonControlSavedInASecondWindowAfterTheFirstClosedWithOK()
+        {
+            var admin = AdminAtSecurity();
+            string id = NewUser(admin, "noa", "noanoa");
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:4");
+            string url = admin.Url, html = admin.Html;
+            admin.PostBack("XbtOK", "", Values("Property_LogonControl$xcbAccountDisabled", "on"));
+            admin.Url = url;
+            admin.Html = html;
+            admin.PostBack("XbtApply", "", Values("Property_LogonControl$xddlMinPasswordLength", "3"));
+
+            admin.Get("Page_Properties.aspx?view=SECURITY&objectId=" + id);
+            admin.PostBack("TabStrip", "tab:4");
+            Assert.Matches("xddlMinPasswordLength\"[^>]*>(\\s*<option[^>]*>\\d+</option>)*\\s*<option selected=\"selected\" value=\"3\"", admin.Html);
+        }
+
+        [Fact]
         public void AWrongOldPasswordIsRefused()
         {
             var op = LogIn(site, "operator", "operator");

@@ -2664,7 +2664,7 @@ namespace Backup
         //              LE_WR_DEV_NOT_READY, no media is mounted
         //============================================================================
         [DllImport("twwinsup.dll")]
-        public static extern uint DcsNeedsCleaning(uint hDevice, uint needsCleaning);
+        public static extern uint DcsNeedsCleaning(uint hDevice, ref uint needsCleaning);
 
         //============================================================================
         // Method:              DcsGetMediaInfo

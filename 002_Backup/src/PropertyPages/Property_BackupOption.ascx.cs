@@ -319,9 +319,9 @@ namespace Backup.PropertyPages
             // populate the control, second the pass delay
             e = prop.passDelay;
             // Delays step by 5 from min up to, but not including, max. For example, a delay of 40
-            // gives 10, 15, ... 65. The check before subtracting keeps the unsigned value from
-            // wrapping below zero.
-            if (prop.passDelay < 30) min = 0;
+            // gives 10, 15, ... 65, and a delay of 12 gives 2, 7, ... 37. The check before
+            // subtracting keeps the unsigned value from wrapping below zero.
+            if (prop.passDelay < 30) min = e % 5;
             else min = e - 30;
             max = prop.passDelay + 30;
             for (i = min; i < max; i += 5) XdlDelay.Items.Add(i.ToString());
@@ -451,7 +451,9 @@ namespace Backup.PropertyPages
             uint result;
             Dtb.cDTB_PRPJOBOPTIONS prop = new Dtb.cDTB_PRPJOBOPTIONS();
             // This relies on GetProperty or Page_Load having already stored the options under this
-            // session key. Each field below is overwritten from the controls.
+            // session key (there is none to save if that load failed). Each field below is
+            // overwritten from the controls.
+            if (Session["Property_BackupOption_" + objectId.ToString()] == null) return;
             prop = (Dtb.cDTB_PRPJOBOPTIONS) Session["Property_BackupOption_" + objectId.ToString()];
 
             prop.numberPasses = uint.Parse(XdlPasses.SelectedItem.Text);

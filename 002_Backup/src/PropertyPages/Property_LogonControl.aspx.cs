@@ -309,16 +309,17 @@ namespace Backup.PropertyPages
 			else
 				prop.limitGraceLogins = 0;
 			// Each numeric value is read from the selected item's text, which holds the number
-			// itself and not the index. For example, index 2 gives text "3".
-			prop.numberOfConcurrentConnections = uint.Parse(this.xddlNumberOfConnections.Items[this.xddlNumberOfConnections.SelectedIndex].Text);
+			// itself and not the index. For example, index 2 gives text "3". An empty list (a stored 0)
+			// keeps the stored value.
+			if (this.xddlNumberOfConnections.SelectedIndex >= 0) prop.numberOfConcurrentConnections = uint.Parse(this.xddlNumberOfConnections.Items[this.xddlNumberOfConnections.SelectedIndex].Text);
 			if (xcbForcePeriodic.Checked)
 				prop.forcePeriodicPasswordChange = 1;
 			else
 				prop.forcePeriodicPasswordChange = 0;
-			prop.graceLoginsAllowed = uint.Parse(this.xddlGraceLoginsAllowed.Items[this.xddlGraceLoginsAllowed.SelectedIndex].Text);
-			prop.minimumPasswordLength = uint.Parse(this.xddlMinPasswordLength.Items[this.xddlMinPasswordLength.SelectedIndex].Text);
-			prop.daysBetweenPasswordChange =  uint.Parse(this.xddlDaysBetweenChanges.Items[this.xddlDaysBetweenChanges.SelectedIndex].Text);
-			prop.remainingGraceLogins = uint.Parse(this.xddlRemainingGraceLogons.Items[this.xddlRemainingGraceLogons.SelectedIndex].Text);
+			if (this.xddlGraceLoginsAllowed.SelectedIndex >= 0) prop.graceLoginsAllowed = uint.Parse(this.xddlGraceLoginsAllowed.Items[this.xddlGraceLoginsAllowed.SelectedIndex].Text);
+			if (this.xddlMinPasswordLength.SelectedIndex >= 0) prop.minimumPasswordLength = uint.Parse(this.xddlMinPasswordLength.Items[this.xddlMinPasswordLength.SelectedIndex].Text);
+			if (this.xddlDaysBetweenChanges.SelectedIndex >= 0) prop.daysBetweenPasswordChange =  uint.Parse(this.xddlDaysBetweenChanges.Items[this.xddlDaysBetweenChanges.SelectedIndex].Text);
+			if (this.xddlRemainingGraceLogons.SelectedIndex >= 0) prop.remainingGraceLogins = uint.Parse(this.xddlRemainingGraceLogons.Items[this.xddlRemainingGraceLogons.SelectedIndex].Text);
 			if (xcbPasswordRequired.Checked)
 				prop.requirePassword = 1;
 			else
@@ -378,6 +379,7 @@ namespace Backup.PropertyPages
 				// prepare this.prop
 				if (Session["Property_LogonControl_"+this.m_objectId.ToString()] == null)
 				{
+					prop = new cDTB_PRPLOGONCONTROL();
 					status = Dtb.DtbGetProperty(this.m_hContext, m_objectId, (uint)cDTB_PID.cPID_LOGIN_CONTROL, prop);
 					if (status != 0) return;
 				} else {

@@ -326,10 +326,9 @@ namespace Backup.PropertyPages
 			XdlPasses.SelectedIndex = resultIndex;
 
 			// The delay list goes in steps of 5 and stops before last. For example, 45 gives 15,
-			// 20 and so on up to 70. A value that is not a multiple of 5 and is 30 or more is not
-			// in the list, so IndexOf returns -1.
+			// 20 and so on up to 70, and 12 gives 2, 7 and so on up to 37.
 			if(passDelay < 30)
-				first = 0;
+				first = passDelay % 5;
 			else
 				first = passDelay - 30;
 
@@ -396,7 +395,9 @@ namespace Backup.PropertyPages
 			uint apiRetval;
 			Dtb.cDTB_PRPJOBOPTIONS prop = new Dtb.cDTB_PRPJOBOPTIONS();
 			// This uses the Session copy that GetProperty or CheckSession put there, so device
-			// edits are kept. It is null if that load failed.
+			// edits are kept. There is none to save if that load failed.
+			if (Session["Property_RestoreOption_"+objectId.ToString()] == null)
+				return;
 			prop = (Dtb.cDTB_PRPJOBOPTIONS)Session["Property_RestoreOption_"+objectId.ToString()];
 			prop.numberPasses =  uint.Parse(XdlPasses.SelectedItem.Text);
 			prop.passDelay =  uint.Parse(XdlDelay.SelectedItem.Text);

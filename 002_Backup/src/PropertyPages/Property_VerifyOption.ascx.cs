@@ -193,12 +193,11 @@ namespace Backup.PropertyPages
             this.XdlPasses.SelectedIndex = j;
 
             tempValue = prop.passDelay;
-            // The delay list starts 30 below the current value (or at 0) and moves in steps of 5
-            // up to, but not including, current plus 30. For example, a delay of 45 gives 15, 20,
-            // ... 70. A value that is not reached by these steps is not in the list, and IndexOf
-            // then returns -1.
+            // The delay list starts 30 below the current value (or at its remainder by 5) and moves
+            // in steps of 5 up to, but not including, current plus 30. For example, a delay of 45
+            // gives 15, 20, ... 70, and a delay of 12 gives 2, 7, ... 37.
             if (prop.passDelay < 30)
-                minValue = 0;
+                minValue = tempValue % 5;
             else
                 minValue = tempValue - 30;
             maxValue = prop.passDelay + 30;
