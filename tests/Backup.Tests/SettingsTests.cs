@@ -79,6 +79,17 @@ namespace Backup.Tests
             Assert.Contains("Megabytes written: 25 Megabytes read: 1180 Times written: 6 Times read: 2 Sessions: 6", browser.Text());
         }
 
+        [Fact]
+        public void TheDriversRootExpandedAgainShowsEachCategoryOnce()
+        {
+            var browser = Properties(site, 5, "Tab_Device", "0.0");
+            browser.PostBack("TabStrip", "tab:2");
+            browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0");
+            browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "col:0");
+            browser.PostBack("Property_Drivers$xtvDriverList$xtvDriverTree", "exp:0");
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(browser.Text(), "Media Agents"));
+        }
+
         // The audit page of a media's properties after the user confirmed its Clear (Yes or No).
         static Browser ClearAudit(SiteFixture site, string node, string answer)
         {

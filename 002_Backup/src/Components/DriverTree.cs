@@ -154,6 +154,7 @@ namespace Backup.Components
 			// Display root object first.
 			if( selectedTreeNode == viewRootObjectId )
 			{
+				parentNode.Nodes.Clear();
 				ResultCode	= CreateRootItems( parentNode, hContext, selectedTreeNode );
 			}
 			else

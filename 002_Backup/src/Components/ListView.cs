@@ -135,9 +135,9 @@ namespace Backup.Components {
 		}
 
 		private void Page_PreRender(object sender, System.EventArgs e) {
-			// The cast throws if Page_Load returned before storing the context; when the stored
-			// context differs from m_hContext (MarkItem swapped in a job context), no reload
-			// happens in this request.
+			// Nothing is reloaded if Page_Load returned before storing the context, or when the
+			// stored context differs from m_hContext (MarkItem swapped in a job context).
+			if (this.ViewState["m_hContext"] == null) return;
 			uint hasViewContext = (uint)this.ViewState["m_hContext"];
 			if (hasViewContext != m_hContext) return;
 			string selectedNode = ListControl.SelectedNodeIndex;

@@ -66,9 +66,8 @@ namespace Backup.Components {
 			else
 				return;
 			for(int i=0;i<xdgLoader.Items.Count;i++){
-				// Grid row i is matched to table row i, which holds only while the grid shows all
-				// rows from the first page.
-				uint elementId = ((uint)m_loaderStatTable.Rows[i]["ELEMENT_ID"]);
+				// Grid row i of the page shown is table row CurrentPageIndex * PageSize + i.
+				uint elementId = ((uint)m_loaderStatTable.Rows[xdgLoader.CurrentPageIndex * xdgLoader.PageSize + i]["ELEMENT_ID"]);
 				for(int sel = 0; sel < selectedElements; sel++)
 					if(ElemArr[sel] == elementId){
 						CheckBox cbSelected = (CheckBox)xdgLoader.Items[i].FindControl("ckSelected");
@@ -413,7 +412,7 @@ namespace Backup.Components {
 				return;
 			Ldr_tool loaderToolbar = pf.loaderToolbar;
 			// getting objectid from source list not commited yet 
-			int tblIndex= xdgLoader.SelectedIndex; 
+			int tblIndex= xdgLoader.CurrentPageIndex * xdgLoader.PageSize + xdgLoader.SelectedIndex; 
 			// Only the Property_Status parent has the loader toolbar; elements below the first
 			// drive id are flagged as devices before reloading the toolbar.
 			if (loaderToolbar !=null && tblIndex <m_loaderStatTable.Rows.Count) {

@@ -310,6 +310,10 @@ namespace Backup.PropertyPages
 
 			m_detailTable.Clear();
 
+			// With no connection listed there is no row to read, and the details stay empty.
+			if (m_connectionDataView.Count == 0)
+				return result;
+
 			// The connection id comes from the selected grid row's hidden handle column, not from
 			// the grid index itself.
 			m_connIndex = uint.Parse(m_connectionDataView[xdgConnections.SelectedIndex]["TARGET_HANDLE"].ToString());
