@@ -165,9 +165,13 @@ namespace Backup.PropertyPages
 			host = 0;
 			apiRetval = Dtb.DtbGetHostObjectId(m_hContext, m_objectId, ref host);
 			// Check returning true means the call failed. No connection has been allocated at that
-			// point, so returning early leaves nothing open.
+			// point, so returning early leaves nothing open; the running flag the click set is cleared.
 			if (m_App.Check(apiRetval, this.ToString()))
+			{
+				m_bRunning = false;
+				Session["m_bRunning"] = m_bRunning;
 				return;
+			}
 
 			apiRetval = Dtb.DtbAllocateConnection(m_hContext, host, UI.Message(UI.cMSGID.IDS_PING_PING_TEST), 0, ref context);
 			if (m_App.Check(apiRetval, this.ToString()))
@@ -182,10 +186,10 @@ namespace Backup.PropertyPages
 			Session["m_bRunning"] = m_bRunning;
 			Session["m_bStop"] = m_bStop;
 
-			// Run the test
+			// Run the test. A failed test is shown and, as after a good one, its connection is
+			// released and the flags are cleared below.
 			apiRetval = DtbCallBacks.CallBasPingTest(context, pingCallback, 0);
-			if (m_App.Check(apiRetval, this.ToString()))
-				return;
+			m_App.Check(apiRetval, this.ToString());
 
 			// Context starts at uint.MaxValue, so this releases the connection only if allocation
 			// gave back a handle.
