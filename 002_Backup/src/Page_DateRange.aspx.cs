@@ -318,6 +318,7 @@ namespace Backup
     /// </summary>
     private void xbnOk_Click(object sender, System.EventArgs e)
     {
+      Global App = (Global) this.Context.ApplicationInstance;
       RangeType rangeType;
       uint nResult,start,end,dummy;
       nResult = 0;
@@ -327,8 +328,12 @@ namespace Backup
       dummy = 0;
       start = 0;
       end = 0;
+      // A bound the mode uses that cannot be read is shown as an error, and the page stays open
+      // with nothing saved.
       nResult = Svc.SvcParseDateTimeString(dummy,xtbStartingDate.Text,xtbStartingTime.Text,ref start);
+      if(xtbStartingDate.Enabled && App.Check(nResult)) return;
       nResult = Svc.SvcParseDateTimeString(dummy,xtbEndingDate.Text,xtbEndingTime.Text,ref end);
+      if(xtbEndingDate.Enabled && App.Check(nResult)) return;
 
       // Keeps the range ordered by pulling start down to end. Example: start 200 and end 100 both
       // become 100.

@@ -120,6 +120,20 @@ namespace Backup.Tests
         }
 
         [Fact]
+        public void ADateRangeWithADateTheParserRefusesIsShownAsAnErrorAndNotSaved()
+        {
+            var browser = Selection("BACKUP", 20);
+            Filters(browser);
+            browser.PostBack("xbnBackupRange");
+            browser.PostBack("xddlRangeType", "", new Dictionary<string, string> { { "xddlRangeType", "After" } });
+            browser.PostBack("xbnOk", "", new Dictionary<string, string> { { "xtbStartingDate", "13/45/26" } });
+            Assert.Equal("Page_Error.aspx?errorCode=1201&errorTitle=", browser.Popups()[0]);
+            browser.PostBack("xbnCancel");
+            Assert.Equal("Any date", browser.Fields()["xtbBackupRange"]);
+            browser.PostBack("xbnCancel");
+        }
+
+        [Fact]
         public void AQueryOfTheDatabaseForWhatAMediaHoldsLeavesOnlyThoseMachinesInItsTree()
         {
             var browser = Browser.AtConsole(site);
